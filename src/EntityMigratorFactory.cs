@@ -1,0 +1,45 @@
+using torneTec.Bus.Common.FlexRayProjectMigrator.Internal;
+
+namespace torneTec.Bus.Common.FlexRayProjectMigrator
+{
+    /// <summary>
+    /// Factory class for creating entity migrators dependent to a given migration context.
+    /// </summary>
+    // #15032: must not be public
+    internal partial class EntityMigratorFactory
+    {
+        #region Fields
+
+        #region public
+
+        #endregion public
+
+        #region private
+
+        /// <summary>
+        /// Held for the factory's lifetime and never reassigned, so every migrator created by this
+        /// instance shares the same parameter object.
+        /// </summary>
+        private readonly IParameterObject parameterObject;
+
+        #endregion private
+
+        #endregion Fields
+
+        #region Constructors
+
+        #region public
+
+        /// <summary>
+        /// A null argument is not rejected here.
+        /// </summary>
+        public EntityMigratorFactory(IParameterObject parameterObject)
+        {
+            this.parameterObject = parameterObject;
+        }
+
+        #endregion public
+
+        #endregion Constructors
+    }
+}
