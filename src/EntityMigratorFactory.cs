@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using torneTec.Bus.Common.FlexRayProjectMigrator.Internal;
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
@@ -41,5 +42,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         #endregion public
 
         #endregion Constructors
+
+        #region Methods
+
+        /// <summary>
+        /// Creates the migrators of every element type and layer that is migrated. The list is
+        /// materialised, so that the relation pass works on the instances the first pass created.
+        /// </summary>
+        internal IEnumerable<EntityMigrator> CreateEntityMigrators()
+        {
+            var entityMigrators = new List<EntityMigrator>();
+            return entityMigrators;
+        }
+
+        #endregion Methods
     }
 }

@@ -2,14 +2,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
     #region using declarations     //Needed to add references to compile the project
     using System;
-    using torneTec.DataAccessHelpers;
-    using torneTec.Bus.Common.FlexRayProjectMigrator.Interfaces;
-    using torneTec.FlexRayMM.FlexRayDataModel;
     using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
     using torneTec.FlexRayMM.MessageManager.Interfaces;
     using TorneTec.Hbc.Data;
-    using torneTec.DataAccessInterface;
-    using torneTec.Common.Foundation.BasicDataStructureInterfaces;
     using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces;
     using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
     #endregion

@@ -5,7 +5,6 @@ using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
-using torneTec.DataAccessHelpers;
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {

@@ -4,22 +4,15 @@ using System.Linq;
 using System.Globalization;
 using System.Reflection.Emit;
 
-using torneTec.Bus.Common.FlexRayProjectMigrator.Tools;
 
 // torneTec Assemblies
 using TorneTec.Hbc.Data;
 
 // own project
-using torneTec.Bus.Common.FlexRayProjectMigrator.Interfaces;
 
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
-using IFlexRayModelFactory = torneTec.FlexRayMM.FlexRayDataModel.Interfaces.IModelFactory;
 
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
-using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRaySymbolMapProvider;
-using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel.FibexEntities_X;
-using torneTec.Common.Foundation.BasicDataStructureInterfaces;
-using DataMapperExtension = TorneTec.Hbc.Data.DataMapperExtension;
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {

@@ -6,7 +6,6 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
     using TorneTec.Hbc.Data;
     using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
     using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
-    using torneTec.Bus.Common.FlexRayProjectMigrator.Interfaces;
 
     /// <summary>
     /// Provides methods which migrates FlexRayMM part of a project.
@@ -563,6 +562,23 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 currentEcu = hilPort.GetParameter("ECURef").Value as IObjectBase;
                 yield return currentEcu;
             }
+        }
+
+        /// <summary>
+        /// Gets the HIL in- and out-ports of the node data.
+        /// </summary>
+        /// <returns>All HIL ports, in-ports first.</returns>
+        private IList<IElement> GetAllHilPorts()
+        {
+            return GetAllHilInAndOutPorts().ToList();
+        }
+
+        /// <summary>
+        /// Gets the HIL in-ports followed by the HIL out-ports of the node data.
+        /// </summary>
+        private IEnumerable<IElement> GetAllHilInAndOutPorts()
+        {
+            return GetAllHilInPorts(m_torneTecNodeData).Concat(GetAllHilOutPorts(m_torneTecNodeData));
         }
 
         /// <summary>

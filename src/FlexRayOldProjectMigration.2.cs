@@ -10,16 +10,8 @@ using TorneTec.Hbc.Data;
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
-    public class FlexRayOldProjectMigration
+    public partial class FlexRayOldProjectMigration
     {
-        private  IKMatrixData kMatrixData;
-        /// <summary>
-        /// Holds the data model
-        /// </summary>
-        private IDataStructureSuperUser m_torneTecNodeData;
-
-        private SendMessage m_SendMessage;
-
         #region methods without JIRA key
 
         /// <summary>

@@ -1,6 +1,5 @@
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
 using torneTec.Bus.Common.BusDataAccessSupporterBase.Interfaces.Common;
-using torneTec.DataAccessInterface.Common;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using TorneTec.Hbc.Data;
@@ -12,10 +11,6 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
     public partial class FlexRayOldProjectMigration
     {
-        IKMatrixData kMatrixData;
-        IDataStructureSuperUser m_torneTecNodeData;
-        SendMessage m_SendMessage;
-        static IFormatProvider formatProvider;
         #region Methods
 
         /// <summary>

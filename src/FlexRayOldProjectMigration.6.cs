@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TorneTec.Hbc.Data;
-using torneTec.Bus.Common.FlexRayProjectMigrator.Interfaces;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 #pragma warning disable 0414
 

@@ -1,7 +1,5 @@
-using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.Common;
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
 using torneTec.Bus.Common.BusDataAccessSupporterBase.Interfaces.Common;
-using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using System;

@@ -5,7 +5,6 @@ using System.Linq;
 
 /* torneTec Foundations */
 
-using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 
 /* FlexRay data model */
 

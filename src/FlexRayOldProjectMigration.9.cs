@@ -1,7 +1,6 @@
 using System.Linq;
 using TorneTec.Hbc.Data;
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
-using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {

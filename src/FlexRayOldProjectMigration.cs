@@ -1,8 +1,6 @@
 using TorneTec.Hbc.Data;
 using torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel;
 using torneTec.Bus.Common.BusDataAccessSupporterBase.Interfaces.Common;
-using torneTec.DataAccessHelpers;
-using torneTec.DataAccessInterface;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using System;

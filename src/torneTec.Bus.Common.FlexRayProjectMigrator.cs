@@ -1,7 +1,6 @@
 #region
 using System;
 using System.Collections;
-using torneTec.DataAccessInterface;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 #endregion
@@ -20,8 +19,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			double dTXSlotSafetyMarginFactor = ((double) rootNode.GetParameter("TXSlotSafetyMarginFactor").Value);
 			double dRXSlotSafetyMarginFactor = ((double) rootNode.GetParameter("RXSlotSafetyMarginFactor").Value);
 
-			int iFreeRXSpaceAfterSlot = this.FreeSpaceAfterSlot(gdStaticSlot, this.gdMacrotick, dRXSlotSafetyMarginFactor);
-			int iFreeTXSpaceBeforeStaticSlot = this.FreeSpaceBeforeSlot(gdStaticSlot, this.gdMacrotick, dTXSlotSafetyMarginFactor);
+			int iFreeRXSpaceAfterSlot = FreeSpaceAfterSlot(gdStaticSlot, this.gdMacrotick, dRXSlotSafetyMarginFactor);
+			int iFreeTXSpaceBeforeStaticSlot = FreeSpaceBeforeSlot(gdStaticSlot, this.gdMacrotick, dTXSlotSafetyMarginFactor);
 
 			bool bIsTaskPlacementCompatible = true;
 
@@ -476,7 +475,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 						// if the task runs past the end of the static part, starts inside the
 						// reserved space at the static start, or, on a non-slave configuration,
 						// reaches into the GST margin.
-						if (!(uiStart + uiWCET > (gdStaticPart - this.FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)) || uiStart < this.FreeSpaceAfterStaticPartStart(uiStaticSlotCount, boardType) ||
+						if (!(uiStart + uiWCET > (gdStaticPart - FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)) || uiStart < FreeSpaceAfterStaticPartStart(uiStaticSlotCount, boardType) ||
 							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false))))
 						{							
 						}
@@ -486,7 +485,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 						}
 						break;
 					case ECommunciationTaskType.CommunicationOutEvent:
-						if (!(uiStart + uiWCET > (gdStaticPart - this.FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)) || uiStart < this.FreeSpaceAfterStaticPartStart(uiStaticSlotCount, boardType) ||
+						if (!(uiStart + uiWCET > (gdStaticPart - FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)) || uiStart < FreeSpaceAfterStaticPartStart(uiStaticSlotCount, boardType) ||
 							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false))))
 						{							
 						}
@@ -498,7 +497,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 					case ECommunciationTaskType.CommunicationOutDynamic:
 						// Dynamic output tasks must lie within the dynamic segment: after its
 						// start margin and before its end margin.
-						if (!(uiStart + uiWCET > (gdStaticPart + gdDynamicPart - FreeSpaceBeforeDynamicPartEnd) || uiStart < (gdStaticPart + this.FreeSpaceAfterDynamicPartStart(gdStaticSlot, gdMacrotick)) ||
+						if (!(uiStart + uiWCET > (gdStaticPart + gdDynamicPart - FreeSpaceBeforeDynamicPartEnd) || uiStart < (gdStaticPart + FreeSpaceAfterDynamicPartStart(gdStaticSlot, gdMacrotick)) ||
 							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false))))
 						{							
 						}
@@ -511,7 +510,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 						// This is the same rule as the dynamic case above, written without
 						// negation.
 						if (uiStart + uiWCET > (gdStaticPart + gdDynamicPart - FreeSpaceBeforeDynamicPartEnd) ||
-						    uiStart < (gdStaticPart + this.FreeSpaceAfterDynamicPartStart(gdStaticSlot, gdMacrotick)) ||
+						    uiStart < (gdStaticPart + FreeSpaceAfterDynamicPartStart(gdStaticSlot, gdMacrotick)) ||
 						    ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false)))
 						{
 							bIsTaskInvalid = false;

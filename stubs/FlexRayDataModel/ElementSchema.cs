@@ -1,0 +1,85 @@
+// Stand-in for the element type definitions of the outside FlexRay data model: which parameters an
+// element of each type carries. Every element also carries "ShortName".
+using System.Collections.Generic;
+using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
+
+namespace torneTec.FlexRayMM.FlexRayDataModel
+{
+    internal static class ElementSchema
+    {
+        private const string Task = "Offset OffsetsVector WCET BaseCycle CycleRepetition TaskType FunctionWCET WCETAdjustmentFactor";
+
+        private const string Port = "ECUPortId ECUId ECUPortRef ECURef IsMonitored IsSimulated CCMembership SLBlockGeneration " +
+            "RXPayloadLengthPort TXPayloadLengthPort ReadStatusPort IsUsedAsAliveCounter GenerateTRCSignalVariable " +
+            "GenerateTRCFrameVariable GenerateTRCSignalValueVariables GenerateTRCSignalValidityVariables " +
+            "GenerateTRCPDUUpdateBitVariables GenerateTRCPDURawDataVariables GenerateTRCPDUCRCVariables " +
+            "GenerateTRCSignalStatusVariables GenerateTRCPDUReceiveStatusVariables GenerateTRCSignalAliveCounterVariables " +
+            "GenerateTRCPDUTXControlVariables";
+
+        private const string HilPortOfEcu = "ECURef ECUPortRef IsSimulated IsMonitored SLBlockGeneration ReadStatusPort " +
+            "GenerateTRCSignalVariable GenerateTRCFrameVariable";
+
+        private static readonly Dictionary<EElementType, string> parameters = new Dictionary<EElementType, string>
+        {
+            { EElementType.EtRoot, "ECUNetworkFileName FlexRayConfigurationManagerAssemblyVersion DataManagerAssemblyVersion " +
+                "TXSlotSafetyMarginFactor RXSlotSafetyMarginFactor" },
+            { EElementType.CLUSTER, "XCPMasterNodeId BitCountingPolicy DynamicPartLength gColdStartAttempts gListenNoise " +
+                "gMacroInitialOffset gMacroPerCycle gMaxWithoutClockCorrectionFatal gMaxWithoutClockCorrectionPassive " +
+                "gNetworkManagementVectorLength gNumberOfMinislots gNumberOfStaticSlots gOffsetCorrectionStart " +
+                "gPayloadLengthStatic gSyncNodeMax gdActionPointOffset gdBit gdCASRxLowMax gdCycle gdDynamicSlotIdlePhase " +
+                "gdMacrotick gdMinislot gdMinislotActionPointOffset gdNIT gdSampleClockPeriod gdStaticSlot gdSymbolWindow " +
+                "gdTSSTransmitter gdWakeupSymbolRxIdle gdWakeupSymbolRxLow gdWakeupSymbolRxWindow gdWakeupSymbolTxIdle " +
+                "gdWakeupSymbolTxLow NumberOfCycles Physical PhysicalLayer PhysicalVersion SingleChannelCRCSelection Speed " +
+                "StaticPartLength" },
+            { EElementType.CYCLE, "BoardType IOBoardType CCType" },
+            { EElementType.TASKNORMAL, Task },
+            { EElementType.TASKDYNAMICPART, Task },
+            { EElementType.TASKGST, Task },
+            { EElementType.CN, "ConfigurationId" },
+            { EElementType.EtGeneralSettings, "UseFillBits BufferTransmissionMode ArePhysicalDataTypesDeduced" },
+            { EElementType.EtECU, "EcuID TxCCMembership RxCCMembership MonitoringCCMembership IsInConfiguration IsInMonitoring" },
+            { EElementType.EtPDU, "HilPort HilPortID Membership SlotID" },
+            { EElementType.EtRootCRCDataStructure, "IsCrcHeaderFilePathRelativeIfPossible IsIncludePathRelativeIfPossible " +
+                "IsFrameIdFilePathRelativeIfPossible CrcHeaderFilePath IncludePath FrameIdFilePath" },
+            { EElementType.EtCRCDataStructure, "Name Index IsUsed" },
+            { EElementType.FlexRayChannel, "FlexRayChannelName" },
+            { EElementType.EElementType_Port, Port + " RelatedHILInPortOnTheSecondChannel" },
+            { EElementType.EElementType_BusBlock, Port + " RelatedHILOutPortOnTheSecondChannel" },
+            { EElementType.EElementType_LPDU, "ECULPDUId ECULPDURef FlexRayKeyFrameType IsRXPayloadLengthManipulable " +
+                "IsTXPayloadLengthManipulable CommonTXBufferMode RelatedHILLPDUOnTheSecondChannel" },
+            { EElementType.EElementType_PDU, "ECUFrameId ECUFrameRef FlexRayKeyFrameType KeySlotWasUsed RXRawDataSLGeneration " +
+                "TXRawDataSLGeneration IsRXPayloadLengthManipulable IsTXPayloadLengthManipulable IgnoreUpdateBit " +
+                "CommitAPIFunctionGeneration DefaultCyclicSwitchCode DefaultCyclicSwitchCode_IsUserModified " +
+                "DefaultEventSwitchCode DefaultEventSwitchCode_IsUserModified RXCRCAlgorithmId TXCRCAlgorithmId " +
+                "MaxNumberOfSLTXRawDataBytes MaxNumberOfSLRXRawDataBytes InitSLModelStartHWEnable InitSLModelStartSWEnable" },
+            { EElementType.HILSignal, "ECUSignalId ECUSignalRef CodedDefaultValue CodedInitialValue ValidityPort " +
+                "PhysicalInitialValue PhysicalDefaultValue" },
+            { EElementType.HILSignalInstance, "ECUSignalInstanceId ECUSignalInstanceRef" },
+            { EElementType.EElementType_ECU, "ECUDisableMode" },
+            { EElementType.EElementType_BusPort, "HilPortID" },
+            { EElementType.EtPLDURoot, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
+            { EElementType.EtPLDUInstance, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
+            { EElementType.HILController, HilPortOfEcu + " IsUsedAsAliveCounter AliveCounterStart AliveCounterStop AliveCounterIncrement" },
+            { EElementType.HILPhysicalEcu, HilPortOfEcu },
+            { EElementType.ECUConfig, "ECUPortId ECUPortRef ECURef IsSimulated IsMonitored" },
+            { EElementType.ECUOutPortConfig, "ECUPortId ECUPortRef ECURef IsSimulated ECUId" },
+            { EElementType.FR_BASIC_MSG_NOTIFICATION, "CCMembership" },
+            { EElementType.FR_BASIC_MSG_RECEPTION, "CCMembership" },
+            { EElementType.Buffer, "BufferDirection SlotId BufferTransmissionMode" },
+        };
+
+        /// <summary>The names of the parameters that an element of the given type carries.</summary>
+        internal static IEnumerable<string> ParametersOf(EElementType type)
+        {
+            yield return "ShortName";
+            string names;
+            if (parameters.TryGetValue(type, out names))
+            {
+                foreach (string name in names.Split(' '))
+                {
+                    yield return name;
+                }
+            }
+        }
+    }
+}
