@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
 using torneTec.Bus.Common.FlexRayProjectMigrator.Internal;
+using torneTec.Bus.Common.FlexRayProjectMigrator.Internal.PropertyMapping;
+using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
+using TorneTec.Hbc.Data;
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
@@ -51,8 +55,82 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         internal IEnumerable<EntityMigrator> CreateEntityMigrators()
         {
+            var entities = parameterObject.BDAS.FlexRayDataModel.KMatrixData(null).Entities;
             var entityMigrators = new List<EntityMigrator>();
+
+            // The cluster of the node data, with the parameters that CompareClusterParameters
+            // checks against the KMatrix cluster.
+            var clusterData = entities.Cluster.Data;
+            var cluster = new EntityMigrator(parameterObject, entities.Cluster,
+                Tuple.Create(EElementType.FlexRayClusterTopology, EFlexRayDataLayer.BusCfg), "Cluster");
+            AddPropertyMigration(cluster, clusterData.BitCountingPolicy, "BitCountingPolicy");
+            AddPropertyMigration(cluster, clusterData.DynamicPartLength, "DynamicPartLength");
+            AddPropertyMigration(cluster, clusterData.GColdStartAttempts, "gColdStartAttempts");
+            AddPropertyMigration(cluster, clusterData.GListenNoise, "gListenNoise");
+            AddPropertyMigration(cluster, clusterData.GMacroInitialOffset, "gMacroInitialOffset");
+            AddPropertyMigration(cluster, clusterData.GMacroPerCycle, "gMacroPerCycle");
+            AddPropertyMigration(cluster, clusterData.GMaxWithoutClockCorrectionFatal, "gMaxWithoutClockCorrectionFatal");
+            AddPropertyMigration(cluster, clusterData.GMaxWithoutClockCorrectionPassive, "gMaxWithoutClockCorrectionPassive");
+            AddPropertyMigration(cluster, clusterData.GNetworkManagementVectorLength, "gNetworkManagementVectorLength");
+            AddPropertyMigration(cluster, clusterData.GNumberOfMinislots, "gNumberOfMinislots");
+            AddPropertyMigration(cluster, clusterData.GNumberOfStaticSlots, "gNumberOfStaticSlots");
+            AddPropertyMigration(cluster, clusterData.GOffsetCorrectionStart, "gOffsetCorrectionStart");
+            AddPropertyMigration(cluster, clusterData.GPayloadLengthStatic, "gPayloadLengthStatic");
+            AddPropertyMigration(cluster, clusterData.GSyncNodeMax, "gSyncNodeMax");
+            AddPropertyMigration(cluster, clusterData.GdActionPointOffset, "gdActionPointOffset");
+            AddPropertyMigration(cluster, clusterData.GdBit, "gdBit");
+            AddPropertyMigration(cluster, clusterData.GdCASRxLowMax, "gdCASRxLowMax");
+            AddPropertyMigration(cluster, clusterData.GdCycle, "gdCycle");
+            AddPropertyMigration(cluster, clusterData.GdDynamicSlotIdlePhase, "gdDynamicSlotIdlePhase");
+            AddPropertyMigration(cluster, clusterData.GdMacrotick, "gdMacrotick");
+            AddPropertyMigration(cluster, clusterData.GdMinislot, "gdMinislot");
+            AddPropertyMigration(cluster, clusterData.GdMinislotActionPointOffset, "gdMinislotActionPointOffset");
+            AddPropertyMigration(cluster, clusterData.GdNIT, "gdNIT");
+            AddPropertyMigration(cluster, clusterData.GdSampleClockPeriod, "gdSampleClockPeriod");
+            AddPropertyMigration(cluster, clusterData.GdStaticSlot, "gdStaticSlot");
+            AddPropertyMigration(cluster, clusterData.GdSymbolWindow, "gdSymbolWindow");
+            AddPropertyMigration(cluster, clusterData.GdTSSTransmitter, "gdTSSTransmitter");
+            AddPropertyMigration(cluster, clusterData.GdWakeupSymbolRxIdle, "gdWakeupSymbolRxIdle");
+            AddPropertyMigration(cluster, clusterData.GdWakeupSymbolRxLow, "gdWakeupSymbolRxLow");
+            AddPropertyMigration(cluster, clusterData.GdWakeupSymbolRxWindow, "gdWakeupSymbolRxWindow");
+            AddPropertyMigration(cluster, clusterData.GdWakeupSymbolTxIdle, "gdWakeupSymbolTxIdle");
+            AddPropertyMigration(cluster, clusterData.GdWakeupSymbolTxLow, "gdWakeupSymbolTxLow");
+            AddPropertyMigration(cluster, clusterData.NumberOfCycles, "NumberOfCycles");
+            AddPropertyMigration(cluster, clusterData.Physical, "Physical");
+            AddPropertyMigration(cluster, clusterData.PhysicalLayer, "PhysicalLayer");
+            AddPropertyMigration(cluster, clusterData.PhysicalVersion, "PhysicalVersion");
+            AddPropertyMigration(cluster, clusterData.SingleChannelCRCSelection, "SingleChannelCRCSelection");
+            AddPropertyMigration(cluster, clusterData.Speed, "Speed");
+            AddPropertyMigration(cluster, clusterData.StaticPartLength, "StaticPartLength");
+            entityMigrators.Add(cluster);
+
+            // The TX and RX frames of an ECU network, with the frame properties the migration reads.
+            foreach (EElementType frameType in new[] { EElementType.ET_TX_FRAME, EElementType.ET_RX_FRAME })
+            {
+                var frameData = entities.Frame.Data;
+                var frame = new EntityMigrator(parameterObject, entities.Frame,
+                    Tuple.Create(frameType, EFlexRayDataLayer.KMatrix), "Frame");
+                AddPropertyMigration(frame, frameData.ShortName, "ShortName");
+                AddPropertyMigration(frame, frameData.SlotId, "SlotId");
+                AddPropertyMigration(frame, frameData.IsSyncFrame, "IsSyncFrame");
+                AddPropertyMigration(frame, frameData.IsStartUpFrame, "IsStartUpFrame");
+                AddPropertyMigration(frame, frameData.FrameContentType, "FrameContentType");
+                AddPropertyMigration(frame, frameData.FrameTriggeringType, "FrameTriggeringType");
+                AddPropertyMigration(frame, frameData.FrameTriggeringTypeCh2, "FrameTriggeringTypeCh2");
+                AddPropertyMigration(frame, frameData.PayloadLength, "PayloadLength");
+                entityMigrators.Add(frame);
+            }
+
             return entityMigrators;
+        }
+
+        /// <summary>
+        /// Maps a FlexRay parameter onto a bus entity property of the accessor's value type.
+        /// </summary>
+        private static void AddPropertyMigration<T>(EntityMigrator entityMigrator, IDataAccessor<T> dataAccessor, string frParameterName)
+        {
+            entityMigrator.PropertyMigrations.Add(Tuple.Create<object, string, ApplyPropertyMapping<object>>(
+                dataAccessor, frParameterName, PropertyMappingMethods.MigratePropertyStandard<T>));
         }
 
         #endregion Methods

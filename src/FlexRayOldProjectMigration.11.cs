@@ -816,9 +816,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="kMatrixData">Access to K-Matrix.</param>
         private void UpdatePDUConceptParameters(IDataStructureSuperUser torneTecNodeData, IKMatrixData kMatrixData)
         {
-            foreach (IElementSuperUser hilFrame in torneTecNodeData.GetElements(EElementType.HILFrame))
+            foreach (IElementSuperUser hilSignal in torneTecNodeData.GetElements(EElementType.HILSignal))
             {
-                SetPhysicalValueParameters(hilFrame);
+                SetPhysicalValueParameters(hilSignal);
             }
 
             foreach (IElementSuperUser hilPDU in torneTecNodeData.GetElements(EElementType.HILPDU))

@@ -163,7 +163,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 foreach (IElement current in hilPDUList)
                 {
                     IElement element = current;
-                    m_torneTecNodeData.ConnectElements(element.Id, frame.Id);
+                    if (!element.GetChildren(EElementType.EElementType_PDU).Contains(frame))
+                        m_torneTecNodeData.ConnectElements(element.Id, frame.Id);
                 }
 
                 // Every Port, BusBlock and LogCom parent of the PDU is connected to all of the
@@ -174,7 +175,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
                     {
                         IElementSuperUser element = m_torneTecNodeData.GetElement(id.GetValue(current2));
-                        m_torneTecNodeData.ConnectElements(current.Id, element.Id);
+                        if (!element.GetParents(EElementType.EElementType_Port).Contains(current))
+                            m_torneTecNodeData.ConnectElements(current.Id, element.Id);
                     }
                 }
 
@@ -183,7 +185,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
                     {
                         IElementSuperUser element = m_torneTecNodeData.GetElement(id.GetValue(current2));
-                        m_torneTecNodeData.ConnectElements(current.Id, element.Id);
+                        if (!element.GetParents(EElementType.EElementType_BusBlock).Contains(current))
+                            m_torneTecNodeData.ConnectElements(current.Id, element.Id);
                     }
                 }
 
@@ -191,7 +194,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
                     {
-                        m_torneTecNodeData.ConnectElements(current.Id, id.GetValue(current2));
+                        if (!m_torneTecNodeData.GetElement(id.GetValue(current2)).GetParents(EElementType.EElementType_LogCom).Contains(current))
+                            m_torneTecNodeData.ConnectElements(current.Id, id.GetValue(current2));
                     }
                 }
                 // The list is cleared for each PDU, so the next PDU only connects its own LPDUs

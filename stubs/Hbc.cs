@@ -16,6 +16,7 @@ namespace TorneTec.Hbc.Data
 
     public interface IDataAccessor<T> : IDataMapper<IObjectBase, T>
     {
+        void SetValue(IObjectBase entity, T value);
     }
 
     public interface IRelationAccessor

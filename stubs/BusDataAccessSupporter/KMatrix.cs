@@ -15,7 +15,7 @@ using TorneTec.Hbc.Data;
 
 namespace torneTec.Bus.Common.BusDataAccessSupporter
 {
-    public class BusDataAccessSupporter : IBusDataAccessSupporter, IFlexRayDataModelAccess
+    public class BusDataAccess : IBusDataAccessSupporter, IFlexRayDataModelAccess
     {
         private readonly KMatrix kMatrix = new KMatrix();
 

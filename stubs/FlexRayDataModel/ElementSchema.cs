@@ -14,10 +14,9 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
             "GenerateTRCFrameVariable GenerateTRCSignalValueVariables GenerateTRCSignalValidityVariables " +
             "GenerateTRCPDUUpdateBitVariables GenerateTRCPDURawDataVariables GenerateTRCPDUCRCVariables " +
             "GenerateTRCSignalStatusVariables GenerateTRCPDUReceiveStatusVariables GenerateTRCSignalAliveCounterVariables " +
-            "GenerateTRCPDUTXControlVariables";
+            "GenerateTRCPDUTXControlVariables AliveCounterStart AliveCounterStop AliveCounterIncrement";
 
-        private const string HilPortOfEcu = "ECURef ECUPortRef IsSimulated IsMonitored SLBlockGeneration ReadStatusPort " +
-            "GenerateTRCSignalVariable GenerateTRCFrameVariable";
+        private const string Frame = "SlotId IsSyncFrame IsStartUpFrame FrameContentType FrameTriggeringType FrameTriggeringTypeCh2 PayloadLength";
 
         private static readonly Dictionary<EElementType, string> parameters = new Dictionary<EElementType, string>
         {
@@ -59,13 +58,13 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
             { EElementType.EElementType_BusPort, "HilPortID" },
             { EElementType.EtPLDURoot, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
             { EElementType.EtPLDUInstance, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
-            { EElementType.HILController, HilPortOfEcu + " IsUsedAsAliveCounter AliveCounterStart AliveCounterStop AliveCounterIncrement" },
-            { EElementType.HILPhysicalEcu, HilPortOfEcu },
             { EElementType.ECUConfig, "ECUPortId ECUPortRef ECURef IsSimulated IsMonitored" },
             { EElementType.ECUOutPortConfig, "ECUPortId ECUPortRef ECURef IsSimulated ECUId" },
             { EElementType.FR_BASIC_MSG_NOTIFICATION, "CCMembership" },
             { EElementType.FR_BASIC_MSG_RECEPTION, "CCMembership" },
             { EElementType.Buffer, "BufferDirection SlotId BufferTransmissionMode" },
+            { EElementType.ET_TX_FRAME, Frame },
+            { EElementType.ET_RX_FRAME, Frame },
         };
 
         /// <summary>The names of the parameters that an element of the given type carries.</summary>
