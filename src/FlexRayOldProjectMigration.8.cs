@@ -132,7 +132,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 MessageIDList.FIBEXData_PerformMigration_MasterNodeIsNotAvailable,
                                 MessagePriority.important,
                                 this,
-                                xCPMasterNodeId);
+                                xCPMasterNodeId.Value);
                         }
                     }
                 }

@@ -81,11 +81,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             var frame = project.KMatrix.Frame.Generate("frame1");
             project.KMatrix.Frame.Data.ShortName.SetValue(frame, "Frame1");
             project.KMatrix.Frame.Data.SlotId.SetValue(frame, 5);
+            project.KMatrix.Frame.Relations.IsChildOfKMatrixOutPort.Add(outPort, frame);
 
             var settings = project.Add("settings", EElementType.EtGeneralSettings, project.Root);
             project.Add("membership", EElementType.EtECU, settings, "EcuID", "ecu1");
             var port = project.Add("port1", EElementType.HILInPort, project.Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
-                "IsSimulated", true, "CCMembership", 0);
+                "IsSimulated", false, "IsMonitored", true, "CCMembership", 0);
             project.Add("pdu1", EElementType.ECUFrame, port, "ECUFrameId", "frame1", "ShortName", "Frame1", "RXCRCAlgorithmId", 1);
 
             var gui = new Dictionary<string, object>
@@ -123,7 +124,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
 
             var membership = migrated.GetElement("membership");
             Assert.Equal(2, membership.GetParameter("TxCCMembership").Value);
-            Assert.Equal(true, membership.GetParameter("IsInConfiguration").Value);
+            Assert.Equal(true, membership.GetParameter("IsInMonitoring").Value);
             Assert.Equal(2, migrated.GetElement("port1").GetParameter("CCMembership").Value);
 
             var algorithm = migrated.GetElements(EElementType.FlexRay_CRCAlgorithmDefinition).Single();

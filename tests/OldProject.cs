@@ -45,9 +45,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
 
         /// <summary>
         /// Adds a HIL out-port "port1" that transmits frame "frame1" (slot 5, LPDU "lpdu1") of ECU "ecu1" on
-        /// channel "channelA", with its PDU "pdu1"; the port sits under the HIL node and channel "hint".
+        /// channel "channelA", with its PDU "pdu1"; the port sits under the HIL node and the channel element.
         /// </summary>
-        internal IElementSuperUser AddTransmittingPort()
+        internal IElementSuperUser AddTransmittingPort(string channelElementId = "hint")
         {
             var channel = KMatrix.Channel.Generate("channelA");
             KMatrix.Channel.Data.FlexRayChannelName.SetValue(channel, "A");
@@ -70,7 +70,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             KMatrix.LPDU.Data.IsDynamicFlexRayFrame.SetValue(lpdu, false);
             KMatrix.LPDU.Relations.IsParentOfKMatrixFrame.Add(frame, lpdu);
 
-            var hint = Add("hint", EElementType.HILHintType, Cluster);
+            var hint = Add(channelElementId, EElementType.HILHintType, Cluster);
             var port = Add("port1", EElementType.HILOutPort, Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
                 "IsSimulated", true, "IsMonitored", false, "CCMembership", 0, "IsUsedAsAliveCounter", false);
             NodeData.ConnectElements(hint.Id, port.Id);

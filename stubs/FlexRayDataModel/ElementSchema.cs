@@ -58,8 +58,6 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
             { EElementType.EElementType_BusPort, "HilPortID" },
             { EElementType.EtPLDURoot, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
             { EElementType.EtPLDUInstance, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
-            { EElementType.ECUConfig, "ECUPortId ECUPortRef ECURef IsSimulated IsMonitored" },
-            { EElementType.ECUOutPortConfig, "ECUPortId ECUPortRef ECURef IsSimulated ECUId" },
             { EElementType.FR_BASIC_MSG_NOTIFICATION, "CCMembership" },
             { EElementType.FR_BASIC_MSG_RECEPTION, "CCMembership" },
             { EElementType.Buffer, "BufferDirection SlotId BufferTransmissionMode" },

@@ -48,14 +48,14 @@ namespace torneTec.FlexRayMM.FlexRayDataModel.Interfaces
 
         // Channels, ports, LPDUs, PDUs (frames), signals and signal instances of the HIL model.
         FlexRayChannel,
-        HILChannel = FlexRayChannel, Channel = FlexRayChannel,
+        HILChannel = FlexRayChannel, Channel = FlexRayChannel, HILHintType = FlexRayChannel, FrNodeConfig = FlexRayChannel,
         EElementType_Port,
         HILL2RxPortInstance = EElementType_Port, HILInPort = EElementType_Port, HILPortReceiver = EElementType_Port,
-        HILPhysicalEcu = EElementType_Port,
+        HILPhysicalEcu = EElementType_Port, ECUConfig = EElementType_Port,
         EElementType_BusBlock,
         HILL2TxPortInstance = EElementType_BusBlock, HILOutPort = EElementType_BusBlock,
         FlexRay_HILOutPort = EElementType_BusBlock, HILPortTransmitter = EElementType_BusBlock,
-        HILController = EElementType_BusBlock,
+        HILController = EElementType_BusBlock, ECUOutPortConfig = EElementType_BusBlock,
         EElementType_LPDU,
         ECULPDU = EElementType_LPDU, HILLPDU = EElementType_LPDU, LPDU = EElementType_LPDU,
         FR_BASIC_HIL_LPDU_PORT = EElementType_LPDU,
@@ -73,8 +73,7 @@ namespace torneTec.FlexRayMM.FlexRayDataModel.Interfaces
 
         // Types without a known twin.
         EElementType_Frame, EElementType_BusPort, EElementType_LogCom, EtRootSignal, EtPLDURoot, EtPLDUInstance,
-        HILConfiguration, HILHintType, eReceive, eSend, eConfiguredSignalGroupInstance,
-        ECUConfig, ECUOutPortConfig, FrNodeConfig, ECUFrameConfigGroup, FR_BASIC_MSG_NOTIFICATION,
+        HILConfiguration, eReceive, eSend, eConfiguredSignalGroupInstance, ECUFrameConfigGroup, FR_BASIC_MSG_NOTIFICATION,
         FR_BASIC_MSG_RECEPTION, ClusterStaticSlots, Buffer, ET_TX_FRAME, ET_RX_FRAME, PduToSignalInstance
     }
 
