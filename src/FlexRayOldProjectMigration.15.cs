@@ -363,7 +363,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // port membership is added again using the value read from the removed element.
             if (!IsConfigurationConsistent)
             {
-                var hilPortMembership = GetParameter<int>(separateHilPortMembership, "CCMembership");
+                var hilPortMembership = GetParameter<int>(separateHilPortMembership, "Membership");
                 AddAndSetSeparateHilPortMembership(hilPort, hilPortMembership);
             }
         }
