@@ -162,6 +162,27 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         }
 
         [Fact]
+        public void Version1_8ProjectGetsItsDataModelCorrections()
+        {
+            var project = new OldProject();
+            project.Root.GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value = new Version(1, 8, 0, 1);
+            var settings = project.Add("settings", EElementType.EtGeneralSettings, project.Root);
+            var crc = project.Add("crc", EElementType.EtRootCRCDataStructure, settings);
+            project.Add("algorithm", EElementType.EtCRCDataStructure, crc, "Name", "CRC8", "Index", 1L, "IsUsed", true);
+            project.Add("stray", EElementType.EtCRCDataStructure, null, "Name", "Old", "Index", 2, "IsUsed", false);
+
+            var migrated = project.Migration().Migrate(project.Bdas.FlexRayDataModel.KMatrixData(null), project.NodeData, null);
+
+            Assert.Equal(new Version(1, 9, 0, 1), migrated.GetRootElement().GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value);
+            Assert.False(migrated.ContainsElement("stray"));
+            // The algorithm is created anew under the CRC root, with its index as int.
+            var algorithm = migrated.GetElement("algorithm");
+            Assert.Equal(new[] { algorithm }, migrated.GetElement("crc").GetChildren(EElementType.FlexRay_CRCAlgorithmDefinition));
+            Assert.Equal(1, algorithm.GetParameter("Index").Value);
+            Assert.Equal(true, algorithm.GetParameter("IsUsed").Value);
+        }
+
+        [Fact]
         public void ProjectThatFailsToLoadAnswersFalse()
         {
             var project = new OldProject();
