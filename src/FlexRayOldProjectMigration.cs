@@ -26,6 +26,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private const int m_CurrentProjectFileVersion = 3;
         private IKMatrixData kMatrixData;
+        /// <summary>
+        /// Holds the data model
+        /// </summary>
         private IDataStructureSuperUser m_torneTecNodeData;
         private SendMessage m_SendMessage;
         private bool m_PDUMode = false;
