@@ -16,21 +16,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         public AliveCounterTests()
         {
             controller = project.AddTransmittingPort();
-            var kMatrix = project.KMatrix;
-            OldProject.Set(project.NodeData.GetElement("hint"), "FlexRayChannelName", "A");
-            OldProject.Set(controller, "ECURef", kMatrix.ECU.GetEntity("ecu1"), "ECUPortRef", kMatrix.OutPort.GetEntity("outPort1"));
-            var signal = kMatrix.Signal.Generate("signal1");
-            var coding = kMatrix.Coding.Generate("coding1");
-            kMatrix.Coding.Data.CodedDataType.SetValue(coding, EDataTypes.uint8_type);
-            kMatrix.Signal.Relations.IsParentOfKMatrixCoding.Add(coding, signal);
-            var instance = kMatrix.SignalInstance.Generate("si1");
-            kMatrix.Signal.Relations.IsParentOfKMatrixSignalInstance.Add(instance, signal);
-            kMatrix.Frame.Relations.IsParentOfKMatrixSignalInstance.Add(instance, kMatrix.Frame.GetEntity("frame1"));
-            kMatrix.AbstractPort.Relations.IsParentOfKMatrixSignalInstance.Add(instance, kMatrix.OutPort.GetEntity("outPort1"));
-
-            var hilSignal = project.Add("signal", EElementType.HILSignal, null, "ECUSignalRef", signal);
-            project.Add("instance", EElementType.HILSignalInstance, controller, "ECUSignalInstanceRef", instance);
-            project.NodeData.ConnectElements(hilSignal.Id, "instance");
+            OldProject.Set(controller, "ECURef", project.KMatrix.ECU.GetEntity("ecu1"), "ECUPortRef", project.KMatrix.OutPort.GetEntity("outPort1"));
+            project.AddSignal();
         }
 
         private IParameter Parameter(string name)

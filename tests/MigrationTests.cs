@@ -138,8 +138,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             var project = new OldProject();
             OldProject.Set(project.Root, "FlexRayConfigurationManagerAssemblyVersion", null, "DataManagerAssemblyVersion", null,
                 "TXSlotSafetyMarginFactor", null, "RXSlotSafetyMarginFactor", null);
-            project.AddTransmittingPort();
+            var controller = project.AddTransmittingPort();
             project.NodeData.ConnectElements(project.Add("frames", EElementType.EElementType_Frame, project.Node).Id, "port1");
+            project.AddSignal();
+            OldProject.Set(controller, "IsUsedAsAliveCounter", true, "AliveCounterStart", 7);
 
             var migrated = project.Migration().Migrate(project.Bdas.FlexRayDataModel.KMatrixData(null), project.NodeData, null);
 
@@ -159,6 +161,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             Assert.Equal("ecu1", membership.GetParameter("EcuID").Value);
             Assert.Equal(true, membership.GetParameter("IsInConfiguration").Value);
             Assert.Single(migrated.GetElements(EElementType.CRCDataStructure));
+            // The controller's alive counter is configured off, editable, with its counter values cleared and locked.
+            Assert.Equal(false, controller.GetParameter("IsUsedAsAliveCounter").Value);
+            Assert.True(controller.GetParameter("IsUsedAsAliveCounter").Configurable);
+            Assert.Null(controller.GetParameter("AliveCounterStart").Value);
+            Assert.False(controller.GetParameter("AliveCounterStart").Configurable);
         }
 
         [Fact]

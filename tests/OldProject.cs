@@ -70,13 +70,41 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             KMatrix.LPDU.Data.IsDynamicFlexRayFrame.SetValue(lpdu, false);
             KMatrix.LPDU.Relations.IsParentOfKMatrixFrame.Add(frame, lpdu);
 
-            var hint = Add(channelElementId, EElementType.HILHintType, Cluster);
+            var hint = Add(channelElementId, EElementType.HILHintType, Cluster, "FlexRayChannelName", "A");
             var port = Add("port1", EElementType.HILOutPort, Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
                 "IsSimulated", true, "IsMonitored", false, "CCMembership", 0, "IsUsedAsAliveCounter", false);
             NodeData.ConnectElements(hint.Id, port.Id);
             Add("pdu1", EElementType.ECUFrame, port, "ECUFrameId", "frame1", "ShortName", "Frame1",
                 "RXRawDataSLGeneration", false, "TXRawDataSLGeneration", false, "FlexRayKeyFrameType", EFlexRayKeySlotType.NONE);
             return port;
+        }
+
+        /// <summary>
+        /// Adds signal "signal1" (8-bit unsigned coding) with its instance "si1" in frame1, sent through outPort1,
+        /// and the HIL signal "signal" with its instance "instance" under the PDU and the transmitting port.
+        /// </summary>
+        internal IElementSuperUser AddSignal()
+        {
+            var signal = KMatrix.Signal.Generate("signal1");
+            KMatrix.Signal.Data.ShortName.SetValue(signal, "Signal1");
+            var coding = KMatrix.Coding.Generate("coding1");
+            KMatrix.Coding.Data.CodedDataType.SetValue(coding, EDataTypes.UInt8);
+            KMatrix.Coding.Data.CodedBitLength.SetValue(coding, 8u);
+            KMatrix.Coding.Data.InvalidValueCorrectness.SetValue(coding, true);
+            KMatrix.Coding.Data.IsPhysicalDataTypeUsable.SetValue(coding, false);
+            KMatrix.Signal.Relations.IsParentOfKMatrixCoding.Add(coding, signal);
+            var instance = KMatrix.SignalInstance.Generate("si1");
+            KMatrix.Frame.Relations.IsParentOfKMatrixSignalInstance.Add(instance, KMatrix.Frame.GetEntity("frame1"));
+            KMatrix.Signal.Relations.IsParentOfKMatrixSignalInstance.Add(instance, signal);
+            KMatrix.SignalInstance.Relations.IsChildOfKMatrixOutPort.Add(KMatrix.OutPort.GetEntity("outPort1"), instance);
+
+            var hilSignal = Add("signal", EElementType.HILSignal, null, "ECUSignalId", "signal1", "ShortName", "Signal1",
+                "ECUSignalRef", signal, "CodedDefaultValue", 0, "CodedInitialValue", 255, "ValidityPort", true);
+            Add("instance", EElementType.HILSignalInstance, NodeData.GetElement("pdu1"), "ECUSignalInstanceId", "si1",
+                "ECUSignalInstanceRef", instance);
+            NodeData.ConnectElements(hilSignal.Id, "instance");
+            NodeData.ConnectElements("port1", "instance");
+            return hilSignal;
         }
 
         internal SendMessage SendMessage

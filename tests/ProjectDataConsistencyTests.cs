@@ -18,30 +18,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         /// </summary>
         public ProjectDataConsistencyTests()
         {
-            var port = project.AddTransmittingPort("channelA");
-            var kMatrix = project.KMatrix;
-            var frame = kMatrix.Frame.GetEntity("frame1");
-            var kSignal = kMatrix.Signal.Generate("signal1");
-            kMatrix.Signal.Data.ShortName.SetValue(kSignal, "Signal1");
-            var coding = kMatrix.Coding.Generate("coding1");
-            kMatrix.Coding.Data.CodedDataType.SetValue(coding, EDataTypes.UInt8);
-            kMatrix.Coding.Data.CodedBitLength.SetValue(coding, 8u);
-            kMatrix.Coding.Data.InvalidValueCorrectness.SetValue(coding, true);
-            kMatrix.Signal.Relations.IsParentOfKMatrixCoding.Add(coding, kSignal);
-            var instance = kMatrix.SignalInstance.Generate("si1");
-            kMatrix.Frame.Relations.IsParentOfKMatrixSignalInstance.Add(instance, frame);
-            kMatrix.Signal.Relations.IsParentOfKMatrixSignalInstance.Add(instance, kSignal);
-            kMatrix.SignalInstance.Relations.IsChildOfKMatrixOutPort.Add(kMatrix.OutPort.GetEntity("outPort1"), instance);
-
+            project.AddTransmittingPort("channelA");
+            signal = project.AddSignal();
             pdu = project.NodeData.GetElement("pdu1");
             var monitor = project.Add("port2", EElementType.ECUConfig, project.Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
                 "IsMonitored", true, "IsSimulated", false);
             project.NodeData.ConnectElements(monitor.Id, pdu.Id);
-            signal = project.Add("signal", EElementType.ECUSignalConfig, null, "ECUSignalId", "signal1", "ShortName", "Signal1",
-                "CodedDefaultValue", 0, "CodedInitialValue", 255, "ValidityPort", true);
-            project.Add("instance", EElementType.ECUSignalInstanceConfig, pdu, "ECUSignalInstanceId", "si1");
-            project.NodeData.ConnectElements(signal.Id, "instance");
-            project.NodeData.ConnectElements(port.Id, "instance");
         }
 
         private bool Check()
