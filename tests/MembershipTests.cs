@@ -15,7 +15,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         /// <summary>
         /// ECU "ecu1" has the simulated out-port port1 and the in-ports port3 (separately defined as 7) and
         /// port5; ECU "ecu2" has the in-port port4. Every port's frame is in slot 5. A port membership of a
-        /// port that is gone assigns 4 to slot 5.
+        /// port that is gone assigns 4 to slot 5. Communication task "task" sends frame1 through port1 and
+        /// receives it through port3.
         /// </summary>
         public MembershipTests()
         {
@@ -38,6 +39,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
 
             task = project.Add("task", EElementType.Task, project.Node, "ShortName", "Task", "WCETAdjustmentFactor", 1.0, "WCET", 0u,
                 "Offset", 100u, "BaseCycle", 0, "CycleRepetition", 1, "TaskType", ECommunciationTaskType.CommunicationIn);
+            // Both ports are children of the task and parents of its LPDU.
+            var kLpdu = kMatrix.LPDU.GetEntity("lpdu1");
+            OldProject.Set(project.Add("lpdu", EElementType.FR_BASIC_HIL_LPDU_PORT, task, "ECULPDURef", kLpdu), "CommonTXBufferMode", false);
+            kMatrix.LPDU.Data.BaseCycle.SetValue(kLpdu, 0);
+            kMatrix.LPDU.Data.CycleRepetition.SetValue(kLpdu, 1);
+            kMatrix.LPDU.Data.PayloadLength.SetValue(kLpdu, 8u);
+            foreach (var id in new[] { "port1", "port3" })
+            {
+                project.NodeData.ConnectElements(task.Id, id);
+                project.NodeData.ConnectElements(id, "lpdu");
+            }
+            project.NodeData.ConnectElements("lpdu", "pdu1");
             project.Add("gst", EElementType.TASKGST, project.Node, "ShortName", "Gst", "WCET", 100u, "Offset", 4500u,
                 "BaseCycle", 0, "CycleRepetition", 1);
         }
@@ -82,11 +95,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             Assert.Contains(membership, project.NodeData.GetElement("port5").GetParents(EElementType.HILMembership));
             var portMemberships = membership.GetChildren(EElementType.HILPortMembership);
             Assert.Equal(new object[] { "port3", "port5" }, portMemberships.Select(m => m.GetParameter("HilPortID").Value));
-            // A changed membership recalculates the tasks; an unchanged one does not.
-            Assert.Equal(16u, task.GetParameter("WCET").Value);
+            // A changed membership recalculates the tasks; an unchanged one does not. The task's receiver port3 (7)
+            // is on another CC than its transmitter port1 (1): it counts as external.
+            Assert.Equal(18u, task.GetParameter("WCET").Value);
             task.GetParameter("WCET").Value = 999u;
             migration.SynchronizeMemberships(membership);
             Assert.Equal(999u, task.GetParameter("WCET").Value);
+            // With port1 on CC 7 as well, the receiver is internal and its frame is not read from the CC again.
+            membership.GetParameter("RxCCMembership").Value = 7;
+            migration.SynchronizeMemberships(membership);
+            Assert.Equal(7, Membership("port1"));
+            Assert.Equal(17u, task.GetParameter("WCET").Value);
         }
 
         [Fact]
@@ -96,7 +115,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             project.Migration().UndefineSeparateHilPortMembership(port3, membership);
             Assert.Equal(2, Membership("port3"));
             Assert.False(project.NodeData.ContainsElement("pm3"));
-            Assert.Equal(16u, task.GetParameter("WCET").Value);
+            Assert.Equal(18u, task.GetParameter("WCET").Value);
 
             project.Add("pm3b", EElementType.HILPortMembership, membership, "HilPort", port3, "HilPortID", "port3", "Membership", 7);
             task.GetParameter("ShortName").Value = "1Task";

@@ -28,10 +28,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             com = project.Add("com", EElementType.FR_COM_TASK, project.Node, "WCETAdjustmentFactor", 2.0, "CycleRepetition", 1, "BaseCycle", 0);
             var lpduTx = project.Add("lpTx", EElementType.FR_BASIC_HIL_LPDU_PORT, com, "ECULPDURef", tx, "CommonTXBufferMode", false);
             project.Add("ecuTx", EElementType.IECU_LPDU_PORT, lpduTx, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frameTx"));
-            project.NodeData.ConnectElements(project.Add("notify", EElementType.FR_BASIC_MSG_NOTIFICATION, com, "CCMembership", 0).Id, lpduTx.Id);
+            project.NodeData.ConnectElements(project.Add("outPort", EElementType.HILOutPort, com, "CCMembership", 0).Id, lpduTx.Id);
             var lpduRx = project.Add("lpRx", EElementType.FR_BASIC_HIL_LPDU_PORT, com, "ECULPDURef", rx);
             project.Add("ecuRx", EElementType.IECU_LPDU_PORT, lpduRx, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frameRx"));
-            project.NodeData.ConnectElements(project.Add("receive", EElementType.FR_BASIC_MSG_RECEPTION, com, "CCMembership", 0).Id, lpduRx.Id);
+            project.NodeData.ConnectElements(project.Add("inPort", EElementType.HILInPort, com, "CCMembership", 0).Id, lpduRx.Id);
 
             app = project.Add("app", EElementType.FR_APP_TASK, project.Node, "FunctionWCET", 100u, "WCETAdjustmentFactor", 1.0);
             project.NodeData.ConnectElements(app.Id, com.Id);

@@ -58,8 +58,6 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
             { EElementType.EElementType_BusPort, "HilPortID" },
             { EElementType.EtPLDURoot, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
             { EElementType.EtPLDUInstance, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
-            { EElementType.FR_BASIC_MSG_NOTIFICATION, "CCMembership" },
-            { EElementType.FR_BASIC_MSG_RECEPTION, "CCMembership" },
             { EElementType.Buffer, "BufferDirection SlotId BufferTransmissionMode" },
             { EElementType.ET_TX_FRAME, Frame },
             { EElementType.ET_RX_FRAME, Frame },

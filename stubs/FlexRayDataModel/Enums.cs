@@ -51,12 +51,12 @@ namespace torneTec.FlexRayMM.FlexRayDataModel.Interfaces
         HILChannel = FlexRayChannel, Channel = FlexRayChannel, HILHintType = FlexRayChannel, FrNodeConfig = FlexRayChannel,
         EElementType_Port,
         HILL2RxPortInstance = EElementType_Port, HILInPort = EElementType_Port, HILPortReceiver = EElementType_Port,
-        HILPhysicalEcu = EElementType_Port, ECUConfig = EElementType_Port,
+        HILPhysicalEcu = EElementType_Port, ECUConfig = EElementType_Port, FR_BASIC_MSG_RECEPTION = EElementType_Port,
         EElementType_BusBlock,
         HILL2TxPortInstance = EElementType_BusBlock, HILOutPort = EElementType_BusBlock,
         FlexRay_HILOutPort = EElementType_BusBlock, HILPortTransmitter = EElementType_BusBlock,
         HILController = EElementType_BusBlock, ECUOutPortConfig = EElementType_BusBlock,
-        PduToSignalInstance = EElementType_BusBlock,
+        PduToSignalInstance = EElementType_BusBlock, FR_BASIC_MSG_NOTIFICATION = EElementType_BusBlock,
         EElementType_LPDU,
         ECULPDU = EElementType_LPDU, HILLPDU = EElementType_LPDU, LPDU = EElementType_LPDU,
         FR_BASIC_HIL_LPDU_PORT = EElementType_LPDU,
@@ -74,8 +74,8 @@ namespace torneTec.FlexRayMM.FlexRayDataModel.Interfaces
 
         // Types without a known twin.
         EElementType_Frame, EElementType_BusPort, EElementType_LogCom, EtRootSignal, EtPLDURoot, EtPLDUInstance,
-        HILConfiguration, eReceive, eSend, eConfiguredSignalGroupInstance, ECUFrameConfigGroup, FR_BASIC_MSG_NOTIFICATION,
-        FR_BASIC_MSG_RECEPTION, ClusterStaticSlots, Buffer, ET_TX_FRAME, ET_RX_FRAME
+        HILConfiguration, eReceive, eSend, eConfiguredSignalGroupInstance, ECUFrameConfigGroup, ClusterStaticSlots, Buffer,
+        ET_TX_FRAME, ET_RX_FRAME
     }
 
     public enum EDataTypes
