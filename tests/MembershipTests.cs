@@ -41,7 +41,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
                 "Offset", 100u, "BaseCycle", 0, "CycleRepetition", 1, "TaskType", ECommunciationTaskType.CommunicationIn);
             // Both ports are children of the task and parents of its LPDU.
             var kLpdu = kMatrix.LPDU.GetEntity("lpdu1");
-            OldProject.Set(project.Add("lpdu", EElementType.FR_BASIC_HIL_LPDU_PORT, task, "ECULPDURef", kLpdu), "CommonTXBufferMode", false);
+            project.Add("lpdu", EElementType.FR_BASIC_HIL_LPDU_PORT, task, "ECULPDURef", kLpdu, "CommonTXBufferMode", false);
             kMatrix.LPDU.Data.BaseCycle.SetValue(kLpdu, 0);
             kMatrix.LPDU.Data.CycleRepetition.SetValue(kLpdu, 1);
             kMatrix.LPDU.Data.PayloadLength.SetValue(kLpdu, 8u);
