@@ -287,8 +287,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
 
                 // The literal 0 compares against whichever direction value has the underlying
-                // value 0. Once set, isRXPayloadLengthManipulable is never reset, so a true value
-                // carries over to later LPDUs in the loop.
+                // value 0. isRXPayloadLengthManipulable is reset for each LPDU, so a value unset
+                // on this LPDU's port counts as false.
+                isRXPayloadLengthManipulable = false;
                 if (frameTaskDirection != EFrameVSTaskDirection.TX && frameTaskDirection != 0)
                 {
                     //if the RX payload can be manipulated by the configuration

@@ -150,11 +150,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         element.GetParameter("ECULPDUId").Value = id.GetValue(object1);
                         element.GetParameter("ECULPDURef").Value = object1;
                         // A type taken from a PDU in the same slot wins. Only when no such PDU
-                        // exists is the type derived from the ECU frame's sync and startup flags.
+                        // exists is the type derived from the ECU frame's sync and startup flags,
+                        // once the LPDU sits under the PDU's bus blocks, whose ECU decides
+                        // whether key slots are allowed.
                         if (isKnownKeyFrameType)
                             element.GetParameter("FlexRayKeyFrameType").Value = eKeySlotType1;
                         else
+                        {
+                            foreach (IElement parent in frame.GetParents(EElementType.EElementType_BusBlock))
+                                m_torneTecNodeData.ConnectElements(parent.Id, element.Id);
                             ConfigureFlexRayPDUType(dataObject1, element);
+                        }
                         hilPDUList.Add(m_torneTecNodeData.GetElement(element.Id));
                     }
                     else

@@ -456,7 +456,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // shorter repetition, so the modulus uses the smaller CycleRepetition. Example:
             // repetitions 4 and 8 with base cycles 1 and 5 give |1-5| % 4 = 0, so both run in
             // cycle 5 and the offsets must be compared; base cycles 1 and 3 give 2, so they never
-            // share a cycle and the method returns false.
+            // share a cycle and the method returns false. A repetition below 1 gives no cycles to
+            // compare; the timing check of that task reports the repetition itself.
+            if (cycleRepetition1 < 1 || cycleRepetition2 < 1) return false;
             if (cycleRepetition1 > cycleRepetition2)
                 delta = Math.Abs(baseCycle1 - baseCycle2) %
                     cycleRepetition2;

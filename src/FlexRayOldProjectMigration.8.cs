@@ -148,8 +148,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     var kMatrixCluster = kMatrixData.Entities.Cluster.TopNodes.First();
                     // This overwrites ret rather than combining it, but ret can only be true at
-                    // this point, so the result of the cluster comparison becomes the starting
-                    // value for the checks below.
+                    // this point, so the result of the cluster comparison is kept and the frame
+                    // checks below can only turn it to false.
                     ret = CompareClusterParameters(device, kMatrixCluster, silentMode);
 
                     foreach (IElement element in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfig))
@@ -191,6 +191,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         if (found)
                         {
                             var frame = (TorneTec.Hbc.Data.IObjectBase)frameConfig.GetParameter("ECUFrameRef").Value;
+                            // Each frame is checked from a clean ret; the earlier result is
+                            // folded back in after the frame.
+                            var retBeforeFrame = ret;
+                            ret = true;
 
                             foreach (var sgInst in frameRelations.IsParentOfKMatrixSignalInstance.Children(frame))
                             {
@@ -336,6 +340,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                     }
                                 }
                             }
+                            ret = ret && retBeforeFrame;
                         }
                     }
 

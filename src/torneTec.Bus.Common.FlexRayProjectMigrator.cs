@@ -1,6 +1,7 @@
 #region
 using System;
 using System.Collections;
+using System.Linq;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 #endregion
@@ -400,7 +401,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 						{
 							if (!silentMode)
 								m_SendMessage(MessageIDList.FlexRayHILBusConfigurationCheckOutWCETMayOverlapDynamicPartMessage, MessagePriority.Medium, this,
-								              ((string)task.GetParameter("ShortName").Value).ToString());
+								              ((string)rxTask.GetParameter("ShortName").Value).ToString());
 							bIsTaskOK = false;
 						}
 					}
@@ -449,10 +450,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 			IElement gstElement = rootElement.GetChildren(EElementType.TASKGST)[0];
 			uint uiGSTOffset = (uint)gstElement.GetParameter("Offset").Value;
-			// This count includes every normal task, including those inside a dynamic part, so it
-			// can be larger than the one in IsTaskPlacementCorrect.
+			// As in IsTaskPlacementCorrect, normal tasks inside a dynamic part share its slot.
 			uint uiStaticSlotCount = Convert.ToUInt32(
-				rootElement.GetChildren(EElementType.TASKNORMAL).Count +
+				rootElement.GetChildren(EElementType.TASKNORMAL).Count(t => t.GetParents(EElementType.TASKDYNAMICPART).Count == 0) +
 				rootElement.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
 			ESupportedBoardType boardType = (ESupportedBoardType)rootElement.GetParameter("BoardType").Value;
 

@@ -47,6 +47,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         }
 
         [Fact]
+        public void LpduCreatedForAnOldProjectGetsTheKeySlotTypeThatItsPortAllows()
+        {
+            project.KMatrix.Frame.Data.IsSyncFrame.SetValue(frame, true);
+            project.Add("frames", EElementType.EElementType_Frame, project.Node);
+            var ecu = project.Add("ecu", EElementType.EElementType_ECU, null, "ECUDisableMode", EECUDisableMode.NEVER);
+            project.NodeData.ConnectElements(ecu.Id, "port1");
+
+            project.Migration().CreateLPDUsAfterOldProjecLoad(false);
+            Assert.Equal(EFlexRayKeySlotType.NoAdditionalKeyFrame, project.NodeData.GetElement("lpdu1").GetParameter("FlexRayKeyFrameType").Value);
+        }
+
+        [Fact]
         public void IgnoreUpdateBitIsConfigurableOnlyWithAnUpdateBit()
         {
             var migration = project.Migration();

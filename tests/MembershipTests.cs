@@ -109,6 +109,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         }
 
         [Fact]
+        public void AChangeThroughTheSlotMembershipAloneRecalculatesTheTasks()
+        {
+            OldProject.Set(project.NodeData.GetElement("port1"), "CCMembership", 1);
+            OldProject.Set(project.NodeData.GetElement("port3"), "CCMembership", 7);
+            project.Migration().SynchronizeMemberships(membership);
+            Assert.Equal(4, Membership("port5"));
+            Assert.Equal(18u, task.GetParameter("WCET").Value);
+        }
+
+        [Fact]
         public void UndefinedSeparateMembershipFallsBackToTheEcuUnlessTheConfigurationBreaks()
         {
             var port3 = project.NodeData.GetElement("port3");

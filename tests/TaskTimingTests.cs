@@ -92,6 +92,25 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         }
 
         [Fact]
+        public void ARepetitionOfZeroIsInvalidTiming()
+        {
+            app.GetParameter("CycleRepetition").Value = 0;
+            Assert.False(Migration().CheckConfigurationConsistency(false));
+        }
+
+        [Fact]
+        public void OutputTaskStartMarginCountsTheTasksInADynamicPartOnce()
+        {
+            // 12 tasks in the dynamic part share its slot: 3 slots leave no margin at the static part's start.
+            for (int i = 0; i < 12; i++)
+            {
+                project.NodeData.ConnectElements(app.Id, Task("inApp" + i, EElementType.eSymbolicPDU, "InApp" + i, 100u, 1u).Id);
+            }
+            OldProject.Set(com, "Offset", 10u, "TaskType", ECommunciationTaskType.CommunicationOut);
+            Assert.True(Migration().IsTaskTimingValid("com"));
+        }
+
+        [Fact]
         public void CycleHoldsAtMost125Tasks()
         {
             for (int i = 0; i < 124; i++)
