@@ -31,7 +31,7 @@ public static class Program
         var root = nodeData.GetRootElement();
         root.GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value = new Version(1, 9, 0, 1);
         root.GetParameter("DataManagerAssemblyVersion").Value = new Version(1, 10, 0, 1);
-        var cluster = nodeData.CreateElement("cluster", EElementType.FlexRayClusterTopology);
+        var cluster = nodeData.CreateElement("cluster", EElementType.HILCluster);
         cluster.GetParameter("gdMacrotick").Value = 1.0;
         cluster.GetParameter("gdStaticSlot").Value = 40u;
         cluster.GetParameter("gNumberOfStaticSlots").Value = 60u;
@@ -39,7 +39,7 @@ public static class Program
         cluster.GetParameter("gNumberOfMinislots").Value = 100u;
         cluster.GetParameter("gdCycle").Value = 5000.0;
         nodeData.ConnectElements(root.Id, cluster.Id);
-        nodeData.ConnectElements(cluster.Id, nodeData.CreateElement("node", EElementType.HILCN).Id);
+        nodeData.ConnectElements(cluster.Id, nodeData.CreateElement("node", EElementType.HILNode).Id);
 
         Console.WriteLine("cfg project:");
         var cfgResult = (Result)migrator.Migrate(nodeData, bdas);

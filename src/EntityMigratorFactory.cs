@@ -62,7 +62,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // checks against the KMatrix cluster.
             var clusterData = entities.Cluster.Data;
             var cluster = new EntityMigrator(parameterObject, entities.Cluster,
-                Tuple.Create(EElementType.FlexRayClusterTopology, EFlexRayDataLayer.BusCfg), "Cluster");
+                Tuple.Create(EElementType.HILCluster, EFlexRayDataLayer.BusCfg), "Cluster");
             AddPropertyMigration(cluster, clusterData.BitCountingPolicy, "BitCountingPolicy");
             AddPropertyMigration(cluster, clusterData.DynamicPartLength, "DynamicPartLength");
             AddPropertyMigration(cluster, clusterData.GColdStartAttempts, "gColdStartAttempts");

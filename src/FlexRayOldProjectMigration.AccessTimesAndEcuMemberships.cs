@@ -389,9 +389,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             bool isLPDUXCPConfigured = false;
             IObjectBase ECULPDURef = (IObjectBase)HILLPDU.GetParameter("ECULPDURef").Value;
-            // This takes the first torneTecNode parent of the task, and then that node's first
-            // HILFrCluster parent. Indexing [0] throws if either list is empty.
-            IElement CommCont = task.GetParents(EElementType.torneTecNode)[0].GetParents(EElementType.HILFrCluster)[0];
+            // This takes the first HILNode parent of the task, and then that node's first
+            // HILCluster parent. Indexing [0] throws if either list is empty.
+            IElement CommCont = task.GetParents(EElementType.HILNode)[0].GetParents(EElementType.HILCluster)[0];
             var LPDUFrameContentTypeByIdMap = kMatrixData.Entities.LPDU.Data.FrameContentType;
             var relation = kMatrixData.Entities.LPDU.Relations;
             // A frame only counts as XCP when the cluster has an XCP master node. Without one, the
@@ -400,7 +400,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 // Only the first frame child of the ECU LPDU is checked; First() throws if the
                 // LPDU has no frame.
-                if (LPDUFrameContentTypeByIdMap.GetValue(relation.IsParentOfKMatrixFrame.Children(ECULPDURef).First()).Value == EFrameContentType.XCP_Frame)
+                if (LPDUFrameContentTypeByIdMap.GetValue(relation.IsParentOfKMatrixFrame.Children(ECULPDURef).First()).Value == EFrameContentType.XCPFrame)
                 {
                     isLPDUXCPConfigured = true;
                 }
@@ -421,11 +421,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal static uint CalculateInitialTaskOffset(EElementType taskType, ECommunciationTaskType comTaskType, double gdCycle, double gdMacrotick, ESupportedBoardType boardType, bool preparedForMultipleBusses)
         {
             uint initialTaskOffset = 0;
-            // Only GlobalSymbolicTable_Task gets a computed offset; every other task type, and
+            // Only TASKGST gets a computed offset; every other task type, and
             // every comTaskType value, returns 0.
             switch (taskType)
             {
-                case EElementType.GlobalSymbolicTable_Task:
+                case EElementType.TASKGST:
                     initialTaskOffset = GSTTaskInitialOffsetCalculation(gdCycle, gdMacrotick, boardType, preparedForMultipleBusses);
                     break;
             }
@@ -483,7 +483,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             get
             { 
-                var torneTecNodes = GetdSPACENodeData().GetElements(EElementType.torneTecNode);
+                var torneTecNodes = GetdSPACENodeData().GetElements(EElementType.HILNode);
                 // Returns null rather than throwing when the node data has no torneTec node;
                 // otherwise it returns the first one.
                 return torneTecNodes != null && torneTecNodes.Count > 0 ? torneTecNodes[0] : null; 
@@ -507,12 +507,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         public void SynchronizeEcuMemberhships()
         {
             IDataMapper<IObjectBase, string> allECUs = kMatrixData.Entities.Element.Data.Id;
-            IList<IElement> torneTecNodes = GetdSPACENodeData().GetElements(EElementType.PRJSettings);
-            // A project without a PRJSettings element is left unchanged.
+            IList<IElement> torneTecNodes = GetdSPACENodeData().GetElements(EElementType.ProjectSettings);
+            // A project without a ProjectSettings element is left unchanged.
             if (torneTecNodes.Count > 0)
             {
                 IElement torneTecNode = torneTecNodes[0];
-                IList<IElement> ccMemberships = torneTecNode.GetChildren(EElementType.FlexRayCCMembership);
+                IList<IElement> ccMemberships = torneTecNode.GetChildren(EElementType.HILMembership);
                 // This snapshot keeps the existing membership records available for reuse after
                 // they are disconnected below. Without it they could not be found again once the
                 // live child list no longer holds them.
@@ -591,9 +591,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // SingleOrDefault throws if two old records carry the same EcuID. It also throws a
             // NullReferenceException if a record's EcuID value is null.
             IElement ccMembership = oldCCMemberships.SingleOrDefault(x => ((object)x.GetParameter("EcuID").Value).ToString() == ecuId);
-            // This assumes a PRJSettings element exists; the caller has already checked that
+            // This assumes a ProjectSettings element exists; the caller has already checked that
             // through GetdSPACENodeData.
-            IElement projectSettings = m_torneTecNodeData.GetElements(EElementType.PRJSettings)[0];
+            IElement projectSettings = m_torneTecNodeData.GetElements(EElementType.ProjectSettings)[0];
             if (ccMembership == null)
             {
                 // A new record gets a fresh GUID as its id, so recreated memberships never reuse
@@ -604,7 +604,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 // This check keeps a record from being connected twice when several ports refer to
                 // the same ECU.
-                if (!projectSettings.GetChildren(EElementType.FlexRayCCMembership).Contains(ccMembership))
+                if (!projectSettings.GetChildren(EElementType.HILMembership).Contains(ccMembership))
                 {
                     m_torneTecNodeData.ConnectElements(projectSettings.Id, ccMembership.Id);
                 }
@@ -619,7 +619,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="id">The identifier.</param>
         private void CreateAndConnectHilEcuMembershipElement(string ecuID, IElement projectSettings, string id)
         {
-            IElement newHILECUMembership = m_torneTecNodeData.CreateElement(id, EElementType.FlexRayCCMembership) as IElement;
+            IElement newHILECUMembership = m_torneTecNodeData.CreateElement(id, EElementType.HILMembership) as IElement;
             newHILECUMembership.GetParameter("EcuID").Value = ecuID;
             m_torneTecNodeData.ConnectElements(projectSettings.Id, newHILECUMembership.Id);
         }

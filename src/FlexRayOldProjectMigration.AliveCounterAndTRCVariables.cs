@@ -41,7 +41,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // parameter; an empty parent list throws here before the type check below.
             string HILSignalChannelName = HILSignal.GetParents(EElementType.HILChannel)[0].GetParameter("FlexRayChannelName").Value.ToString();
 
-            if (HILSignal.Type == EElementType.HILController && HILSignal.GetChildren(EElementType.HILSignalInstance).Count > 0)
+            if (HILSignal.Type == EElementType.HILOutPort && HILSignal.GetChildren(EElementType.HILSignalInstance).Count > 0)
             {
                 // Only the first signal instance is used to find the HIL signal and its ECU signal
                 // reference; any other instances under the controller are ignored here.
@@ -103,10 +103,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     EDataTypes ECUSignalDataType = uCodingData.CodedDataType.GetValue(Coding).Value;
                     // Floating-point, 64-bit, string and boolean codings cannot carry an alive
                     // counter, so such signals keep IsUsedAsAliveCounter locked.
-                    if (ECUSignalDataType != EDataTypes.double_type && ECUSignalDataType != EDataTypes.float_type
-                        && ECUSignalDataType != EDataTypes.int64_type && ECUSignalDataType != EDataTypes.uint64_type
-                        && ECUSignalDataType != EDataTypes.single_type && ECUSignalDataType != EDataTypes.string_type
-                        && ECUSignalDataType != EDataTypes.boolean_type)
+                    if (ECUSignalDataType != EDataTypes.Double && ECUSignalDataType != EDataTypes.Float
+                        && ECUSignalDataType != EDataTypes.Int64 && ECUSignalDataType != EDataTypes.UInt64
+                        && ECUSignalDataType != EDataTypes.SingleFloat && ECUSignalDataType != EDataTypes.String
+                        && ECUSignalDataType != EDataTypes.Boolean)
                     {
                         var ECUSignal = uSignalRelations.IsParentOfKMatrixSignalInstance.Children(ecuSignalRef).First();
                         var ECUFrame = uSignalInstanceRel.IsChildOfKMatrixFrame.Children(ECUSignal).First();
@@ -139,7 +139,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 if (checkPhysicalRangeValidity)
                 {
                     IElement HILPhysicalEcu = HILSignal.GetParents(EElementType.HILConfiguration)[0];
-                    foreach (IElement HILController in HILPhysicalEcu.GetChildren(EElementType.HILController))
+                    foreach (IElement HILController in HILPhysicalEcu.GetChildren(EElementType.HILOutPort))
                     {
                         foreach (IElement tempHILSignal in HILController.GetChildren(EElementType.HILSignalInstance))
                         {
@@ -179,7 +179,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             IKMatrixSignalInstanceRelations uKMatrixSignalInstanceRel = kMatrixData.Entities.SignalInstance.Relations;
 
-            if (HILPort.Type == EElementType.HILController)
+            if (HILPort.Type == EElementType.HILOutPort)
             {
                 if (isUsedAsAliveCounter)
                 {
@@ -188,7 +188,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // the parent controllers is switched off but left editable.
                     foreach (IElement HILSignal in HILPort.GetChildren(EElementType.HILSignalInstance))
                     {
-                        foreach (IElement HILPhysicalEcu in HILSignal.GetParents(EElementType.HILController))
+                        foreach (IElement HILPhysicalEcu in HILSignal.GetParents(EElementType.HILOutPort))
                         {
                             HILPhysicalEcu.GetParameter("SLBlockGeneration").Configurable = true;
                             HILPhysicalEcu.GetParameter("SLBlockGeneration").Value = false;
@@ -213,7 +213,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     {
                         IObjectBase ECUSignalRef = (IObjectBase)HILSignal.GetParameter("ECUSignalInstanceRef").Value;
                         IObjectBase ECUFrame = uKMatrixSignalInstanceRel.IsChildOfKMatrixFrame.Children(ECUSignalRef).First();
-                        foreach (IElement HILPhysicalEcu in HILSignal.GetParents(EElementType.HILController))
+                        foreach (IElement HILPhysicalEcu in HILSignal.GetParents(EElementType.HILOutPort))
                         {
                             SetInitialHILPortParameters(ECUFrame, HILPhysicalEcu);
                         }
@@ -286,7 +286,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         /// <summary>
         /// In silent mode the effect is the same as the public overload; silentMode is not read in
-        /// this method. Throws if the id is unknown or is not a HILController.
+        /// this method. Throws if the id is unknown or is not a HILOutPort.
         /// </summary>
         internal void SetAliveCounterProperty(string portId, bool silentMode)
         {
@@ -296,9 +296,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             IElement HILSignal = (IElement)m_torneTecNodeData.GetElement(portId);
-            if (HILSignal.Type != EElementType.HILController)
+            if (HILSignal.Type != EElementType.HILOutPort)
             {
-                throw new IncorrectElementTypeException(portId, EElementType.HILController);
+                throw new IncorrectElementTypeException(portId, EElementType.HILOutPort);
             }
 
             // A null value counts as false and leads to the same reset as an explicit false.
@@ -328,12 +328,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         internal void UpdateTRCVariableProperty()
         {
-            foreach (IElementSuperUser element in this.m_torneTecNodeData.GetElements(EElementType.HILController))
+            foreach (IElementSuperUser element in this.m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
                 IElement HILController = (IElement)element;
                 ConfigureTRCVariableProperty(HILController.Id, 3);
             }
-            foreach (IElementSuperUser HILSignalSuperUser in this.m_torneTecNodeData.GetElements(EElementType.HILPhysicalEcu))
+            foreach (IElementSuperUser HILSignalSuperUser in this.m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
                 IElement HILSignal = (IElement)HILSignalSuperUser;
                 ConfigureTRCVariableProperty(HILSignal.Id, 3);
@@ -356,7 +356,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             IElement HILElement = (IElement)m_torneTecNodeData.GetElement(portId);
             // Assumes the element has at least one HILFrame child; index 0 throws otherwise.
-            IElement HILFrame = HILElement.GetChildren(EElementType.HILFrame)[0];
+            IElement HILFrame = HILElement.GetChildren(EElementType.HILPDU)[0];
             IObjectBase ECUFrameRef = (IObjectBase)HILFrame.GetParameter("ECUFrameRef").Value;
             #endregion Local Variables
 
@@ -379,7 +379,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     HILElement.GetParameter("GenerateTRCFrameVariable").Configurable = true;
                     if (Mode == 3)
                     {
-                        IElement HILFrameElement = HILElement.GetChildren(EElementType.HILFrame)[0];
+                        IElement HILFrameElement = HILElement.GetChildren(EElementType.HILPDU)[0];
                         // In mode 3 a monitored element whose frame has RX raw data generation
                         // also gets a frame trace variable.
                         if ((bool)HILFrameElement.GetParameter("RXRawDataSLGeneration").Value)
@@ -403,9 +403,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 IElement HILSignalInstance1 = HILElement.GetChildren(EElementType.HILSignalInstance)[0].GetParents(EElementType.HILSignal)[0];
                 foreach (IElement HILSignalInstance in HILSignalInstance1.GetChildren(EElementType.HILSignalInstance))
                 {
-                    if (HILElement.Type == EElementType.HILController)
+                    if (HILElement.Type == EElementType.HILOutPort)
                     {
-                        foreach (IElement sameHILSignal in HILSignalInstance.GetParents(EElementType.HILController))
+                        foreach (IElement sameHILSignal in HILSignalInstance.GetParents(EElementType.HILOutPort))
                         {
                             // ECURef values are compared by their string form, not by reference.
                             if (!sameHILSignal.Equals(HILElement) &&
@@ -420,7 +420,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     }
                     else
                     {
-                        foreach (IElement sameHILSignal in HILSignalInstance.GetParents(EElementType.HILPhysicalEcu))
+                        foreach (IElement sameHILSignal in HILSignalInstance.GetParents(EElementType.HILInPort))
                         {
                             if (!sameHILSignal.Equals(HILElement) &&
                                 ((sameHILSignal.GetParameter("ECURef").Value.ToString()).Equals(HILElement.GetParameter("ECURef").Value.ToString())))
@@ -443,7 +443,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     {
                         HILElement.GetParameter("GenerateTRCSignalVariable").Value = true;
                         HILElement.GetParameter("GenerateTRCSignalVariable").Configurable = true;
-                        if (HILElement.GetChildren(EElementType.HILFrame)[0].GetChildren(EElementType.HILSignalInstance).Count == 0)
+                        if (HILElement.GetChildren(EElementType.HILPDU)[0].GetChildren(EElementType.HILSignalInstance).Count == 0)
                         {
                             HILElement.GetParameter("GenerateTRCFrameVariable").Value = true;
                             HILElement.GetParameter("GenerateTRCFrameVariable").Configurable = true;
@@ -476,10 +476,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             object minPossibleValue, maxPossibleValue;
             switch (dataType)
             {
-                case EDataTypes.int8_type:
+                case EDataTypes.Int8:
                     // The bit count sets the range from DeduceMinMaxValues; for int8 a value of
                     // -200 becomes its minimum.
-                    DeduceMinMaxValues(EDataTypes.int8_type, 8, out minPossibleValue, out maxPossibleValue);
+                    DeduceMinMaxValues(EDataTypes.Int8, 8, out minPossibleValue, out maxPossibleValue);
                     if (value < Convert.ToDouble(minPossibleValue))
                     {
                         value = Convert.ToDouble(minPossibleValue);
@@ -493,8 +493,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         value = Convert.ToSByte(Math.Round(value));
                     }
                     break;
-                case EDataTypes.int16_type:
-                    DeduceMinMaxValues(EDataTypes.int16_type, 16, out minPossibleValue, out maxPossibleValue);
+                case EDataTypes.Int16:
+                    DeduceMinMaxValues(EDataTypes.Int16, 16, out minPossibleValue, out maxPossibleValue);
                     if (value < Convert.ToDouble(minPossibleValue))
                     {
                         value = Convert.ToDouble(minPossibleValue);
@@ -508,8 +508,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         value = Convert.ToInt16(Math.Round(value));
                     }
                     break;
-                case EDataTypes.int32_type:
-                    DeduceMinMaxValues(EDataTypes.int32_type, 32, out minPossibleValue, out maxPossibleValue);
+                case EDataTypes.Int32:
+                    DeduceMinMaxValues(EDataTypes.Int32, 32, out minPossibleValue, out maxPossibleValue);
                     if (value < Convert.ToDouble(minPossibleValue))
                     {
                         value = Convert.ToDouble(minPossibleValue);
@@ -523,8 +523,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         value = Convert.ToInt32(Math.Round(value));
                     }
                     break;
-                case EDataTypes.uint8_type:
-                    DeduceMinMaxValues(EDataTypes.uint8_type, 8, out minPossibleValue, out maxPossibleValue);
+                case EDataTypes.UInt8:
+                    DeduceMinMaxValues(EDataTypes.UInt8, 8, out minPossibleValue, out maxPossibleValue);
                     if (value < Convert.ToDouble(minPossibleValue))
                     {
                         value = Convert.ToDouble(minPossibleValue);
@@ -538,8 +538,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         value = Convert.ToByte(Math.Round(value));
                     }
                     break;
-                case EDataTypes.uint16_type:
-                    DeduceMinMaxValues(EDataTypes.uint16_type, 16, out minPossibleValue, out maxPossibleValue);
+                case EDataTypes.UInt16:
+                    DeduceMinMaxValues(EDataTypes.UInt16, 16, out minPossibleValue, out maxPossibleValue);
                     if (value < Convert.ToDouble(minPossibleValue))
                     {
                         value = Convert.ToDouble(minPossibleValue);
@@ -553,8 +553,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         value = Convert.ToUInt16(Math.Round(value));
                     }
                     break;
-                case EDataTypes.uint32_type:
-                    DeduceMinMaxValues(EDataTypes.uint32_type, 32, out minPossibleValue, out maxPossibleValue);
+                case EDataTypes.UInt32:
+                    DeduceMinMaxValues(EDataTypes.UInt32, 32, out minPossibleValue, out maxPossibleValue);
                     if (value < Convert.ToDouble(minPossibleValue))
                     {
                         value = Convert.ToDouble(minPossibleValue);
@@ -579,7 +579,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         internal void CheckRawDataAccessConsistency()
         {
-            foreach (IElementSuperUser HILFrameElement in m_torneTecNodeData.GetElements(EElementType.HILFrame))
+            foreach (IElementSuperUser HILFrameElement in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 if ((bool)HILFrameElement.GetParameter("TXRawDataSLGeneration").Value ||
                     (bool)HILFrameElement.GetParameter("RXRawDataSLGeneration").Value)

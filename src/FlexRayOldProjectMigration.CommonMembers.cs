@@ -20,7 +20,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         public static int FreeSpaceBeforeGST = 10;
 
         /// <summary>
-        /// True only when an XCP master node id is set and the LPDU's frame carries PDUs; otherwise
+        /// True only when an XCP master node id is set and the LPDU's frame is an XCP frame; otherwise
         /// false.
         /// </summary>
         private bool IsLPDUXCPRuntimeConfiguredAndIsUsedForXCP(IObjectBase ECULPDU)
@@ -29,13 +29,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             var frameContentTypeData = kMatrixData.Entities.LPDU.Data.FrameContentType;
             var isParentOfKMatrixFrameRelation = kMatrixData.Entities.LPDU.Relations.IsParentOfKMatrixFrame;
 
-            // Reads only the first ECU element; an empty ECU list throws here, and any non-null
+            // Reads only the first cluster element; an empty cluster list throws here, and any non-null
             // XCPMasterNodeId counts as configured.
-            if (m_torneTecNodeData.GetElements(EElementType.ET_ECU)[0].GetParameter("XCPMasterNodeId").Value != null)
+            if (m_torneTecNodeData.GetElements(EElementType.HILCluster)[0].GetParameter("XCPMasterNodeId").Value != null)
             {
                 // Only the first KMatrix frame under the LPDU is checked; First() throws if the
                 // LPDU has no parent frame relation.
-                if (frameContentTypeData.GetValue(isParentOfKMatrixFrameRelation.Children(ECULPDU).First()).Value == EFrameContentType.FCT_PDU)
+                if (frameContentTypeData.GetValue(isParentOfKMatrixFrameRelation.Children(ECULPDU).First()).Value == EFrameContentType.XCPFrame)
                 {
                     result = true;
                 }

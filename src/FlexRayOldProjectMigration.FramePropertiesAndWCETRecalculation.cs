@@ -23,15 +23,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             IDataAccessor<string> DAid = kMatrixData.Entities.Element.Data.Id;
 
-            // Assumes exactly one HILHintType element exists. [0] throws if there is none, and any
+            // Assumes exactly one HILChannel element exists. [0] throws if there is none, and any
             // further ones are not migrated.
-            IElement elementOfHILHintType = (IElement)m_torneTecNodeData.GetElements(EElementType.HILHintType)[0];
+            IElement elementOfHILHintType = (IElement)m_torneTecNodeData.GetElements(EElementType.HILChannel)[0];
 
             //topnode pro cluster
             IObjectBase topNodeOfHILHintType = kMatrixData.Entities.Channel.TopNodes.First();
 
             // Erstelle neues Objekt
-            IElement neueLPDUelement = (IElement)m_torneTecNodeData.CreateElement(DAid.GetValue(topNodeOfHILHintType), EElementType.HILHintType);
+            IElement neueLPDUelement = (IElement)m_torneTecNodeData.CreateElement(DAid.GetValue(topNodeOfHILHintType), EElementType.HILChannel);
 
             // Copies every parameter value by Id. This relies on the new element having a
             // parameter for each Id the old one has.
@@ -57,28 +57,28 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         }
 
         /// <summary>
-        /// Attaches every Rx and Tx port instance to the single HILHintType element. Port instances
+        /// Attaches every Rx and Tx port instance to the single HILChannel element. Port instances
         /// that are already its children are skipped, so running this twice adds no duplicate
         /// connections.
         /// </summary>
         internal void ConnectChannelsWithPortsAfterSingleChannelOldProjectLoad()
         {
-            IElement elementOfHILHintType = (IElement)m_torneTecNodeData.GetElements(EElementType.HILHintType)[0];
+            IElement elementOfHILHintType = (IElement)m_torneTecNodeData.GetElements(EElementType.HILChannel)[0];
 
-            foreach (IElementSuperUser ecuL2RxPortInstanceSU in m_torneTecNodeData.GetElements(EElementType.HILL2RxPortInstance))
+            foreach (IElementSuperUser ecuL2RxPortInstanceSU in m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
                 IElement ecuL2RxPortInstanceElement = (IElement)ecuL2RxPortInstanceSU;
-                if (!elementOfHILHintType.GetChildren(EElementType.HILL2RxPortInstance).Contains(ecuL2RxPortInstanceElement))
+                if (!elementOfHILHintType.GetChildren(EElementType.HILInPort).Contains(ecuL2RxPortInstanceElement))
                 {
                     m_torneTecNodeData.ConnectElements(elementOfHILHintType.Id, ecuL2RxPortInstanceElement.Id);
                     
                 }
             }
 
-            foreach (IElementSuperUser ecuL2TxPortInstanceSU in m_torneTecNodeData.GetElements(EElementType.HILL2TxPortInstance))
+            foreach (IElementSuperUser ecuL2TxPortInstanceSU in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
                 IElement ecuL2TxPortInstanceElement = (IElement)ecuL2TxPortInstanceSU;
-                if (!elementOfHILHintType.GetChildren(EElementType.HILL2TxPortInstance).Contains(ecuL2TxPortInstanceElement))
+                if (!elementOfHILHintType.GetChildren(EElementType.HILOutPort).Contains(ecuL2TxPortInstanceElement))
                 {
                     m_torneTecNodeData.ConnectElements(elementOfHILHintType.Id, ecuL2TxPortInstanceElement.Id);
 
@@ -111,7 +111,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IKMatrixECURelations ecuRelData = kMatrixData.Entities.ECU.Relations;
             IKMatrixLPDUData ecuLPDUData = kMatrixData.Entities.LPDU.Data;
             IKMatrixLPDURelations ecuLPDURelData = kMatrixData.Entities.LPDU.Relations;
-            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILFrame))
+            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 var ecuFrameValue = (IObjectBase)hilFrameSU.GetParameter("ECUFrameRef").Value;
 
@@ -138,11 +138,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     {
                         // Tx and Rx are decided separately, by which kind of port instance is a
                         // parent of the frame.
-                        if (hilFrameSU.GetParents(EElementType.HILL2TxPortInstance).Count > 0)
+                        if (hilFrameSU.GetParents(EElementType.HILOutPort).Count > 0)
                         {
                             hilFrameSU.GetParameter("IsTXPayloadLengthManipulable").Configurable = true;
                         }
-                        if (hilFrameSU.GetParents(EElementType.HILL2RxPortInstance).Count > 0)
+                        if (hilFrameSU.GetParents(EElementType.HILInPort).Count > 0)
                         {
                             hilFrameSU.GetParameter("IsRXPayloadLengthManipulable").Configurable = true;
                         }
@@ -153,7 +153,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         internal void SetGenerateCommitAPIFunctionParameter()
         {
-            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILFrame))
+            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 IElement hilFrameElement = (IElement)hilFrameSU;
                 // Assumes each HILFrame has a HILLPDU parent and takes the first one.
@@ -184,7 +184,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal void SetDefaultSwitchCodes()
         {
             IKMatrixFrameRelations ecuFrameRelData = kMatrixData.Entities.Frame.Relations;
-            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILFrame))
+            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 IElement hilFrameElement = (IElement)hilFrameSU;
                 IObjectBase ecuFrameRef = (IObjectBase)hilFrameElement.GetParameter("ECUFrameRef").Value;
@@ -318,7 +318,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     IObjectBase ecuSubFrameValue = ecuSignalInstanceData.IsChildOfKMatrixSubFrame.Children(ecuSignalInstanceValue).First();
                     // Only signal instances fed by a Tx port contribute. Each subframe is
                     // collected once, even when several of its signals are in the frame.
-                    if (signalInstanceElement.GetParents(EElementType.HILL2TxPortInstance).Count > 0)
+                    if (signalInstanceElement.GetParents(EElementType.HILOutPort).Count > 0)
                     {
                         if (!ecuSubFrameValues.Contains(ecuSubFrameValue))
                         {
@@ -401,9 +401,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             bool isFrameConnectedWithTheSecondChannel = false;
             // Only dual-channel clusters with a Tx port parent can be on channel B. Every other
             // case counts as the first channel.
-            if (this.IsDualChannelCluster && HILFrame.GetParents(EElementType.HILL2TxPortInstance).Count > 0)
+            if (this.IsDualChannelCluster && HILFrame.GetParents(EElementType.HILOutPort).Count > 0)
             {
-                IElement parentOfHILFrame = HILFrame.GetParents(EElementType.HILL2TxPortInstance)[0];
+                IElement parentOfHILFrame = HILFrame.GetParents(EElementType.HILOutPort)[0];
                 IObjectBase ecuOutPortValue = (IObjectBase)parentOfHILFrame.GetParameter("ECUPortRef").Value;
                 // The channel name is compared case-insensitively, so "b" also counts as the
                 // second channel.
@@ -417,7 +417,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         internal void RecalculateWCET(string taskId, bool silentMode)
         {
-            // Throws for an unknown task id. The task must also have a HILCN parent, because [0]
+            // Throws for an unknown task id. The task must also have a HILNode parent, because [0]
             // below has no empty check.
             if (!m_torneTecNodeData.ContainsElement(taskId))
             {
@@ -425,7 +425,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             IElement taskElement = (IElement)m_torneTecNodeData.GetElement(taskId);
-            IElement cnElement = taskElement.GetParents(EElementType.HILCN)[0];
+            IElement cnElement = taskElement.GetParents(EElementType.HILNode)[0];
 
             ESupportedBoardType boardType = (ESupportedBoardType)cnElement.GetParameter("BoardType").Value;
             ESupportedIOBoardType ioBoardType = (ESupportedIOBoardType)cnElement.GetParameter("IOBoardType").Value;
@@ -440,7 +440,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             #region Modify Offset for Pre_SOC|FES_StartA/B_Tasks
 
-            if (taskElement.Type == EElementType.HILPortTask)
+            if (taskElement.Type == EElementType.TASKNORMAL)
             {
                 if ((ECommunciationTaskType)taskElement.GetParameter("TaskType").Value == ECommunciationTaskType.FES_StartA
                     || (ECommunciationTaskType)taskElement.GetParameter("TaskType").Value == ECommunciationTaskType.FES_StartB)
@@ -464,10 +464,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             #region Modify Offset for ISR-Tasks ("initial offset")
 
-            if (taskElement.Type == EElementType.ISRTask)
+            if (taskElement.Type == EElementType.TASKGST)
             {
                 IElement clusterElement = cnElement.GetParents(EElementType.HILCluster)[0];
-                IElementSuperUser applicationPlatformSU = m_torneTecNodeData.GetElements(EElementType.ApplicationPlatform)[0];
+                IElementSuperUser applicationPlatformSU = m_torneTecNodeData.GetElements(EElementType.CN)[0];
                 
                 bool considerConfigurationIdForTheInitialOffset = false;
                 
@@ -478,7 +478,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     considerConfigurationIdForTheInitialOffset = ((uint)applicationPlatformSU.GetParameter("ConfigurationId").Value != 0);
                 }
 
-                uint initialOffsetValue = CalculateInitialTaskOffset(EElementType.ISRTask, default(ECommunciationTaskType), Convert.ToDouble(clusterElement.GetParameter("gdCycle").Value, formatProvider), Convert.ToDouble(clusterElement.GetParameter("gdMacrotick").Value, formatProvider), boardType, considerConfigurationIdForTheInitialOffset);
+                uint initialOffsetValue = CalculateInitialTaskOffset(EElementType.TASKGST, default(ECommunciationTaskType), Convert.ToDouble(clusterElement.GetParameter("gdCycle").Value, formatProvider), Convert.ToDouble(clusterElement.GetParameter("gdMacrotick").Value, formatProvider), boardType, considerConfigurationIdForTheInitialOffset);
 
                 // When a nonzero ConfigurationId is taken into account, the existing offset is
                 // left unchanged. Otherwise the task is placed so it ends at the initial offset.

@@ -42,12 +42,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 // run inside the enumeration of GetElements. Every LPDU element is then rebuilt
                 // from the K-matrix below.
                 System.Collections.Generic.IList<string> hilpduIdList = new System.Collections.Generic.List<string>();
-                foreach (IElement las in this.m_torneTecNodeData.GetElements(EElementType.EElementType_LPDU))
+                foreach (IElement las in this.m_torneTecNodeData.GetElements(EElementType.HILLPDU))
                     hilpduIdList.Add(las.Id);
                 foreach (string element in hilpduIdList)
                     m_torneTecNodeData.DeleteElement(element);
 
-                foreach (IElement element in this.m_torneTecNodeData.GetElements(EElementType.EElementType_PDU))
+                foreach (IElement element in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
                 {
                     IElement frame = element;
                     IObjectBase dataObject1 = (IObjectBase)frame.GetParameter("ECUFrameRef").Value;
@@ -61,7 +61,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // to it.
                         if (!m_torneTecNodeData.ContainsElement(id.GetValue(object1)))
                         {
-                            IElement element1 = m_torneTecNodeData.CreateElement(id.GetValue(object1), EElementType.EElementType_LPDU);
+                            IElement element1 = m_torneTecNodeData.CreateElement(id.GetValue(object1), EElementType.HILLPDU);
                             element1.GetParameter("ShortName").Value = kMatrixLpduData.ShortName.GetValue(object1);
                             element1.GetParameter("ECULPDUId").Value = id.GetValue(object1);
                             element1.GetParameter("ECULPDURef").Value = object1;
@@ -79,16 +79,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // hold.
                         element2.GetParameter("FlexRayKeyFrameType").Value = frame.GetParameter("FlexRayKeyFrameType").Value;
                         element2.GetParameter("FlexRayKeyFrameType").Configurable = frame.GetParameter("FlexRayKeyFrameType").Configurable;
-                        foreach (IElement parent in frame.GetParents(EElementType.EElementType_Port))
+                        foreach (IElement parent in frame.GetParents(EElementType.HILInPort))
                         {
                             // The Contains checks stop a parent from being connected twice when
                             // several PDUs share this LPDU and therefore have the same parents.
-                            if (!element2.GetParents(EElementType.EElementType_Port).Contains(parent))
+                            if (!element2.GetParents(EElementType.HILInPort).Contains(parent))
                                 m_torneTecNodeData.ConnectElements(parent.Id, element2.Id);
                         }
-                        foreach (IElement parent in frame.GetParents(EElementType.EElementType_BusBlock))
+                        foreach (IElement parent in frame.GetParents(EElementType.HILOutPort))
                         {
-                            if (!element2.GetParents(EElementType.EElementType_BusBlock).Contains(parent))
+                            if (!element2.GetParents(EElementType.HILOutPort).Contains(parent))
                                 m_torneTecNodeData.ConnectElements(parent.Id, element2.Id);
                         }
                         foreach (IElement parent in frame.GetParents(EElementType.EElementType_LogCom))
@@ -114,19 +114,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IKMatrixFrameData kMatrixFrameData = this.kMatrixData.Entities.Frame.Data;
             IKMatrixLPDUData kMatrixLpduData = this.kMatrixData.Entities.LPDU.Data;
             
-            foreach (IElement hiLPDUList in this.m_torneTecNodeData.GetElements(EElementType.EElementType_PDU))
+            foreach (IElement hiLPDUList in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 IElement frame = hiLPDUList;
                 IObjectBase dataObject1 = (IObjectBase)frame.GetParameter("ECUFrameRef").Value;
                 foreach (IObjectBase object1 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
                 {
-                    FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType eKeySlotType1 = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.EFlexRayKeySlotType_NoKeySlot;
+                    FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType eKeySlotType1 = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.NoKeySlot;
                     bool isKnownKeyFrameType = false;
                     // Indexing [0] requires at least one Frame element. Only the bus blocks under
                     // the first one are searched.
-                    foreach (IElement element1 in this.m_torneTecNodeData.GetElements(EElementType.EElementType_Frame)[0].GetChildren(EElementType.EElementType_BusBlock))
+                    foreach (IElement element1 in this.m_torneTecNodeData.GetElements(EElementType.EElementType_Frame)[0].GetChildren(EElementType.HILOutPort))
                     {
-                        foreach (IElement element in element1.GetChildren(EElementType.EElementType_PDU))
+                        foreach (IElement element in element1.GetChildren(EElementType.HILPDU))
                         {
                             IObjectBase FrameIdMasterElement = (IObjectBase)element.GetParameter("ECUFrameRef").Value;
                             // Slot ids are compared as strings. A PDU in another bus block with
@@ -145,7 +145,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                     if (!m_torneTecNodeData.ContainsElement(id.GetValue(object1)))
                     {
-                        FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser element = m_torneTecNodeData.CreateElement(id.GetValue(object1), EElementType.EElementType_LPDU);
+                        FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser element = m_torneTecNodeData.CreateElement(id.GetValue(object1), EElementType.HILLPDU);
                         element.GetParameter("ShortName").Value = kMatrixLpduData.ShortName.GetValue(object1);
                         element.GetParameter("ECULPDUId").Value = id.GetValue(object1);
                         element.GetParameter("ECULPDURef").Value = object1;
@@ -157,7 +157,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             element.GetParameter("FlexRayKeyFrameType").Value = eKeySlotType1;
                         else
                         {
-                            foreach (IElement parent in frame.GetParents(EElementType.EElementType_BusBlock))
+                            foreach (IElement parent in frame.GetParents(EElementType.HILOutPort))
                                 m_torneTecNodeData.ConnectElements(parent.Id, element.Id);
                             ConfigureFlexRayPDUType(dataObject1, element);
                         }
@@ -169,29 +169,29 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 foreach (IElement current in hilPDUList)
                 {
                     IElement element = current;
-                    if (!element.GetChildren(EElementType.EElementType_PDU).Contains(frame))
+                    if (!element.GetChildren(EElementType.HILPDU).Contains(frame))
                         m_torneTecNodeData.ConnectElements(element.Id, frame.Id);
                 }
 
                 // Every Port, BusBlock and LogCom parent of the PDU is connected to all of the
                 // frame's LPDUs. Each LPDU was created or found above, so GetElement returns an
                 // element here.
-                foreach (IElement current in frame.GetParents(EElementType.EElementType_Port))
+                foreach (IElement current in frame.GetParents(EElementType.HILInPort))
                 {
                     foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
                     {
                         IElementSuperUser element = m_torneTecNodeData.GetElement(id.GetValue(current2));
-                        if (!element.GetParents(EElementType.EElementType_Port).Contains(current))
+                        if (!element.GetParents(EElementType.HILInPort).Contains(current))
                             m_torneTecNodeData.ConnectElements(current.Id, element.Id);
                     }
                 }
 
-                foreach (IElement current in frame.GetParents(EElementType.EElementType_BusBlock))
+                foreach (IElement current in frame.GetParents(EElementType.HILOutPort))
                 {
                     foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
                     {
                         IElementSuperUser element = m_torneTecNodeData.GetElement(id.GetValue(current2));
-                        if (!element.GetParents(EElementType.EElementType_BusBlock).Contains(current))
+                        if (!element.GetParents(EElementType.HILOutPort).Contains(current))
                             m_torneTecNodeData.ConnectElements(current.Id, element.Id);
                     }
                 }
@@ -224,15 +224,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // Startup is only set together with sync. A frame flagged as startup but not as sync
             // gets NoKeySlot. Either key type also requires IsKeySlotUsagePossible.
             if (kMatrixFrameData.IsSyncFrame.GetValue(ECUFrame) == true && kMatrixFrameData.IsStartUpFrame.GetValue(ECUFrame) == true && isKeySlotUsagePossible)
-                HILPDU.GetParameter("FlexRayKeyFrameType").Value = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.EFlexRayKeySlotType_StartupAndSyncFrame;
+                HILPDU.GetParameter("FlexRayKeyFrameType").Value = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.StartupAndSyncFrame;
             else if (kMatrixFrameData.IsSyncFrame.GetValue(ECUFrame) == true && isKeySlotUsagePossible)
-                HILPDU.GetParameter("FlexRayKeyFrameType").Value = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.EFlexRayKeySlotType_SyncFrame;
+                HILPDU.GetParameter("FlexRayKeyFrameType").Value = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.SyncFrame;
             else
-                HILPDU.GetParameter("FlexRayKeyFrameType").Value = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.EFlexRayKeySlotType_NoKeySlot;
+                HILPDU.GetParameter("FlexRayKeyFrameType").Value = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.NoKeySlot;
 
             // gNumberOfStaticSlots is read from the first Root child of the root element and
             // converted with formatProvider.
-            uint uiStatSlotNmbr = System.Convert.ToUInt32(this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.EElementType_Root)[0].GetParameter("gNumberOfStaticSlots").Value, formatProvider);
+            uint uiStatSlotNmbr = System.Convert.ToUInt32(this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.HILCluster)[0].GetParameter("gNumberOfStaticSlots").Value, formatProvider);
             int iECUFrameID = kMatrixFrameData.SlotId.GetValue(ECUFrame).Value;
             
             // The key frame type can be edited only for a static-segment slot with a non-Null
@@ -248,10 +248,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             // The first BusBlock parent is taken. Without one, or without an ECU above it, key
             // slots are allowed.
-            IElement port = HILPDU.GetParents(EElementType.EElementType_BusBlock).FirstOrDefault();
+            IElement port = HILPDU.GetParents(EElementType.HILOutPort).FirstOrDefault();
             if (port == null) return true;
 
-            IElement ecu = port.GetParents(EElementType.EElementType_ECU).FirstOrDefault();
+            IElement ecu = port.GetParents(EElementType.ECU).FirstOrDefault();
             if (ecu == null) return true;
 
             System.Collections.Generic.IList<IElement> hilPortList = ecu.GetChildren(EElementType.EElementType_BusPort);
@@ -272,12 +272,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             // Every Port and BusBlock gets an editable SLBlockGeneration flag. Only Configurable
             // changes, and the value is kept.
-            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(FlexRayMM.FlexRayDataModel.Interfaces.EElementType.EElementType_Port))
+            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILInPort))
             {
                 IElement element = rxAccessPort;
                 element.GetParameter("SLBlockGeneration").Configurable = true;
             }
-            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(FlexRayMM.FlexRayDataModel.Interfaces.EElementType.EElementType_BusBlock))
+            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILOutPort))
             {
                 IElement element = rxAccessPort;
                 element.GetParameter("SLBlockGeneration").Configurable = true;
@@ -297,14 +297,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IElement element = null, element2 = null;
             // Only the first Port parent and the first BusBlock parent of each PDU are passed on.
             // The RX setting and the TX setting are each applied once per PDU.
-            foreach (IElement pdu in this.m_torneTecNodeData.GetElements(EElementType.EElementType_PDU))
+            foreach (IElement pdu in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 element = null;
                 element2 = null;
-                if (pdu.GetParents(EElementType.EElementType_Port).Count > 0)
-                    element = pdu.GetParents(EElementType.EElementType_Port)[0];
-                if (pdu.GetParents(EElementType.EElementType_BusBlock).Count > 0)
-                    element2 = pdu.GetParents(EElementType.EElementType_BusBlock)[0];
+                if (pdu.GetParents(EElementType.HILInPort).Count > 0)
+                    element = pdu.GetParents(EElementType.HILInPort)[0];
+                if (pdu.GetParents(EElementType.HILOutPort).Count > 0)
+                    element2 = pdu.GetParents(EElementType.HILOutPort)[0];
 
                 if (element != null)
                     SetPayloadLengthManipulationProperty(pdu.Id, element.Id, true);
@@ -326,9 +326,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             else
             {
                 IElement pduElm = (IElement)this.m_torneTecNodeData.GetElement(frameId);
-                if (pduElm.Type != EElementType.EElementType_PDU)
+                if (pduElm.Type != EElementType.HILPDU)
                 {
-                    throw new FlexRayMM.FlexRayDataModel.Interfaces.IncorrectElementTypeException(frameId, EElementType.EElementType_PDU);
+                    throw new FlexRayMM.FlexRayDataModel.Interfaces.IncorrectElementTypeException(frameId, EElementType.HILPDU);
                 }
                 else if (!this.m_torneTecNodeData.ContainsElement(portId))
                 {
@@ -337,16 +337,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 else
                 {
                     IElement portElm = (IElement)this.m_torneTecNodeData.GetElement(portId);
-                    if (portElm.Type != EElementType.EElementType_Port && portElm.Type != EElementType.EElementType_BusBlock)
+                    if (portElm.Type != EElementType.HILInPort && portElm.Type != EElementType.HILOutPort)
                     {
-                        throw new FlexRayMM.FlexRayDataModel.Interfaces.IncorrectElementTypeException(portId, EElementType.EElementType_Port);
+                        throw new FlexRayMM.FlexRayDataModel.Interfaces.IncorrectElementTypeException(portId, EElementType.HILInPort);
                     }
                     else
                     {
                         IObjectBase dataObject = (IObjectBase)pduElm.GetParameter("ECUFrameRef").Value;
                         IKMatrixFrameData kMatrixFrameData = this.kMatrixData.Entities.Frame.Data;
                         IKMatrixFrameRelations kMatrixFrameRelations = this.kMatrixData.Entities.Frame.Relations;
-                        uint staticSlotsNo = System.Convert.ToUInt32(this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.EElementType_Root)[0].GetParameter("gNumberOfStaticSlots").Value, formatProvider);
+                        uint staticSlotsNo = System.Convert.ToUInt32(this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.HILCluster)[0].GetParameter("gNumberOfStaticSlots").Value, formatProvider);
                         uint pduSlotId = System.Convert.ToUInt32(kMatrixFrameData.SlotId.GetValue(dataObject));
                         bool isPayloadLengthManipulable = true;
                         string frameContentTypeName, isPayloadLengthManipulableName;
@@ -355,7 +355,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // A Port selects the RX parameter names and a BusBlock selects the TX
                         // names. The XCP and PDU-mode combination decides the default value and
                         // whether it stays editable.
-                        if (portElm.Type == EElementType.EElementType_Port)
+                        if (portElm.Type == EElementType.HILInPort)
                         {
                             frameContentTypeName = "RXRawDataSLGeneration";
                             isPayloadLengthManipulableName = "IsRXPayloadLengthManipulable";
@@ -440,13 +440,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                         // The PDU's first LPDU parent gets the same value and
                                         // Configurable flag, keeping PDU and LPDU in step. A PDU
                                         // with no LPDU parent makes [0] throw.
-                                        pduElm.GetParents(EElementType.EElementType_LPDU)[0].GetParameter(isPayloadLengthManipulableName).Value =
+                                        pduElm.GetParents(EElementType.HILLPDU)[0].GetParameter(isPayloadLengthManipulableName).Value =
                                             (bool)isIsRXPayloadLengthManipulableProperty;
-                                        pduElm.GetParents(EElementType.EElementType_LPDU)[0].GetParameter(isPayloadLengthManipulableName).Configurable =
+                                        pduElm.GetParents(EElementType.HILLPDU)[0].GetParameter(isPayloadLengthManipulableName).Configurable =
                                             enableRadioButton;
-                                        if (portElm.Type == EElementType.EElementType_BusBlock)
+                                        if (portElm.Type == EElementType.HILOutPort)
                                         {
-                                            foreach (IElement bussPort in pduElm.GetParents(EElementType.EElementType_BusBlock))
+                                            foreach (IElement bussPort in pduElm.GetParents(EElementType.HILOutPort))
                                             {
                                                 // The TX payload-length port is always reset to
                                                 // false. It stays editable only when the frame is
@@ -464,9 +464,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                             }
                                         }
                                     }                                    
-                                    if (portElm.Type == EElementType.EElementType_Port)
+                                    if (portElm.Type == EElementType.HILInPort)
                                     {
-                                        foreach (IElement rxAccessPort in pduElm.GetParents(EElementType.EElementType_Port))
+                                        foreach (IElement rxAccessPort in pduElm.GetParents(EElementType.HILInPort))
                                         {
                                             // The RX payload-length port is switched on only when
                                             // the PDU's RX flag ended up true and the frame is not
@@ -494,21 +494,21 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         pduElm.GetParameter(isPayloadLengthManipulableName).Value = false;
                         pduElm.GetParameter(isPayloadLengthManipulableName).Configurable = false;
 
-                        pduElm.GetParents(EElementType.EElementType_LPDU)[0].GetParameter(isPayloadLengthManipulableName).Value = false;
-                        pduElm.GetParents(EElementType.EElementType_LPDU)[0].GetParameter(isPayloadLengthManipulableName).Configurable = false;
+                        pduElm.GetParents(EElementType.HILLPDU)[0].GetParameter(isPayloadLengthManipulableName).Value = false;
+                        pduElm.GetParents(EElementType.HILLPDU)[0].GetParameter(isPayloadLengthManipulableName).Configurable = false;
 
-                        if (portElm.Type == EElementType.EElementType_Port)
+                        if (portElm.Type == EElementType.HILInPort)
                         {
-                            foreach (IElement rxAccessPort in pduElm.GetParents(EElementType.EElementType_Port))
+                            foreach (IElement rxAccessPort in pduElm.GetParents(EElementType.HILInPort))
                             {
                                 rxAccessPort.GetParameter("RXPayloadLengthPort").Value = false;
                                 rxAccessPort.GetParameter("RXPayloadLengthPort").Configurable = false;
                             }
                         }
 
-                        if (portElm.Type == EElementType.EElementType_BusBlock)
+                        if (portElm.Type == EElementType.HILOutPort)
                         {
-                            foreach (IElement bussPort in pduElm.GetParents(EElementType.EElementType_BusBlock))
+                            foreach (IElement bussPort in pduElm.GetParents(EElementType.HILOutPort))
                             {
                                 bussPort.GetParameter("TXPayloadLengthPort").Value = false;
                                 bussPort.GetParameter("TXPayloadLengthPort").Configurable = false;

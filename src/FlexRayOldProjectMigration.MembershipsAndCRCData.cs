@@ -66,9 +66,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 else
                 {
                     
-                    // Assumes every connected HIL port has at least one HILInternalECUFrameRef
+                    // Assumes every connected HIL port has at least one HILPDU
                     // child. Indexing [0] throws when there is none.
-                    var eCUFrameRef = hilPort.GetChildren(EElementType.HILInternalECUFrameRef)[0];
+                    var eCUFrameRef = hilPort.GetChildren(EElementType.HILPDU)[0];
                     var frame = eCUFrameRef.GetParameter("ECUFrameRef").Value as IObjectBase;
                     var slotId = Convert.ToInt32(kMatrixData.Entities.Frame.Data.SlotId.GetValue(frame));
                     //calculate membership
@@ -137,7 +137,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private void RecalculateWCETForAllTasks()
         {
-            foreach (var dElementSuperUser in m_torneTecNodeData.GetElements(EElementType.Task))
+            foreach (var dElementSuperUser in m_torneTecNodeData.GetElements(EElementType.TASKNORMAL))
             {
                 var task = (IElement) dElementSuperUser;
                 RecalculateWCET(task.Id);
@@ -148,7 +148,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             // Assumes exactly one HIL test cell exists and uses the first. Indexing throws if
             // there is none.
-            IElement hilTestCell = GetdSPACENodeData().GetElements(EElementType.HILTestCell)[0];
+            IElement hilTestCell = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             IList<IElement> hilMemberships = hilTestCell.GetChildren(EElementType.HILMembership);
             hilEcuMembership = hilMemberships.SingleOrDefault(x => x.GetParameter("EcuID").Value.ToString() == ecuID);
             return hilEcuMembership.GetChildren(EElementType.HILPortMembership);
@@ -194,7 +194,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         }
         private static int GetSlotId(IElement hilPort, IKMatrixData kMatrixData)
         {
-            var eCUFrameRef = hilPort.GetChildren(EElementType.HILInternalECUFrameRef)[0];
+            var eCUFrameRef = hilPort.GetChildren(EElementType.HILPDU)[0];
             var frame = eCUFrameRef.GetParameter("ECUFrameRef").Value as IObjectBase;
             var slotId = Convert.ToInt32(kMatrixData.Entities.Frame.Data.SlotId.GetValue(frame));
             return slotId;
@@ -214,7 +214,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         internal IElement GetMembership(string ecuID)
         {
-            IElement hilTestCell = GetdSPACENodeData().GetElements(EElementType.HILTestCell)[0];
+            IElement hilTestCell = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             IList<IElement> hilMemberships = hilTestCell.GetChildren(EElementType.HILMembership);
             return hilMemberships.SingleOrDefault(x => x.GetParameter("EcuID").Value.ToString() == ecuID);
         }
@@ -252,7 +252,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private void LoadCCMembershipDataObject<T>(IDictionary<string, T> ecuToMembershipsDictionary)
         {
-            IElement hilTestCell = GetdSPACENodeData().GetElements(EElementType.HILTestCell)[0];
+            IElement hilTestCell = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             foreach (var dataObject in hilTestCell.GetChildren(EElementType.HILMembership))
             {
                 var ecuId = dataObject.GetParameter("EcuID").Value.ToString();
@@ -307,7 +307,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         }
         internal void LoadCrcData(IDictionary<string, object> businessProjectNode)
         {
-            var dataStructures = GetdSPACENodeData().GetElements(EElementType.HILTestCell)[0];
+            var dataStructures = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             IElement crcDataStructure;
             if (dataStructures.GetChildren(EElementType.CRCDataStructure).Count > 0)
             {
@@ -403,7 +403,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private void AddAndSetSeparateHilPortMembership(IElement hilPort, int hilPortMembership)
         {
             if (hilPort == null) throw new ArgumentNullException("hilPort");
-            var hilTestCell = GetdSPACENodeData().GetElements(EElementType.HILTestCell)[0];
+            var hilTestCell = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             IList<IElement> hilMemberships = hilTestCell.GetChildren(EElementType.HILMembership);
             // Finds the ECU membership from the port's own ECUId. The call throws if no membership
             // matches, because the result is then null.
@@ -441,7 +441,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
             var node = (IElement)m_torneTecNodeData.GetElement(nodeId);
             // Assumes the node has a Protocol parent. Indexing [0] throws if it has none.
-            var protocol = node.GetParents(EElementType.Protocol)[0];
+            var protocol = node.GetParents(EElementType.HILCluster)[0];
             var gNumberOfStaticSlots = Convert.ToUInt32(protocol.GetParameter("gNumberOfStaticSlots").Value, formatProvider);
             var clusterStaticSlotList = node.GetChildren(EElementType.ClusterStaticSlots);
             foreach (var clusterStatic in clusterStaticSlotList)
@@ -454,9 +454,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         var slotId = Convert.ToUInt32(buffer.GetParameter("SlotId").Value, formatProvider);
                         if (slotId <= gNumberOfStaticSlots)
                         {
-                            if (buffer.GetChildren(EElementType.LPDU).Count > 0)
+                            if (buffer.GetChildren(EElementType.HILLPDU).Count > 0)
                             {
-                                var LPDUElement = buffer.GetChildren(EElementType.LPDU)[0];
+                                var LPDUElement = buffer.GetChildren(EElementType.HILLPDU)[0];
                                 var lpdu = (IObjectBase)LPDUElement.GetParameter("ECULPDURef").Value;
                                 // Buffers whose first LPDU is configured and used for XCP are
                                 // always forced to send even if the LPDU has not been updated,

@@ -41,7 +41,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
          {
             return m_torneTecNodeData.GetElement(torneTecNodeCluster.Id);
          }
-         IList<BusElementSuperUser> returnValue = m_torneTecNodeData.GetElements(BusElementType.Cluster);
+         IList<BusElementSuperUser> returnValue = m_torneTecNodeData.GetElements(BusElementType.HILCluster);
          if (returnValue != null && returnValue.Count > 0)
          {
             torneTecNodeCluster = returnValue[0];
@@ -64,7 +64,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
          var rootFromKMatrixData = kMatrixData.Entities.Root.TopNodes.First();
          var elementIdSource = kMatrixData.Entities.Element.Data.Id;
 
-         cluster = torneTecNode.CreateElement(Guid.NewGuid().ToString(), BusElementType.Cluster);
+         cluster = torneTecNode.CreateElement(Guid.NewGuid().ToString(), BusElementType.HILCluster);
          cluster.GetParameter("ShortName").Value = "torneTecCluster";
 
          torneTecNode.ConnectElements(dataModel.Id, cluster.Id);
@@ -77,7 +77,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
          // to land in the new model.
          SetDefaultSlotSafetyMarginsFactor();
 
-         HILNode = torneTecNode.CreateElement(Guid.NewGuid().ToString(), BusElementType.Node);
+         HILNode = torneTecNode.CreateElement(Guid.NewGuid().ToString(), BusElementType.HILNode);
          HILNode.GetParameter("ShortName").Value = "torneTecNode";
          torneTecNode.ConnectElements(cluster.Id, HILNode.Id);
          //Make/Create Default Elements in the Tree if not exist
@@ -98,7 +98,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
          {
             if (!torneTecNode.ContainsElement(elementIdSource.GetValue(ecuChannel)))
             {
-               HILChannel2 = torneTecNode.CreateElement(elementIdSource.GetValue(ecuChannel), BusElementType.Channel);
+               HILChannel2 = torneTecNode.CreateElement(elementIdSource.GetValue(ecuChannel), BusElementType.HILChannel);
             }
             else
             {
@@ -359,9 +359,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
       internal void UpdateIgnoreUpdateBitProperty()
       {
          BusElement frame;
-         // Every IPdu starts with IgnoreUpdateBit false when it has an update bit, and with no
+         // Every HILPDU starts with IgnoreUpdateBit false when it has an update bit, and with no
          // value when it has none.
-         foreach (BusElementSuperUser pDU in m_torneTecNodeData.GetElements(BusElementType.IPdu))
+         foreach (BusElementSuperUser pDU in m_torneTecNodeData.GetElements(BusElementType.HILPDU))
          {
             frame = pDU as BusElement;
             SetIgnoreUpdateBitParameter(frame, false);
@@ -420,7 +420,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
       internal void UpdateAliveCounterProperty()
       {
          BusElement HILSignalInstance;
-         foreach (BusElementSuperUser pduToSignalInstance in m_torneTecNodeData.GetElements(BusElementType.PduToSignalInstance))
+         foreach (BusElementSuperUser pduToSignalInstance in m_torneTecNodeData.GetElements(BusElementType.HILOutPort))
          {
             // Each PDU-to-signal-instance element is handed on by id for alive counter
             // configuration.

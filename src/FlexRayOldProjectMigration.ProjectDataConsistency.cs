@@ -71,35 +71,35 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 /* Update */
                 RefreshAfterECUNetworkRead();
 
-                foreach (IElement signalConfigElement in m_torneTecNodeData.GetElements(EElementType.ECUSignalConfig))
+                foreach (IElement signalConfigElement in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                 {
                     // ReSharper disable once UnusedVariable
                     var settings = (IElement)signalConfigElement;
                 }
 
-                foreach (IElement signalInstanceConfigElement in m_torneTecNodeData.GetElements(EElementType.ECUSignalInstanceConfig))
+                foreach (IElement signalInstanceConfigElement in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                 {
                     // ReSharper disable once UnusedVariable
                     var settingsGroup = (IElement)signalInstanceConfigElement;
                 }
 
-                foreach (IElement frameConfigElement in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfig))
+                foreach (IElement frameConfigElement in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                 {
                     // ReSharper disable once UnusedVariable
                     var frameSettings = (IElement)frameConfigElement;
                 }
 
-                foreach (IElement ecu in m_torneTecNodeData.GetElements(EElementType.ECUConfig))
+                foreach (IElement ecu in m_torneTecNodeData.GetElements(EElementType.HILInPort))
                 {
                     var ecuConfig = (IElement)ecu;
                     // These conversions throw on a missing or non-boolean value, so every
-                    // ECUConfig element must carry both parameters even though the results are not
+                    // HILInPort element must carry both parameters even though the results are not
                     // used.
                     var isSimulated = Convert.ToBoolean(ecuConfig.GetParameter("IsSimulated").Value, formatProvider);
                     var isMonitored = Convert.ToBoolean(ecuConfig.GetParameter("IsMonitored").Value, formatProvider);
                 }
 
-                foreach (IElement element in m_torneTecNodeData.GetElements(EElementType.ECUOutPortConfig))
+                foreach (IElement element in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
                 {
                     // ReSharper disable once UnusedVariable
                     var outPortConfig = (IElement)element;
@@ -107,7 +107,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 // Indexing with [0] requires exactly this topology element to exist; if it is
                 // missing, an exception is thrown rather than a message being reported.
-                var device = (IElement)m_torneTecNodeData.GetElements(EElementType.FlexRayClusterTopology)[0];
+                var device = (IElement)m_torneTecNodeData.GetElements(EElementType.HILCluster)[0];
                 var xCPMasterNodeId = device.GetParameter("XCPMasterNodeId");
                 var masterNodeMismatch = false;
                 // A null master node id means no master node is configured, so there is nothing to
@@ -152,16 +152,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // checks below can only turn it to false.
                     ret = CompareClusterParameters(device, kMatrixCluster, silentMode);
 
-                    foreach (IElement element in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfig))
+                    foreach (IElement element in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
                         var frameConfig = (IElement)element;
                         var found = false;
                         string deviceId = null;
                         string aSCBSourceId = null;
                         // Only the first simulated out-port parent is used. Its ECU id and first
-                        // FrNodeConfig parent define which signal instances count as belonging to
+                        // HILChannel parent define which signal instances count as belonging to
                         // this frame configuration.
-                        foreach (IElement busSimDevice in frameConfig.GetParents(EElementType.ECUOutPortConfig))
+                        foreach (IElement busSimDevice in frameConfig.GetParents(EElementType.HILOutPort))
                         {
                             // The value is cast directly, so IsSimulated must hold a boxed bool
                             // here. A null or string value throws.
@@ -170,7 +170,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 deviceId = busSimDevice.GetParameter("ECUId").Value as string;
 
                                 IElement aSCBSource = null;
-                                var parents = busSimDevice.GetParents(EElementType.FrNodeConfig);
+                                var parents = busSimDevice.GetParents(EElementType.HILChannel);
                                 if (parents != null && parents.Count > 0)
                                 {
                                     aSCBSource = parents[0];
@@ -209,7 +209,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                     if (!signInstRelations.IsChildOfKMatrixSubFrame.Children(sgInst).Any())
                                     {
                                         var signalFound = false;
-                                        foreach (IElement signalConfig in frameConfig.GetChildren(EElementType.ECUSignalInstanceConfig))
+                                        foreach (IElement signalConfig in frameConfig.GetChildren(EElementType.HILSignalInstance))
                                         {
                                             if (
                                                 (TorneTec.Hbc.Data.IObjectBase)signalConfig.GetParameter("ECUSignalInstanceRef").Value == sgInst)
@@ -277,7 +277,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                             if (isSignalInstanceToConfiguredFrame)
                                             {
                                                 anySignalInstanceConfigured = true;
-                                                foreach (IElement signalConfig in frameConfig.GetChildren(EElementType.ECUSignalInstanceConfig))
+                                                foreach (IElement signalConfig in frameConfig.GetChildren(EElementType.HILSignalInstance))
                                                 {
                                                     if ((TorneTec.Hbc.Data.IObjectBase)signalConfig.GetParameter("ECUSignalInstanceRef").Value == multiplexedSubFrameItem)
                                                     {
@@ -344,7 +344,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement xsiConfig in m_torneTecNodeData.GetElements(EElementType.ECUSignalInstanceConfig))
+                    foreach (IElement xsiConfig in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
                         var signalInstanceConfig = (IElement)xsiConfig;
                         var signalInstance =
@@ -352,7 +352,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // [0] and First() throw if a signal instance config has no signal config
                         // parent, or its instance has no matrix signal. Such data raises an
                         // exception instead of a report.
-                        var signalConfig = signalInstanceConfig.GetParents(EElementType.ECUSignalConfig)[0];
+                        var signalConfig = signalInstanceConfig.GetParents(EElementType.HILSignal)[0];
                         var signal = signInstRelations.IsChildOfKMatrixSignal.Children(signalInstance).First();
                         // Compares object references: the signal in the parent config must be the
                         // same object the matrix links this instance to.
@@ -371,14 +371,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement xsiConfig in m_torneTecNodeData.GetElements(EElementType.ECUSignalInstanceConfig))
+                    foreach (IElement xsiConfig in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
                         var signalConfig = (IElement)xsiConfig;
                         var signalInstance =
                             (TorneTec.Hbc.Data.IObjectBase)signalConfig.GetParameter("ECUSignalInstanceRef").Value;
                         // Same reference check as above, but between the parent frame config and
                         // the frame that owns the instance in the matrix.
-                        var frameConfig = signalConfig.GetParents(EElementType.ECUFrameConfig)[0];
+                        var frameConfig = signalConfig.GetParents(EElementType.HILPDU)[0];
                         var frame = signInstRelations.IsChildOfKMatrixFrame.Children(signalInstance).First();
 
                         if (
@@ -387,7 +387,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             ret = false;
                             if (!silentMode)
                             {
-                                var aSCB = signalConfig.GetParents(EElementType.ECUSignalConfig)[0];
+                                var aSCB = signalConfig.GetParents(EElementType.HILSignal)[0];
 
                                 m_SendMessage(
                                     MessageIDList.FIBEXData_PerformMigration_DataPool_DataPoolSignal_WrongFrameRefId_FIBEX,
@@ -399,7 +399,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement esc in m_torneTecNodeData.GetElements(EElementType.ECUSignalInstanceConfig))
+                    foreach (IElement esc in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
                         var settings = (IElement)esc;
                         var signalInst = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalInstanceRef").Value;
@@ -407,7 +407,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // Monitored takes precedence over simulated when both are set. A config
                         // that is neither never sets signalFound, so it is always reported as a
                         // port mismatch.
-                        foreach (var deviceConfig in settings.GetParents(EElementType.ECUConfig))
+                        foreach (var deviceConfig in settings.GetParents(EElementType.HILInPort))
                         {
                             var signalFound = false;
 
@@ -437,7 +437,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 ret = false;
                                 if (!silentMode)
                                 {
-                                    var signalConfig = settings.GetParents(EElementType.ECUSignalConfig)[0];
+                                    var signalConfig = settings.GetParents(EElementType.HILSignal)[0];
                                     m_SendMessage(
                                         MessageIDList.FIBEXData_PerformMigration_Frame_Signal_IncorrectPortId_FIBEX,
                                         MessagePriority.important,
@@ -454,14 +454,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement esc in m_torneTecNodeData.GetElements(EElementType.ECUSignalInstanceConfig))
+                    foreach (IElement esc in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
                         var settings = (IElement)esc;
                         var signalInst = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalInstanceRef").Value;
 
                         // Out-port configs are checked only against out ports, whatever their
                         // simulated or monitored flags say.
-                        foreach (var deviceConfig in settings.GetParents(EElementType.ECUOutPortConfig))
+                        foreach (var deviceConfig in settings.GetParents(EElementType.HILOutPort))
                         {
                             var signalFound = false;
 
@@ -478,7 +478,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 ret = false;
                                 if (!silentMode)
                                 {
-                                    var signalConfig = settings.GetParents(EElementType.ECUSignalConfig)[0];
+                                    var signalConfig = settings.GetParents(EElementType.HILSignal)[0];
                                     m_SendMessage(
                                         MessageIDList.FIBEXData_PerformMigration_Frame_PhysicalSignal_IncorrectPortId_FIBEX,
                                         MessagePriority.important,
@@ -491,14 +491,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement frameSettings in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfig))
+                    foreach (IElement frameSettings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
                         var settings = (IElement)frameSettings;
                         var frame = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUFrameRef").Value;
 
                         // Same monitored-over-simulated rule as for signal instances, applied to
                         // the frame's ports.
-                        foreach (var deviceConfig in settings.GetParents(EElementType.ECUConfig))
+                        foreach (var deviceConfig in settings.GetParents(EElementType.HILInPort))
                         {
                             var frameFound = false;
                             if ((bool)deviceConfig.GetParameter("IsMonitored").Value)
@@ -539,12 +539,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement frameSettings in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfig))
+                    foreach (IElement frameSettings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
                         var settings = (IElement)frameSettings;
                         var frame = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUFrameRef").Value;
 
-                        foreach (var deviceConfig in settings.GetParents(EElementType.ECUOutPortConfig))
+                        foreach (var deviceConfig in settings.GetParents(EElementType.HILOutPort))
                         {
                             var frameFound = false;
 
@@ -573,7 +573,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement deviceConfig in m_torneTecNodeData.GetElements(EElementType.ECUConfig))
+                    foreach (IElement deviceConfig in m_torneTecNodeData.GetElements(EElementType.HILInPort))
                     {
                         var deviceSettings = (IElement)deviceConfig;
                         var port = (TorneTec.Hbc.Data.IObjectBase)deviceSettings.GetParameter("ECUPortRef").Value;
@@ -627,7 +627,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement xpConfig in m_torneTecNodeData.GetElements(EElementType.ECUOutPortConfig))
+                    foreach (IElement xpConfig in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
                     {
                         var xpSettings = (IElement)xpConfig;
                         var xPort = (TorneTec.Hbc.Data.IObjectBase)xpSettings.GetParameter("ECUPortRef").Value;
@@ -662,7 +662,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement frameConfig in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfig))
+                    foreach (IElement frameConfig in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
                         var settings = (IElement)frameConfig;
                         var frame = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUFrameRef").Value;
@@ -686,7 +686,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                         {
                                             m_SendMessage(
                                                 MessageIDList.FIBEXData_PerformMigration_RemoveUsedKeySlotId,
-                                                MessagePriority.info,
+                                                MessagePriority.Information,
                                                 this,
                                                 eCUData.ShortName.GetValue(frame));
                                         }
@@ -694,15 +694,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 }
 
                                 // Example: a used key slot on a frame that is both a sync and a
-                                // startup frame becomes SyncNStartupFrame. A sync-only frame
-                                // becomes SyncFrame. Anything else becomes NoAdditionalKeyFrame.
+                                // startup frame becomes StartupAndSyncFrame. A sync-only frame
+                                // becomes SyncFrame. Anything else becomes NoKeySlot.
                                 if ((bool)settings.GetParameter("KeySlotWasUsed").Value)
                                 {
                                     if (kMatrixFrameData.IsSyncFrame.GetValue(frame).Value)
                                     {
                                         if (kMatrixFrameData.IsStartUpFrame.GetValue(frame).Value)
                                         {
-                                            settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.SyncNStartupFrame;
+                                            settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.StartupAndSyncFrame;
                                         }
                                         else
                                         {
@@ -711,12 +711,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                     }
                                     else
                                     {
-                                        settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NoAdditionalKeyFrame;
+                                        settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NoKeySlot;
                                     }
                                 }
                                 else
                                 {
-                                    settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NoAdditionalKeyFrame;
+                                    settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NoKeySlot;
                                 }
                             }
                             else
@@ -732,19 +732,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                     {
                                         m_SendMessage(
                                             MessageIDList.FIBEXData_PerformMigration_UnusedKeySlotId,
-                                            MessagePriority.info,
+                                            MessagePriority.Information,
                                             this,
                                             eCUData.ShortName.GetValue(frame));
                                     }
                                 }
 
-                                settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NoAdditionalKeyFrame;
+                                settings.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NoKeySlot;
                             }
                         }
 
                         // Re-read for every frame config; it throws if the value is missing or not
                         // numeric.
-                        var numberOfStaticSlots = Convert.ToUInt32(this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.FlexRayClusterTopology)[0].GetParameter("gNumberOfStaticSlots").Value, formatProvider);
+                        var numberOfStaticSlots = Convert.ToUInt32(this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.HILCluster)[0].GetParameter("gNumberOfStaticSlots").Value, formatProvider);
                         var slotNumber = Convert.ToUInt32(kMatrixFrameData.SlotId.GetValue(frame), formatProvider);
                         // Slot ids are compared inclusively. Example: with 60 static slots, slot
                         // 60 stays configurable and slot 61 does not. Key frame types are
@@ -760,17 +760,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // Reports a used key-frame type that can no longer be edited because the
                         // frame moved out of the static segment. The cast requires a boxed
                         // EFlexRayKeySlotType value; any other value throws.
-                        if (settings.GetParameter("KeySlotWasUsed").Configurable && !settings.GetParameter("FlexRayKeyFrameType").Configurable && (EFlexRayKeySlotType)settings.GetParameter("FlexRayKeyFrameType").Value != EFlexRayKeySlotType.NoAdditionalKeyFrame && !silentMode)
+                        if (settings.GetParameter("KeySlotWasUsed").Configurable && !settings.GetParameter("FlexRayKeyFrameType").Configurable && (EFlexRayKeySlotType)settings.GetParameter("FlexRayKeyFrameType").Value != EFlexRayKeySlotType.NoKeySlot && !silentMode)
                         {
                             m_SendMessage(
                                 MessageIDList.FIBEXData_PerformMigration_RemoveUsedKeySlotId,
-                                MessagePriority.info,
+                                MessagePriority.Information,
                                 this,
                                 eCUData.ShortName.GetValue(frame));
                         }
                     }
 
-                    foreach (IElement signal in m_torneTecNodeData.GetElements(EElementType.ECUSignalConfig))
+                    foreach (IElement signal in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                     {
                         var settings = (IElement)signal;
                         var sig = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalRef").Value;
@@ -795,7 +795,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             {
                                 m_SendMessage(
                                     MessageIDList.FIBEXData_PerformMigration_InvalidDefaultValueOfSignal,
-                                    MessagePriority.info,
+                                    MessagePriority.Information,
                                     this,
                                     kMatrixSignalData.ShortName.GetValue(sig));
                             }
@@ -812,14 +812,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             {
                                 m_SendMessage(
                                     MessageIDList.FIBEXData_PerformMigration_InvalidInitValueOfSignal,
-                                    MessagePriority.info,
+                                    MessagePriority.Information,
                                     this,
                                     kMatrixSignalData.ShortName.GetValue(sig));
                             }
                         }
                     }
 
-                    foreach (IElement elementmm in m_torneTecNodeData.GetElements(EElementType.ECUSignalConfig))
+                    foreach (IElement elementmm in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                     {
                         var settings = (IElement)elementmm;
                         var sig = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalRef").Value;
@@ -840,7 +840,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 {
                                     m_SendMessage(
                                         MessageIDList.FIBEXData_PerformMigration_ValidityPortFalse,
-                                        MessagePriority.info,
+                                        MessagePriority.Information,
                                         this,
                                         kMatrixSignalData.ShortName.GetValue(sig));
                                 }
@@ -853,7 +853,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             {
                                 m_SendMessage(
                                     MessageIDList.FIBEXData_PerformMigration_ValidityPortTrue,
-                                    MessagePriority.info,
+                                    MessagePriority.Information,
                                     this,
                                     kMatrixSignalData.ShortName.GetValue(sig));
                             }
@@ -870,7 +870,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     var settings = (IElement)frameConfigGroup;
 
-                    foreach (IElement frameConfig in settings.GetChildren(EElementType.ECUFrameConfig))
+                    foreach (IElement frameConfig in settings.GetChildren(EElementType.HILPDU))
                     {
                         if (!CheckCompatibilityOfFramePayloadLength(frameConfig))
                         {

@@ -34,9 +34,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 // A port without a signal instance child is matched on frame and LPDU alone;
                 // ECUSignalInstance stays null and the instance check in SetNewECUPortId is
                 // skipped.
-                if (HILPort.GetChildren(EElementType.ECUSignalInstance).Count > 0)
+                if (HILPort.GetChildren(EElementType.HILSignalInstance).Count > 0)
                 {
-                    IElement ECUSignalInstanceELement = HILPort.GetChildren(torneTec.FlexRayMM.FlexRayDataModel.Interfaces.EElementType.ECUSignalInstance)[0];
+                    IElement ECUSignalInstanceELement = HILPort.GetChildren(torneTec.FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILSignalInstance)[0];
                     string IdECUSignalInstance = ECUSignalInstanceELement.GetParameter("ECUSignalInstanceId").Value.ToString();
                     if (kMatrixData.Entities.SignalInstance.ContainsEntity(IdECUSignalInstance))
                     {
@@ -53,7 +53,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
 
                 //Get ECU Frame
-                IElement ECUFrameELement = HILPort.GetChildren(EElementType.ECUFrame)[0];
+                IElement ECUFrameELement = HILPort.GetChildren(EElementType.HILPDU)[0];
                 string IdECUFrame = ECUFrameELement.GetParameter("ECUFrameId").Value.ToString();
                 IObjectBase ECUFrame;
                 if (kMatrixData.Entities.Frame.ContainsEntity(IdECUFrame))
@@ -66,7 +66,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
 
                 //Get ECULPDU
-                IElement ECULPDUELement = HILPort.GetChildren(EElementType.ECULPDU)[0];
+                IElement ECULPDUELement = HILPort.GetChildren(EElementType.HILLPDU)[0];
                 string IdECULPDU = ECULPDUELement.GetParameter("ECULPDUId").Value.ToString();
                 IObjectBase ECULPDU;
                 if (kMatrixData.Entities.LPDU.ContainsEntity(IdECULPDU))
@@ -92,9 +92,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 //Adjust port type for monitored re- and transmitter
                 EElementType PortType = HILPort.Type;
                 //Adjust type for monitoring receiver
-                if (PortType == EElementType.HILPortReceiver)
+                if (PortType == EElementType.HILInPort)
                     if ((bool)HILPort.GetParameter("IsMonitored").Value)
-                        PortType = EElementType.HILPortTransmitter;
+                        PortType = EElementType.HILOutPort;
 
                 SetNewECUPortId(HILPort, ECUSignalInstance, ECUFrame, ECULPDU, ECUReference, PortType);
             }
@@ -109,23 +109,23 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // channelList is only set for receiver and transmitter types; this method is only
             // reached from ports of those two types.
             IEnumerable<IObjectBase> channelList = null;
-            if (PortType == EElementType.HILPortReceiver)
+            if (PortType == EElementType.HILInPort)
             {
                 //Get Ports of the ECU
                 channelList = kMatrixData.Entities.ECU.Relations.IsParentOfKMatrixInPort.Children(ECU);
             }
-            else if (PortType == EElementType.HILPortTransmitter)
+            else if (PortType == EElementType.HILOutPort)
             {
                 //Get Ports of the ECU
                 channelList = kMatrixData.Entities.ECU.Relations.IsParentOfKMatrixOutPort.Children(ECU);
             }
 
             string strPortChannelName = "";
-            // A port without a FlexRayChannel parent keeps an empty channel name, and every
+            // A port without a HILChannel parent keeps an empty channel name, and every
             // candidate port then also gets an empty name, so the channel test matches them all.
-            if (HILPort.GetParents(EElementType.FlexRayChannel).Count() > 0)
+            if (HILPort.GetParents(EElementType.HILChannel).Count() > 0)
             {
-                strPortChannelName = HILPort.GetParents(EElementType.FlexRayChannel)[0].
+                strPortChannelName = HILPort.GetParents(EElementType.HILChannel)[0].
                     GetParameter("FlexRayChannelName").Value.ToString();
             }
 
@@ -134,7 +134,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 //First check the Channel
                 string strChannelName = "";
-                if (HILPort.GetParents(EElementType.FlexRayChannel).Count() > 0)
+                if (HILPort.GetParents(EElementType.HILChannel).Count() > 0)
                 {
                     // Each candidate port is expected to have a channel; First() throws on a port
                     // without one.
@@ -174,13 +174,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private void RestoreMergedECUPortReferences()
         {
             //Iterate over the KMatrix Port Lists and check for relation errors
-            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILPortReceiver))
+            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
                 // Receiver and transmitter ports are handled alike; the port type is worked out
                 // per port inside the called method.
                 RestoreMergedECUPortReferences(HILPort);
             }
-            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILPortTransmitter))
+            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
                 RestoreMergedECUPortReferences(HILPort);
             }
@@ -213,7 +213,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IKMatrixFrameData kmatrixFrameData = kMatrixData.Entities.Frame.Data;
             //BTS8367 start  
             //Iterate over the ECU Frame list and check for relation errors
-            foreach (IElement ECUFrame in m_torneTecNodeData.GetElements(EElementType.ECUFrame))
+            foreach (IElement ECUFrame in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
                 string strIdKMatrixFrame = ECUFrame.GetParameter("ECUFrameId").Value.ToString();
                 if (!kMatrixData.Entities.Frame.ContainsEntity(strIdKMatrixFrame))
@@ -250,11 +250,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             (!kMatrixData.Entities.Frame.ContainsEntity(strIdKMatrixFrame)))
                         {
                             //Old project migration frame was exist as signal, but now it is frame
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND_ELEMENT_SIGNAL, MessagePriority.ERROR, this, ECUFrame.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND_ELEMENT_SIGNAL, MessagePriority.Error, this, ECUFrame.ShortName);
                         }
                         else
                         {
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND, MessagePriority.ERROR, this, ECUFrame.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND, MessagePriority.Error, this, ECUFrame.ShortName);
                         }
                     }
                     // Silent mode only hides the message; the load is still stopped by the
@@ -265,7 +265,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 
             //Iterate over the ECU Signal Instance list and check for relation errors
-            foreach (IElement ECUSignalInstance in m_torneTecNodeData.GetElements(EElementType.ECUSignalInstance))
+            foreach (IElement ECUSignalInstance in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
             {
                 string strIdKMatrixSignalInstance = ECUSignalInstance.GetParameter("ECUSignalInstanceId").Value.ToString();
                 if (!kMatrixData.Entities.SignalInstance.ContainsEntity(strIdKMatrixSignalInstance))
@@ -275,18 +275,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // The signal instance is expected to have an ECUSignal parent; its name is
                         // reported because the instance id alone would not tell the user which
                         // signal failed.
-                        IElement parentInPort = ECUSignalInstance.GetParents(EElementType.ECUSignal)[0];
+                        IElement parentInPort = ECUSignalInstance.GetParents(EElementType.HILSignal)[0];
                         // The second condition always holds here, as this branch is only entered
                         // when the id is not a signal instance.
                         if ((kMatrixData.Entities.Element.ContainsEntity(strIdKMatrixSignalInstance)) &&
                             (!kMatrixData.Entities.SignalInstance.ContainsEntity(strIdKMatrixSignalInstance)))
                         {
                             //Old project migration signal instance was exist as signal, but now it is signal instance
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND_ELEMENT_SIGNAL, MessagePriority.ERROR, this, parentInPort.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND_ELEMENT_SIGNAL, MessagePriority.Error, this, parentInPort.ShortName);
                         }
                         else
                         {
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND, MessagePriority.ERROR, this, parentInPort.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND, MessagePriority.Error, this, parentInPort.ShortName);
                         }
 
                     }
@@ -298,7 +298,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             //Iterate over the ECU Signal list and check for relation errors
-            foreach (IElement ECUSignal in m_torneTecNodeData.GetElements(EElementType.ECUSignal))
+            foreach (IElement ECUSignal in m_torneTecNodeData.GetElements(EElementType.HILSignal))
             {
                 string strIdKMatrixSignal = ECUSignal.GetParameter("ECUSignalId").Value.ToString();
                 // Fetched once per signal although it does not depend on the loop.
@@ -331,11 +331,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             (!kMatrixData.Entities.Signal.ContainsEntity(strIdKMatrixSignal)))
                         {
                             //Old project migration signal instance was exist as signal, but now it is signal instance
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALREFERENCENOTFOUND_ELEMENT_SIGNALINSTANCE, MessagePriority.ERROR, this, ECUSignal.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALREFERENCENOTFOUND_ELEMENT_SIGNALINSTANCE, MessagePriority.Error, this, ECUSignal.ShortName);
                         }
                         else
                         {
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALREFERENCENOTFOUND, MessagePriority.ERROR, this, ECUSignal.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALREFERENCENOTFOUND, MessagePriority.Error, this, ECUSignal.ShortName);
                         }
                     }
                     throw new ElementDoesNotExistException(strIdKMatrixSignal);
@@ -344,7 +344,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             //BTS8367 end 
 
             //Iterate over the KMatrix Port Lists and check for relation errors
-            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILPortReceiver))
+            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
                 // Receiver ports are looked up among all ports, transmitter ports below only among
                 // out ports, so an in-port id stored on a transmitter fails there.
@@ -356,11 +356,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     {
                         // When the id exists as another kind of element, the message carries no
                         // argument, so the user is not told which id it was.
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORT_ELEMENT_IDMATCH, MessagePriority.ERROR, this, null);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORT_ELEMENT_IDMATCH, MessagePriority.Error, this, null);
                     }
                     else
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORTREFERENCENOTFOUND, MessagePriority.ERROR, this, strIdKMatrixPort);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORTREFERENCENOTFOUND, MessagePriority.Error, this, strIdKMatrixPort);
                     }
                     throw new ElementDoesNotExistException(strIdKMatrixPort);
                 }
@@ -374,18 +374,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     //DID NOT FIND THE DESIRED ECU/NODE
                     if (kMatrixData.Entities.Element.ContainsEntity(strIdECU))
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECU_ELEMENT_IDMATCH, MessagePriority.ERROR, this, null);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECU_ELEMENT_IDMATCH, MessagePriority.Error, this, null);
                     }
                     else
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECUREFERENCENOTFOUND, MessagePriority.ERROR, this, strIdECU);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECUREFERENCENOTFOUND, MessagePriority.Error, this, strIdECU);
                     }
                     throw new ElementDoesNotExistException(strIdECU);
                 }
                 HILPort.GetParameter("ECURef").Value = kMatrixData.Entities.ECU.GetEntity(strIdECU);
             }
 
-            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILPortTransmitter))
+            foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
                 string strIdKMatrixPort = HILPort.GetParameter("ECUPortId").Value.ToString();
                 if (!kMatrixData.Entities.OutPort.ContainsEntity(strIdKMatrixPort))
@@ -393,11 +393,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     //DID NOT FIND THE DESIRED PORT
                     if (kMatrixData.Entities.Element.ContainsEntity(strIdKMatrixPort))
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORT_ELEMENT_IDMATCH, MessagePriority.ERROR, this, null);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORT_ELEMENT_IDMATCH, MessagePriority.Error, this, null);
                     }
                     else
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORTREFERENCENOTFOUND, MessagePriority.ERROR, this, strIdKMatrixPort);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_PORTREFERENCENOTFOUND, MessagePriority.Error, this, strIdKMatrixPort);
                     }
                     throw new ElementDoesNotExistException(strIdKMatrixPort);
                 }
@@ -409,11 +409,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     //DID NOT FIND THE DESIRED ECU/NODE
                     if (kMatrixData.Entities.Element.ContainsEntity(strIdECU))
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECU_ELEMENT_IDMATCH, MessagePriority.ERROR, this, null);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECU_ELEMENT_IDMATCH, MessagePriority.Error, this, null);
                     }
                     else
                     {
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECUREFERENCENOTFOUND, MessagePriority.ERROR, this, strIdECU);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_ECUREFERENCENOTFOUND, MessagePriority.Error, this, strIdECU);
                     }
                     throw new ElementDoesNotExistException(strIdECU);
                 }
@@ -425,7 +425,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             //Iterate over the LPDU list and check for relation errors
 
-            foreach (IElement ECULPDU in m_torneTecNodeData.GetElements(EElementType.ECULPDU))
+            foreach (IElement ECULPDU in m_torneTecNodeData.GetElements(EElementType.HILLPDU))
             {
                 string strIdKMatrix = ECULPDU.GetParameter("ECULPDUId").Value.ToString();
                 if (!kMatrixData.Entities.LPDU.ContainsEntity(strIdKMatrix))
@@ -453,7 +453,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     // A missing LPDU is reported with the frame message id, naming the LPDU.
                     if (!silentMode)
-                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND, MessagePriority.ERROR, this, ECULPDU.ShortName);
+                        m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND, MessagePriority.Error, this, ECULPDU.ShortName);
                     throw new ElementDoesNotExistException(strIdKMatrix);
                 }
             }

@@ -46,7 +46,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         private static IEnumerable<IElementSuperUser> GetAllHilOutPorts(IDataStructureSuperUser torneTecNodeData)
         {
-            return torneTecNodeData.GetElements(EElementType.FlexRay_HILOutPort);
+            return torneTecNodeData.GetElements(EElementType.HILOutPort);
         }
 
         #endregion
@@ -161,7 +161,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private void SetGenerateTRCPDUUpdateBitVariables(IElementSuperUser hilPort, IDataStructureSuperUser torneTecNodeData, IKMatrixData kMatrixData)
         {
             SetParameter(hilPort, "GenerateTRCPDUUpdateBitVariables", false,
-                HasPDUAnUpdateBit(hilPort.GetChildren(EElementType.FlexRay_HILPDUConnection)[0]) &&
+                HasPDUAnUpdateBit(hilPort.GetChildren(EElementType.HILPDU)[0]) &&
                     !IsHilPortUsedForXCP(hilPort, torneTecNodeData, kMatrixData));
         }
 
@@ -229,7 +229,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private static bool IsHilPortUsedForXCP(IElementSuperUser hilPort, IDataStructureSuperUser torneTecNodeData, IKMatrixData kMatrixData)
         {
-            IElement pduConnection = hilPort.GetChildren(EElementType.FlexRay_HILPDUConnection)[0];
+            IElement pduConnection = hilPort.GetChildren(EElementType.HILPDU)[0];
             var pdu = (IObjectBase)pduConnection.GetParameter("ECUFrameRef").Value;
             return IsFrameUsedForXCP(pdu, torneTecNodeData, kMatrixData);
         }
@@ -322,7 +322,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             var frame = (IObjectBase)hilFrame.GetParameter("ECUFrameRef").Value;
             EFrameTriggeringType type = x.FrameTriggeringType.GetValue(frame).Value;
 
-            if (type == EFrameTriggeringType.FIBEX_ST_AndDY_BothChannels)
+            if (type == EFrameTriggeringType.CHANNEL_SPECIFIC)
             {
                 type = x.FrameTriggeringTypeCh2.GetValue(frame).Value;
             }
@@ -344,7 +344,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             var keyslottype = (EFlexRayKeySlotType)hilFrame.GetParameter("FlexRayKeyFrameType").Value;
 
-            return keyslottype != EFlexRayKeySlotType.NONE;
+            return keyslottype != EFlexRayKeySlotType.NoKeySlot;
         }
 
         private static bool GetGenerateTRCFrameVariable(IElementSuperUser hilPort)
@@ -354,8 +354,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         private static IParameter GetRawDataAccessParameter(IElementSuperUser hilPort)
         {
-            IElement pduConnection = hilPort.GetChildren(EElementType.FlexRay_HILPDUConnection)[0];
-            if (hilPort.Type == EElementType.FlexRay_HILOutPort)
+            IElement pduConnection = hilPort.GetChildren(EElementType.HILPDU)[0];
+            if (hilPort.Type == EElementType.HILOutPort)
             {
                 return pduConnection.GetParameter("TXRawDataSLGeneration");
             }
@@ -369,9 +369,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private static bool IsUsedForCRC(IElementSuperUser hilPort)
         {
             // RxCRCAlgorithmId
-            string crcName = (hilPort.Type == EElementType.FlexRay_HILOutPort) ? "TXCRCAlgorithmId" : "RXCRCAlgorithmId";
+            string crcName = (hilPort.Type == EElementType.HILOutPort) ? "TXCRCAlgorithmId" : "RXCRCAlgorithmId";
 
-            IElement pdu = hilPort.GetChildren(EElementType.FlexRay_HILPDUConnection)[0];
+            IElement pdu = hilPort.GetChildren(EElementType.HILPDU)[0];
             return pdu.GetParameter(crcName).Value != null;
         }
 
@@ -381,10 +381,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private static IElement GetHilSignal(IElementSuperUser hilPort)
         {
-            IList<IElement> hilPipelineList = hilPort.GetChildren(EElementType.FlexRay_HILPipeline);
+            IList<IElement> hilPipelineList = hilPort.GetChildren(EElementType.HILSignalInstance);
             if ((hilPipelineList != null) && (hilPipelineList.Count > 0))
             {
-                return hilPipelineList[0].GetParents(EElementType.FlexRay_HILSignal)[0];
+                return hilPipelineList[0].GetParents(EElementType.HILSignal)[0];
             }
             return null;
         }
@@ -404,7 +404,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private static bool IsXCPMasterDefined(IDataStructureSuperUser torneTecNodeData)
         {
-            IElement node = torneTecNodeData.GetElements(EElementType.FlexRay_Node)[0];
+            IElement node = torneTecNodeData.GetElements(EElementType.HILCluster)[0];
             return node.GetParameter("XCPMasterNodeId").Value != null;
         }
 
@@ -415,8 +415,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             var x = kMatrixData.Entities.Frame.Data;
             var contentType = x.FrameContentType.GetValue(ECUFrame).Value;
-            return contentType == EFrameContentType.XCP_Stimulation ||
-                   contentType == EFrameContentType.XCP_Response;
+            return contentType == EFrameContentType.XCPOnDynamicPart ||
+                   contentType == EFrameContentType.XCPOnStaticPart;
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private IElement CreateAlgorithmDefinition(string id, string name, int index, bool isUsed, IElement parent)
         {
             // create communication element
-            IElement ret = m_torneTecNodeData.CreateElement(id, EElementType.FlexRay_CRCAlgorithmDefinition) as IElement;
+            IElement ret = m_torneTecNodeData.CreateElement(id, EElementType.CRCAlgorithm) as IElement;
 
             if (name == null)
             {
@@ -454,11 +454,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal static void RebuildCRCAlgorithmList(IDataStructureSuperUser torneTecNodeData)
         {
             // Get CRCAlgorithmList
-            IElement flexray = torneTecNodeData.GetElements(EElementType.FlexRay_FlexRay)[0];
-            IElement crcAlgorithmList = flexray.GetChildren(EElementType.FlexRay_CRCAlgorithmContainer)[0];
+            IElement flexray = torneTecNodeData.GetElements(EElementType.ProjectSettings)[0];
+            IElement crcAlgorithmList = flexray.GetChildren(EElementType.CRCDataStructure)[0];
 
             // Get CRCAlgorithmDefinitions
-            IList<IElement> crcDefinitions = crcAlgorithmList.GetChildren(EElementType.FlexRay_CRCAlgorithmDefinition);
+            IList<IElement> crcDefinitions = crcAlgorithmList.GetChildren(EElementType.CRCAlgorithm);
 
             // Get PDUConnections
             ICollection<int> usedIndexes = GetUsedCRCAlgorithmIds(torneTecNodeData);
@@ -475,7 +475,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private static ICollection<int> GetUsedCRCAlgorithmIds(IDataStructureSuperUser torneTecNodeData)
         {
             // Get PDUConnections
-            IList<IElementSuperUser> pduConnections = torneTecNodeData.GetElements(EElementType.FlexRay_HILPDUConnection);
+            IList<IElementSuperUser> pduConnections = torneTecNodeData.GetElements(EElementType.HILPDU);
 
             List<int> usedIndexes = new List<int>();
             IElement pduModel;

@@ -37,7 +37,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // network that was just read.
             this.RefreshAfterECUNetworkRead();
 
-            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.ePeriodicTask))
+            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.TASKGST))
             {
                 IElement taskElement = (IElement)task;
                 // fullCheck is false, so each task stops at its first timing problem; the loop
@@ -51,10 +51,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             // Only symbolic PDUs that have no transmission-task parent count as tasks of their
             // own; PDUs inside a transmission task are checked through that task.
-            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.eSymbolicPDU))
+            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.TASKNORMAL))
             {
                 IElement taskElement = (IElement)task;
-                if (taskElement.GetParents(EElementType.eTransmissionTask).Count == 0)
+                if (taskElement.GetParents(EElementType.TASKDYNAMICPART).Count == 0)
                 {
                     if (!(this.IsTaskTimingValid(taskElement.Id, false,
                         silentMode)))
@@ -64,7 +64,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
             }
 
-            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.eTransmissionTask))
+            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.TASKDYNAMICPART))
             {
                 IElement taskElement = (IElement)task;
                 if (!(this.IsTaskTimingValid(taskElement.Id, false,
@@ -82,7 +82,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 configConsistency = false;
 
             IElement rootElement =
-                (IElement)this.m_torneTecNodeData.GetElements(EElementType.eCommunicationCluster)[0];
+                (IElement)this.m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
 
             // The task count is all symbolic PDUs plus all transmission tasks of the cluster, plus
             // 1 + 2 extra slots. Example: 100 PDUs and 20 transmission tasks give 123, which is
@@ -90,9 +90,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             uint postProcessingTaskOffset =
                 Convert.ToUInt32(
                     rootElement.GetChildren(
-                                EElementType.eSymbolicPDU).Count +
+                                EElementType.TASKNORMAL).Count +
                             rootElement.GetChildren(
-                                EElementType.eTransmissionTask).Count +
+                                EElementType.TASKDYNAMICPART).Count +
                             1 + 2, formatProvider);
 
             // More than 128 slots makes the configuration inconsistent, even when
@@ -136,10 +136,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             IElement cluster =
                 task.GetParents(
-                    EElementType.eCommunicationCluster)[0];
+                    EElementType.HILNode)[0];
 
             // Periodic tasks skip the identifier rule but still have to use a unique name.
-            if (task.Type != EElementType.ePeriodicTask)
+            if (task.Type != EElementType.TASKGST)
             {
                 // The regex is not anchored, so the name is valid only when the first match equals
                 // the whole name. Example: "Task_1" matches in full and passes, while "1Task"
@@ -165,7 +165,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 // A duplicate name sends one message for every other task with that name, and the
                 // same name is reported again when the other task is checked itself.
-                foreach (IElement currentTask in cluster.GetChildren(EElementType.eTransmissionTask))
+                foreach (IElement currentTask in cluster.GetChildren(EElementType.TASKDYNAMICPART))
                 {
                     if ((currentTask != task) &&
                         task.GetParameter("ShortName").Value.ToString() ==
@@ -182,10 +182,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 // Names of PDUs inside a transmission task do not count toward uniqueness, as
                 // those PDUs are not separate tasks.
-                foreach (IElement currentTask in cluster.GetChildren(EElementType.eSymbolicPDU))
+                foreach (IElement currentTask in cluster.GetChildren(EElementType.TASKNORMAL))
                 {
                     if ((currentTask != task) &&
-                        currentTask.GetParents(EElementType.eTransmissionTask).Count == 0 &&
+                        currentTask.GetParents(EElementType.TASKDYNAMICPART).Count == 0 &&
                         task.GetParameter("ShortName").Value.ToString() ==
                         currentTask.GetParameter("ShortName").Value.ToString())
                     {
@@ -197,7 +197,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     }
                 }
 
-                foreach (IElement currentTask in cluster.GetChildren(EElementType.ePeriodicTask))
+                foreach (IElement currentTask in cluster.GetChildren(EElementType.TASKGST))
                 {
                     if ((currentTask != task) &&
                         task.GetParameter("ShortName").Value.ToString() ==
@@ -246,7 +246,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             IElement cluster =
                 task.GetParents(
-                    EElementType.eCommunicationCluster)[0];
+                    EElementType.HILNode)[0];
 
             // This reads the first KMatrix cluster and throws when there is none;
             // CheckConfigurationConsistency returns earlier in that case.
@@ -265,7 +265,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             taskOffsets.Add(Convert.ToUInt32(
                 task.GetParameter("Offset").Value,
                     formatProvider));
-            if (task.Type == EElementType.eTransmissionTask)
+            if (task.Type == EElementType.TASKDYNAMICPART)
             {
                 foreach (uint offset in (IList<uint>)
                     task.GetParameter("OffsetsVector").Value)
@@ -277,7 +277,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 // Overlap is checked against every task kind in the cluster, in the same order as
                 // the consistency check.
-                foreach (IElement currentTask in cluster.GetChildren(EElementType.ePeriodicTask))
+                foreach (IElement currentTask in cluster.GetChildren(EElementType.TASKGST))
                 {
                     if (this.AreTasksOverlapped(currentTask, task))
                     {
@@ -294,9 +294,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     }
                 }
 
-                foreach (IElement currentTask in cluster.GetChildren(EElementType.eSymbolicPDU))
+                foreach (IElement currentTask in cluster.GetChildren(EElementType.TASKNORMAL))
                 {
-                    if (currentTask.GetParents(EElementType.eTransmissionTask).Count == 0 && this.AreTasksOverlapped(currentTask, task))
+                    if (currentTask.GetParents(EElementType.TASKDYNAMICPART).Count == 0 && this.AreTasksOverlapped(currentTask, task))
                     {
                         areOverlapsFound = true;
                         if (!silentMode)
@@ -309,7 +309,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     }
                 }
 
-                foreach (IElement currentTask in cluster.GetChildren(EElementType.eTransmissionTask))
+                foreach (IElement currentTask in cluster.GetChildren(EElementType.TASKDYNAMICPART))
                 {
                     if (this.AreTasksOverlapped(currentTask, task))
                     {
@@ -390,10 +390,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 // A transmission task checks the signals of each PDU it holds, while a free PDU is
                 // checked as a task of its own.
-                if (task.Type == EElementType.eTransmissionTask)
+                if (task.Type == EElementType.TASKDYNAMICPART)
                 {
                     foreach (IElement pduInstance in task.GetChildren(
-                        EElementType.eSymbolicPDU))
+                        EElementType.TASKNORMAL))
                     {
                         if (!this.AreSignalsOfTaskCompatible(pduInstance, fullCheck, silentMode))
                         {
@@ -402,7 +402,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
                 }
-                else if (task.Type == EElementType.eSymbolicPDU)
+                else if (task.Type == EElementType.TASKNORMAL)
                 {
                     if (!this.AreSignalsOfTaskCompatible(task, fullCheck,
                         silentMode))
@@ -438,7 +438,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             taskOffsets1.Add(Convert.ToUInt32(Task1.GetParameter("Offset").Value, formatProvider));
 
-            if (Task1.Type == EElementType.eTransmissionTask)
+            if (Task1.Type == EElementType.TASKDYNAMICPART)
             {
                 foreach (uint offset in (IList<uint>)Task1.GetParameter("OffsetsVector").Value)
                     taskOffsets1.Add(offset);
@@ -446,7 +446,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             taskOffsets2.Add(Convert.ToUInt32(Task2.GetParameter("Offset").Value, formatProvider));
 
-            if (Task2.Type == EElementType.eTransmissionTask)
+            if (Task2.Type == EElementType.TASKDYNAMICPART)
             {
                 foreach (uint offset in (IList<uint>)Task2.GetParameter("OffsetsVector").Value)
                     taskOffsets2.Add(offset);
@@ -530,7 +530,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 IElementSuperUser ssGroupInstance = (IElementSuperUser)pduInstance;
 
-                foreach (IElement signalInstance in ssGroupInstance.GetChildren(EElementType.eConfiguredSignalInstance))
+                foreach (IElement signalInstance in ssGroupInstance.GetChildren(EElementType.HILSignalInstance))
                 {
                     IElementSuperUser currentSignalInstance = (IElementSuperUser)signalInstance;
                     if (!this.AreSignalParametersWithTaskCompatible(currentSignalInstance,
@@ -542,7 +542,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 MessageIDList.eMTimingCommunicationSchedulingSignalLengthOfTaskInvalid,
                                 MessagePriority.eHigh, this,
                                 currentSignalInstance.GetParents(
-                                    EElementType.eFrameInstance)[0].
+                                    EElementType.HILPDU)[0].
                                     GetParameter("ShortName").Value.ToString(),
                                 currentSignalInstance.GetParents(
                                     EElementType.eConfiguredSignalGroupInstance)[0].
@@ -560,7 +560,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 IElementSuperUser currentSendPort = (IElementSuperUser)sendPort;
 
-                foreach (IElement signalInstance in currentSendPort.GetChildren(EElementType.eConfiguredSignalInstance))
+                foreach (IElement signalInstance in currentSendPort.GetChildren(EElementType.HILSignalInstance))
                 {
                     IElementSuperUser currentSignalInstance = (IElementSuperUser)signalInstance;
                     if (!this.AreSignalParametersWithTaskCompatible(
@@ -572,7 +572,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 MessageIDList.eMTimingCommunicationSchedulingSignalLengthOfTaskInvalid,
                                 MessagePriority.eHigh, this,
                                 currentSignalInstance.GetParents(
-                                    EElementType.eFrameInstance)[0].
+                                    EElementType.HILPDU)[0].
                                     GetParameter("ShortName").Value.ToString(),
                                 currentSignalInstance.GetParents(
                                     EElementType.eConfiguredSignalGroupInstance)[0].
@@ -616,20 +616,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             // Signals are never compatible with a periodic task, so the frame is not looked at.
-            if (task.Type == EElementType.ePeriodicTask)
+            if (task.Type == EElementType.TASKGST)
             {
                 areSignalParametersOfTaskCompatible = false;
             }
             else
             {
                 TorneTec.Hbc.Data.IObjectBase kmatrixFrame = 
-                    (TorneTec.Hbc.Data.IObjectBase)signalInstance.GetParents(torneTec.FlexRayMM.FlexRayDataModel.Interfaces.EElementType.eFrameInstance)[0].GetParameter("ECUFrameRef").Value;
+                    (TorneTec.Hbc.Data.IObjectBase)signalInstance.GetParents(torneTec.FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILPDU)[0].GetParameter("ECUFrameRef").Value;
                 EFrameTriggeringType cycleRepetitionMode = abstractFrameData.FrameTriggeringType.GetValue(kmatrixFrame)
                         .Value;
 
                 // For a single-channel frame the triggering type of channel 2 is used instead of
                 // the first one.
-                if (cycleRepetitionMode == EFrameTriggeringType.eSingleChannel)
+                if (cycleRepetitionMode == EFrameTriggeringType.CHANNEL_SPECIFIC)
                 {
                     cycleRepetitionMode = 
                         abstractFrameData.FrameTriggeringTypeCh2.GetValue(kmatrixFrame).Value;
@@ -653,7 +653,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 // A transmission task accepts only sending frames, and then their timing has to
                 // match.
-                if (task.Type == EElementType.eTransmissionTask)
+                if (task.Type == EElementType.TASKDYNAMICPART)
                 {
                     if (!sendingFrame)
                     {
@@ -699,7 +699,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 IElementSuperUser cluster =
                     (IElementSuperUser)
-                    this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.eCluster)[0];
+                    this.m_torneTecNodeData.GetRootElement().GetChildren(EElementType.HILCluster)[0];
                 return Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, formatProvider);
             }
         }

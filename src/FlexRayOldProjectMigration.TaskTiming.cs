@@ -256,7 +256,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			bool bIsTaskOK = true;
 			// Collect all Free TX positions
 			System.Collections.Generic.IList<uint> freeTXPositions = new System.Collections.Generic.List<uint>();
-			IElement rootElement = task.GetParents(EElementType.CYCLE)[0];
+			IElement rootElement = task.GetParents(EElementType.HILNode)[0];
 			uint uiWCET = Convert.ToUInt32(task.GetParameter("WCET").Value, formatProvider);
 			uint uiStaticSlotCount;
 
@@ -417,7 +417,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 			// Collect all Free TX positions
 			System.Collections.Generic.IList<uint> freeTXPositions = new System.Collections.Generic.List<uint>();
-			IElement rootElement = task.GetParents(EElementType.CYCLE)[0];
+			IElement rootElement = task.GetParents(EElementType.HILNode)[0];
 			uint uiWCET = Convert.ToUInt32(task.GetParameter("WCET").Value, formatProvider);
 			ESupportedBoardType boardType = (ESupportedBoardType)rootElement.GetParameter("BoardType").Value;
 
@@ -446,7 +446,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			bool bIsTaskInvalid = true;
 			uint uiWCET = (uint)task.GetParameter("WCET").Value;
 			uint uiStart = (uint)task.GetParameter("Offset").Value;
-			IElement rootElement = task.GetParents(EElementType.CYCLE)[0];
+			IElement rootElement = task.GetParents(EElementType.HILNode)[0];
 
 			IElement gstElement = rootElement.GetChildren(EElementType.TASKGST)[0];
 			uint uiGSTOffset = (uint)gstElement.GetParameter("Offset").Value;
@@ -531,7 +531,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			bool isPreemptionPresent = false;
 
 			// Only the first cluster and its first cycle are searched for tasks.
-			IElement HILElement = m_torneTecNodeData.GetRootElement().GetChildren(EElementType.CLUSTER)[0].GetChildren(EElementType.CYCLE)[0];
+			IElement HILElement = m_torneTecNodeData.GetRootElement().GetChildren(EElementType.HILCluster)[0].GetChildren(EElementType.HILNode)[0];
 			System.Collections.Generic.IList<IElement> allTasks = new System.Collections.Generic.List<IElement>();
 			foreach (IElement gstTask in HILElement.GetChildren(EElementType.TASKGST))
 			{

@@ -88,7 +88,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                     }
                     break;
-                case EDataTypes.DoubleFloat:
+                case EDataTypes.Double:
                     {
                         double doubleValue;
                         result = double.TryParse(value, System.Globalization.NumberStyles.Float, formatProvider,  out doubleValue);
@@ -495,9 +495,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // IKMatrixLPDUData.PayLoadLengthData will only be configured if the active micro is E-Ray or CEM 171 (MPC560x)
             // so it is safe to assume that this data will be available if needed
             IKMatrixLPDUData lPDUData = kMatrixData.Entities.LPDU.Data;
-            // Assumes at least one TORNETECNode element; indexing [0] throws if there is none.
+            // Assumes at least one HILNode element; indexing [0] throws if there is none.
             // Only the first node's CC type is used.
-            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.TORNETECNode)[0];
+            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
             ESupportedCCType activeCCType = (ESupportedCCType)_Node.GetParameter("CCType").Value;
             bool ok = true;
             // Every LPDU parent of the HIL frame is checked against the payload limit of the
@@ -574,7 +574,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="HILFrame">Element of type HILFrame</param>
         internal void ReportSignalsOfTooBigPayloadFrame(IElement HILFrame)
         {
-            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.TORNETECNode)[0];
+            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
             ESupportedCCType activeCCType = (ESupportedCCType)_Node.GetParameter("CCType").Value;
             // Only signal instances reachable through a port that is attached to a HILNode get
             // reported; any other instance is skipped.
@@ -625,7 +625,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IKMatrixCodingData codingData = kMatrixData.Entities.Coding.Data;
             IKMatrixAbsolutelyScheduledTimingData aSTData = kMatrixData.Entities.AbsolutelyScheduledTiming.Data;
 
-            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.TORNETECNode)[0];
+            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
             // Assumes the signal instance has at least one HILPDU parent; only the first one names
             // the frame used for the check and the message.
             IElement ECUFrame = HILSignalInstance.GetParents(EElementType.HILPDU)[0];
@@ -758,11 +758,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal bool IsPreparedForMultipleBussesOnCNAndIsMaster()
         {
             bool multipleBussesOnEveryCNAndNode = false;
-            // Without a HILFlexRayVA element the node counts as not prepared; otherwise only the
+            // Without a CN element the node counts as not prepared; otherwise only the
             // first element is looked at.
-            if (m_torneTecNodeData.GetElements(EElementType.HILFlexRayVA).Count > 0)
+            if (m_torneTecNodeData.GetElements(EElementType.CN).Count > 0)
             {
-                IElementSuperUser _NodeVA = m_torneTecNodeData.GetElements(EElementType.HILFlexRayVA)[0];
+                IElementSuperUser _NodeVA = m_torneTecNodeData.GetElements(EElementType.CN)[0];
                 // ConfigurationId must be configurable and exactly 0; the cast to uint throws if
                 // the value is stored with another type.
                 if (_NodeVA.GetParameter("ConfigurationId").Configurable && (uint)_NodeVA.GetParameter("ConfigurationId").Value == 0)

@@ -28,13 +28,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             uint taskWCET = 0;
             switch (task.Type)
             {
-                case EElementType.FR_APP_TASK:  // Streaming task
+                case EElementType.TASKDYNAMICPART:  // Streaming task
                     taskWCET = AppTaskWCETEstimation(task, boardType, IOBoardType, CCType, IsPreparedForMultipleBussesOnCNAndIsSlave, kMatrixData);
                     break;
-                case EElementType.FR_GFI_TASK:  // GST task
+                case EElementType.TASKGST:  // GST task
                     taskWCET = GSTTaskWCETEstimation(task, 0, boardType);
                     break;
-                case EElementType.FR_COM_TASK:  // Com Task
+                case EElementType.TASKNORMAL:  // Com Task
                     taskWCET = ComTaskWCETEstimation(task, boardType, IOBoardType, CCType, IsPreparedForMultipleBussesOnCNAndIsSlave, kMatrixData);
                     break;
                 default:
@@ -68,7 +68,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             double adjustingParameter = Convert.ToDouble(task.GetParameter("WCETAdjustmentFactor").Value, formatProvider);
   
             uint max_sum=taskWCET;
-            foreach (IElement comTask in task.GetChildren(EElementType.FR_COM_TASK))
+            foreach (IElement comTask in task.GetChildren(EElementType.TASKNORMAL))
             {
                 max_sum += ComTaskWCETEstimation(comTask, boardType, IOBoardType, CCType, IsPreparedForMultipleBussesOnCNAndIsSlave,kMatrixData);
             }
@@ -92,15 +92,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             uint maximumWCET = 0;
             // This requires at least one data-access parent, otherwise indexing throws.
-            IElement streamingTask = task.GetParents(EElementType.FR_DATA_ACCESS_TASK)[0];
+            IElement streamingTask = task.GetParents(EElementType.HILNode)[0];
             // Count the sibling tasks under the data-access task. Communication tasks nested under
             // application tasks are also listed as direct children, so they are subtracted below
             // to avoid counting them twice.
-            uint count = (uint)(streamingTask.GetChildren(EElementType.FR_COM_TASK).Count + streamingTask.GetChildren(EElementType.FR_APP_TASK).Count + streamingTask.GetChildren(EElementType.FR_GFI_TASK).Count);
+            uint count = (uint)(streamingTask.GetChildren(EElementType.TASKNORMAL).Count + streamingTask.GetChildren(EElementType.TASKDYNAMICPART).Count + streamingTask.GetChildren(EElementType.TASKGST).Count);
             
-            foreach (IElement appTask in streamingTask.GetChildren(EElementType.FR_APP_TASK))
+            foreach (IElement appTask in streamingTask.GetChildren(EElementType.TASKDYNAMICPART))
             {
-                count -= (uint)appTask.GetChildren(EElementType.FR_COM_TASK).Count;
+                count -= (uint)appTask.GetChildren(EElementType.TASKNORMAL).Count;
             }           
          
             maximumWCET = GSTWCETCalculation(task, count, boardType);          
@@ -191,7 +191,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             alreadyCalculatedLPDUs = new List<IElement>();
 
-            foreach (IElement HILLPDU in task.GetChildren(EElementType.FR_BASIC_HIL_LPDU_PORT))
+            foreach (IElement HILLPDU in task.GetChildren(EElementType.HILLPDU))
             {
                 LPDUObjectBase = (IObjectBase)HILLPDU.GetParameter("ECULPDURef").Value;
 
@@ -224,11 +224,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 //check if the frame is used for XCP - is a KMatrix frame that is handled by both the ECU and the HIL memory or only by the ECU   
                 isXCPFrameUsedForXCP = IsXCPFrameUsedForXCP(task, HILLPDU, kMatrixData);
 
-                //Calculation of parametres for the frame. The IECU_LPDU_PORT raepresents the RX Buffers to receive the LPDUs
+                //Calculation of parametres for the frame. The HILPDU raepresents the RX Buffers to receive the LPDUs
                 #region Calculation of configured buffers
                 numberOfConfiguredTXBuffers = 0;
                 numberOfXCPSignalInstances = 0;
-                foreach (IElement ECULPDU in HILLPDU.GetChildren(EElementType.IECU_LPDU_PORT))
+                foreach (IElement ECULPDU in HILLPDU.GetChildren(EElementType.HILPDU))
                 {
                     framObjectBase = (IObjectBase)ECULPDU.GetParameter("ECUFrameRef").Value;
 
@@ -293,9 +293,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 if (frameTaskDirection != EFrameVSTaskDirection.TX && frameTaskDirection != 0)
                 {
                     //if the RX payload can be manipulated by the configuration
-                    if (HILLPDU.GetChildren(EElementType.IECU_LPDU_PORT)[0].GetParameter("IsRXPayloadLengthManipulable").Value != null)
+                    if (HILLPDU.GetChildren(EElementType.HILPDU)[0].GetParameter("IsRXPayloadLengthManipulable").Value != null)
                     {
-                        isRXPayloadLengthManipulable = (bool)HILLPDU.GetChildren(EElementType.IECU_LPDU_PORT)[0].GetParameter("IsRXPayloadLengthManipulable").Value;
+                        isRXPayloadLengthManipulable = (bool)HILLPDU.GetChildren(EElementType.HILPDU)[0].GetParameter("IsRXPayloadLengthManipulable").Value;
                     }
                 }
 
@@ -569,9 +569,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // The first notification whose communication task has parents fixes the reference CC
             // membership and interrupt-disable mode. The task counts as a transmitter when it
             // appears among those parents.
-            foreach (IElement comTask in HILPDU.GetParents(EElementType.FR_BASIC_MSG_NOTIFICATION)) 
+            foreach (IElement comTask in HILPDU.GetParents(EElementType.HILOutPort)) 
             {
-                var tasksConnectedWithRX = comTask.GetParents(EElementType.FR_COM_TASK);
+                var tasksConnectedWithRX = comTask.GetParents(EElementType.TASKNORMAL);
                 if (tasksConnectedWithRX.Count > 0)
                 {
                     if (!firstTimeFound)
@@ -580,9 +580,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                         CCMembership = Convert.ToInt32(comTask.GetParameter("CCMembership").Value, formatProvider);
                         //Check if the mode of disabling interrupts is 'NEVER' only if an RX task uses CC different from 0
-                        if (comTask.GetParents(EElementType.IECU_LPDU_OR_MCD_CHANNEL).Count > 0)
+                        if (comTask.GetParents(EElementType.ECU).Count > 0)
                         {
-                            IElement ECUOrMCDCh = comTask.GetParents(EElementType.IECU_LPDU_OR_MCD_CHANNEL)[0];
+                            IElement ECUOrMCDCh = comTask.GetParents(EElementType.ECU)[0];
 
                             //Devices with CC = 0 cannot disable interrupts by any means, so they must decide ondividually based on their ECU disabling interrupts mode
                             if (CCMembership == 0 || ((EECUDisableMode)ECUOrMCDCh.GetParameter("ECUDisableMode").Value) == EECUDisableMode.NEVER)
@@ -601,9 +601,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
             }
 
-            foreach (IElement comTask in HILPDU.GetParents(EElementType.FR_BASIC_MSG_RECEPTION))
+            foreach (IElement comTask in HILPDU.GetParents(EElementType.HILInPort))
             {
-                var tasksConnectedWithRX = comTask.GetParents(EElementType.FR_COM_TASK);
+                var tasksConnectedWithRX = comTask.GetParents(EElementType.TASKNORMAL);
                 if (tasksConnectedWithRX.Count > 0 && tasksConnectedWithRX.Contains(task))
                 {
                     if (firstTimeFound)
@@ -618,9 +618,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         {
                             OtherCCMembership = Convert.ToInt32(comTask.GetParameter("CCMembership").Value, formatProvider);
                             //Check if the mode of disabling interrupts is 'NEVER' only if an RX task uses CC different from 0
-                            if(comTask.GetParents(EElementType.IECU_LPDU_OR_MCD_CHANNEL).Count > 0)
+                            if(comTask.GetParents(EElementType.ECU).Count > 0)
                             {
-                                IElement ECUOrMCDCh = comTask.GetParents(EElementType.IECU_LPDU_OR_MCD_CHANNEL)[0];
+                                IElement ECUOrMCDCh = comTask.GetParents(EElementType.ECU)[0];
 
                                 //Devices with CC = 0 cannot disable interrupts by any means, so they must decide onndividually based on their ECU disabling interrupts mode
                                 if (OtherCCMembership == 0 || ((EECUDisableMode)ECUOrMCDCh.GetParameter("ECUDisableMode").Value) == EECUDisableMode.NEVER)
@@ -735,7 +735,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IDataAccessor<EFrameContentType?> frameContentTypeData = kMatrixData.Entities.LPDU.Data.FrameContentType;
             IObjectBase ECULPDUObjectBase = (IObjectBase)HILLPDU.GetParameter("ECULPDURef").Value;
             // This requires a data-access parent with a CC parent, otherwise indexing throws.
-            IElement platform = task.GetParents(EElementType.FR_DATA_ACCESS_TASK)[0].GetParents(EElementType.IFRMC_CC)[0];
+            IElement platform = task.GetParents(EElementType.HILNode)[0].GetParents(EElementType.HILCluster)[0];
             IObjectBase relatedFrameObjectBase = relationsLPDU.IsParentOfKMatrixFrame.Children(ECULPDUObjectBase).First();
 
             //check if the XCP master is defined (an XCP master means that the ECU is used for XCP)
@@ -743,7 +743,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 //check if the frame is a debug or a calibration frame
                 EFrameContentType? frameContentType = frameContentTypeData.GetValue(relatedFrameObjectBase);
-                if (frameContentType.Value == EFrameContentType.DEBUG || frameContentTypeData.GetValue(relatedFrameObjectBase).Value == EFrameContentType.CALIBRATION)
+                if (frameContentType.Value == EFrameContentType.XCPOnDynamicPart || frameContentTypeData.GetValue(relatedFrameObjectBase).Value == EFrameContentType.XCPOnStaticPart)
                 {
                     isXCPFrameUsedForXCP = true;
                 }

@@ -373,7 +373,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 throw new ArgumentException("The project was saved with a newer version.");
             }
 
-            var generalSettingsElement = m_torneTecNodeData.GetElements(EElementType.EtGeneralSettings)[0] as IElement;
+            var generalSettingsElement = m_torneTecNodeData.GetElements(EElementType.ProjectSettings)[0] as IElement;
 
             generalSettingsElement.GetParameter("UseFillBits").Value = GetValueToKey(gui, "UseFillBits", false);
 
@@ -441,14 +441,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         private void MigrationTo2_6()
         {
-            IElement flexrayCluster = GetdSPACENodeData().GetElements(EElementType.EtGeneralSettings)[0];
+            IElement flexrayCluster = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             SynchronizeEcuMemberhships();
-            foreach (IElement ecu in flexrayCluster.GetChildren(EElementType.EtECU))
+            foreach (IElement ecu in flexrayCluster.GetChildren(EElementType.HILMembership))
             {
                 SynchronizeMemberships(ecu);
                 // The loop runs over a copy of the PDU children, so changes to the children during
                 // the loop do not affect the enumeration.
-                var pdus = new List<IElement>(ecu.GetChildren(EElementType.EtPDU));
+                var pdus = new List<IElement>(ecu.GetChildren(EElementType.HILPortMembership));
                 foreach (IElement pdu in pdus)
                 {
                     // HilPortID must be non-null and name an existing element, or this throws.
@@ -470,11 +470,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             //v v0.9.0 -> 1.8
             IDataStructureSuperUser OldDataStructure = (IDataStructureSuperUser)GetdSPACENodeData();
-            if (GetdSPACENodeData().GetElements(EElementType.EtGeneralSettings).Count > 0)
+            if (GetdSPACENodeData().GetElements(EElementType.ProjectSettings).Count > 0)
             {
-                IElement flexrayCluster = OldDataStructure.GetElements(EElementType.EtGeneralSettings)[0] as IElement;
+                IElement flexrayCluster = OldDataStructure.GetElements(EElementType.ProjectSettings)[0] as IElement;
                 IList<IElement> oldContentCrcDataStructures = new List<IElement>();
-                foreach (IElement crcDataStructure in flexrayCluster.GetChildren(EElementType.EtRootCRCDataStructure))
+                foreach (IElement crcDataStructure in flexrayCluster.GetChildren(EElementType.CRCDataStructure))
                 {
                     oldContentCrcDataStructures.Add(crcDataStructure);
                 }
@@ -483,7 +483,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 if (oldContentCrcDataStructures.Count == 0)
                 {
                     // if no old configuration exists create new CRCDefinitions
-                    rootCRCDataStructure = ((IDataStructureSuperUser)GetdSPACENodeData()).CreateElement("CRCDataStructure", EElementType.EtRootCRCDataStructure);
+                    rootCRCDataStructure = ((IDataStructureSuperUser)GetdSPACENodeData()).CreateElement("CRCDataStructure", EElementType.CRCDataStructure);
                     m_torneTecNodeData.ConnectElements(flexrayCluster.Id, rootCRCDataStructure.Id);
                 }
                 else
@@ -503,23 +503,23 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 //do nothing;
                             }
 
-                            rootCRCDataStructure = OldDataStructure.CreateElement("CRCDataStructure", EElementType.EtRootCRCDataStructure) as IElement;
+                            rootCRCDataStructure = OldDataStructure.CreateElement("CRCDataStructure", EElementType.CRCDataStructure) as IElement;
                             CopyParameterValues(algoritm, rootCRCDataStructure);
 
-                            IList<IElement> oldRootCrcDataStructures = algoritm.GetChildren(EElementType.EtCRCDataStructure);
+                            IList<IElement> oldRootCrcDataStructures = algoritm.GetChildren(EElementType.CRCAlgorithm);
                             foreach (IElement crcDataStructure in oldRootCrcDataStructures)
                             {
-                                rootCRCDataStructure.GetChildren(EElementType.EtCRCDataStructure).Add(crcDataStructure);
+                                rootCRCDataStructure.GetChildren(EElementType.CRCAlgorithm).Add(crcDataStructure);
                             }
                             OldDataStructure.ConnectElements(flexrayCluster.Id, rootCRCDataStructure.Id);
                         }
                     }
                 }
 
-                foreach (IElement socketConfiguration in flexrayCluster.GetChildren(EElementType.EtECU))
+                foreach (IElement socketConfiguration in flexrayCluster.GetChildren(EElementType.HILMembership))
                 {
                     RegisterElement(socketConfiguration);
-                    foreach (IElement collissionConfiguration in socketConfiguration.GetChildren(EElementType.EtPDU))
+                    foreach (IElement collissionConfiguration in socketConfiguration.GetChildren(EElementType.HILPortMembership))
                     {
                         RegisterElement(collissionConfiguration);
                     }
@@ -538,11 +538,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // list children count times at element 0 in the structure
             // Algorithms are newly created and added after this procedure
 
-            IElementSuperUser rootEllement = m_torneTecNodeData.GetElements(EElementType.EtRootCRCDataStructure)[0];
-            IList<IElement> oldCRCDataStructures = rootEllement.GetChildren(EElementType.EtCRCDataStructure);
+            IElementSuperUser rootEllement = m_torneTecNodeData.GetElements(EElementType.CRCDataStructure)[0];
+            IList<IElement> oldCRCDataStructures = rootEllement.GetChildren(EElementType.CRCAlgorithm);
             // list of all algorithms to restore
             List<IElement> oldAlgorithmsData = new List<IElement>(oldCRCDataStructures.Distinct());
-            List<IElementSuperUser> allExistigAlgorithms = new List<IElementSuperUser>(m_torneTecNodeData.GetElements(EElementType.EtCRCDataStructure).Distinct());
+            List<IElementSuperUser> allExistigAlgorithms = new List<IElementSuperUser>(m_torneTecNodeData.GetElements(EElementType.CRCAlgorithm).Distinct());
             // dissconnect all algorithms from structure
 
             foreach (IElementSuperUser existingAlgorithm in allExistigAlgorithms)
@@ -637,7 +637,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             //refresh timing information
-            IElementSuperUser cluster = (IElementSuperUser)m_torneTecNodeData.GetRootElement().GetChildren(EElementType.EtFlexRayCluster)[0];
+            IElementSuperUser cluster = (IElementSuperUser)m_torneTecNodeData.GetRootElement().GetChildren(EElementType.HILCluster)[0];
             // Derived timings, for example with gdMacrotick 1.0, gdStaticSlot 24, 60 static slots,
             // gdMinislot 5 and 100 minislots: static slot 24, static part 1440, dynamic part 500.
             double gdMacrotick = Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, formatProvider);

@@ -4,7 +4,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
     /// <summary>
     /// Timing constants and per-board, per-controller frame overhead lookups. Each lookup picks the
-    /// ds4340 table only when the board is ds2671 and the controller is ds4340. Every other pair,
+    /// DS4340 table only when the board is DS2671 and the controller is DS4340. Every other pair,
     /// including other boards, falls back to the ERay table.
     /// </summary>
     internal static class SCALEXIOTiming
@@ -44,7 +44,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         public static double DynamicRXFrameUnpackOverhead = 0.1;
 
         /// <summary>
-        /// Every ds4340 value is 0, so that controller adds no block access or frame overhead in
+        /// Every DS4340 value is 0, so that controller adds no block access or frame overhead in
         /// these estimates.
         /// </summary>
         private static double BlockTX16bitAccessTimeFactor_ds2671_ds4340 = 0;
@@ -99,10 +99,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = BlockTX16bitAccessTimeFactor_ds2671_ds4340;
                             break;
                         default:
@@ -128,10 +128,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = BlockTX16bitAccessTimeOffset_ds2671_ds4340;
                             break;
                         default:
@@ -156,10 +156,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = BlockRX16bitAccessTimeFactor_ds2671_ds4340;
                             break;
                         default:
@@ -184,10 +184,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = BlockRX16bitAccessTimeOffset_ds2671_ds4340;
                             break;
                         default:
@@ -213,10 +213,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = XCPFrame ? StaticTX_XCP_FrameOverhead_ds2671_ds4340 : StaticTXFrameOverhead_ds2671_ds4340;
                             break;
                         default:
@@ -241,10 +241,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = XCPFrame ? StaticRX_XCP_FrameOverhead_ds2671_ds4340 : StaticRXFrameOverhead_ds2671_ds4340;
                             break;
                         default:
@@ -268,10 +268,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = XCPFrame ? DynamicTX_XCP_FrameOverhead_ds2671_ds4340 : DynamicTXFrameOverhead_ds2671_ds4340;
                             break;
                         default:
@@ -298,10 +298,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             switch (IOBoardType)
             {
-                case ESupportedIOBoardType.ds2671:
+                case ESupportedIOBoardType.DS2671:
                     switch (CCType)
                     {
-                        case ESupportedCCType.ds4340:
+                        case ESupportedCCType.DS4340:
                             Result = XCPFrame ? DynamicRX_XCP_FrameOverhead_ds2671_ds4340 : ConsiderPayload ? DynamicRXFrameWithVariableLengthOverhead_ds2671_ds4340 : DynamicRXFrameOverhead_ds2671_ds4340;
                             break;
                         default:

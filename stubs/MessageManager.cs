@@ -6,8 +6,8 @@ namespace torneTec.FlexRayMM.MessageManager.Interfaces
 
     public enum MessagePriority
     {
-        Error, ERROR = Error,
-        Information, info = Information,
+        Error,
+        Information,
         Medium,
         eHigh,
         important

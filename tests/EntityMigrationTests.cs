@@ -23,7 +23,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         [Fact]
         public void StandardMappingConvertsToTheAccessorTypeAndSkipsNullValues()
         {
-            var cluster = nodeData.CreateElement("cluster", EElementType.CLUSTER);
+            var cluster = nodeData.CreateElement("cluster", EElementType.HILCluster);
             OldProject.Set(cluster, "gdStaticSlot", 40, "gdMacrotick", 1.5, "gdCycle", "not a number");
             var entity = entities.Cluster.Generate("entity");
             var data = entities.Cluster.Data;
@@ -58,18 +58,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         [Fact]
         public void RelationPassLinksChildrenAndReferencedElementsById()
         {
-            var frame = nodeData.CreateElement("frame", EElementType.ECUFrame);
-            nodeData.CreateElement("instance", EElementType.ECUSignalInstance);
+            var frame = nodeData.CreateElement("frame", EElementType.HILPDU);
+            nodeData.CreateElement("instance", EElementType.HILSignalInstance);
             nodeData.ConnectElements("frame", "instance");
-            var lpdu1 = nodeData.CreateElement("lpdu1", EElementType.ECULPDU);
-            lpdu1.GetParameter("RelatedHILLPDUOnTheSecondChannel").Value = nodeData.CreateElement("lpdu2", EElementType.ECULPDU);
+            var lpdu1 = nodeData.CreateElement("lpdu1", EElementType.HILLPDU);
+            lpdu1.GetParameter("RelatedHILLPDUOnTheSecondChannel").Value = nodeData.CreateElement("lpdu2", EElementType.HILLPDU);
             var parameterObject = new ParameterObject(null, nodeData, bdas);
 
-            var frames = new EntityMigrator(parameterObject, entities.Frame, Tuple.Create(EElementType.ECUFrame, EFlexRayDataLayer.BusCfg), "Frame");
+            var frames = new EntityMigrator(parameterObject, entities.Frame, Tuple.Create(EElementType.HILPDU, EFlexRayDataLayer.BusCfg), "Frame");
             frames.NormalRelationMappings.Add(Tuple.Create(entities.Frame.Relations.IsParentOfKMatrixSignalInstance,
-                EElementType.ECUSignalInstance, EFlexRayDataLayer.BusCfg, (BusDataAccessSupporterBase.Interfaces.Common.IAbstractBusEntity)entities.SignalInstance));
-            var instances = new EntityMigrator(parameterObject, entities.SignalInstance, Tuple.Create(EElementType.ECUSignalInstance, EFlexRayDataLayer.BusCfg), "SignalInstance");
-            var lpdus = new EntityMigrator(parameterObject, entities.LPDU, Tuple.Create(EElementType.ECULPDU, EFlexRayDataLayer.BusCfg), "LPDU");
+                EElementType.HILSignalInstance, EFlexRayDataLayer.BusCfg, (BusDataAccessSupporterBase.Interfaces.Common.IAbstractBusEntity)entities.SignalInstance));
+            var instances = new EntityMigrator(parameterObject, entities.SignalInstance, Tuple.Create(EElementType.HILSignalInstance, EFlexRayDataLayer.BusCfg), "SignalInstance");
+            var lpdus = new EntityMigrator(parameterObject, entities.LPDU, Tuple.Create(EElementType.HILLPDU, EFlexRayDataLayer.BusCfg), "LPDU");
             lpdus.PropertyRelationMappings.Add(Tuple.Create(entities.Frame.Relations.IsChildOfKMatrixLPDU,
                 "RelatedHILLPDUOnTheSecondChannel", EFlexRayDataLayer.BusCfg, (BusDataAccessSupporterBase.Interfaces.Common.IAbstractBusEntity)entities.LPDU));
             var migrators = new[] { frames, instances, lpdus };

@@ -25,20 +25,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             var data = project.KMatrix.Frame.Data;
             data.IsSyncFrame.SetValue(frame, true);
             data.IsStartUpFrame.SetValue(frame, true);
-            data.FrameContentType.SetValue(frame, EFrameContentType.FCT_PDU);
+            data.FrameContentType.SetValue(frame, EFrameContentType.XCPFrame);
             var migration = project.Migration();
 
             migration.ConfigureFlexRayPDUType(frame, pdu);
-            Assert.Equal(EFlexRayKeySlotType.EFlexRayKeySlotType_StartupAndSyncFrame, pdu.GetParameter("FlexRayKeyFrameType").Value);
+            Assert.Equal(EFlexRayKeySlotType.StartupAndSyncFrame, pdu.GetParameter("FlexRayKeyFrameType").Value);
             Assert.True(pdu.GetParameter("FlexRayKeyFrameType").Configurable);
 
             // An ECU that keeps its controller on allows key slots only on its bus ports.
-            var ecu = project.Add("ecu", EElementType.EElementType_ECU, null, "ECUDisableMode", EECUDisableMode.NEVER);
+            var ecu = project.Add("ecu", EElementType.ECU, null, "ECUDisableMode", EECUDisableMode.NEVER);
             project.NodeData.ConnectElements(ecu.Id, "port1");
             data.IsStartUpFrame.SetValue(frame, false);
             data.SlotId.SetValue(frame, 61);
             migration.ConfigureFlexRayPDUType(frame, pdu);
-            Assert.Equal(EFlexRayKeySlotType.NoAdditionalKeyFrame, pdu.GetParameter("FlexRayKeyFrameType").Value);
+            Assert.Equal(EFlexRayKeySlotType.NoKeySlot, pdu.GetParameter("FlexRayKeyFrameType").Value);
             Assert.False(pdu.GetParameter("FlexRayKeyFrameType").Configurable);
 
             project.Add("busPort", EElementType.EElementType_BusPort, ecu, "HilPortID", "port1");
@@ -51,11 +51,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             project.KMatrix.Frame.Data.IsSyncFrame.SetValue(frame, true);
             project.Add("frames", EElementType.EElementType_Frame, project.Node);
-            var ecu = project.Add("ecu", EElementType.EElementType_ECU, null, "ECUDisableMode", EECUDisableMode.NEVER);
+            var ecu = project.Add("ecu", EElementType.ECU, null, "ECUDisableMode", EECUDisableMode.NEVER);
             project.NodeData.ConnectElements(ecu.Id, "port1");
 
             project.Migration().CreateLPDUsAfterOldProjecLoad(false);
-            Assert.Equal(EFlexRayKeySlotType.NoAdditionalKeyFrame, project.NodeData.GetElement("lpdu1").GetParameter("FlexRayKeyFrameType").Value);
+            Assert.Equal(EFlexRayKeySlotType.NoKeySlot, project.NodeData.GetElement("lpdu1").GetParameter("FlexRayKeyFrameType").Value);
         }
 
         [Fact]
@@ -78,12 +78,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         public void TransmissionModeIsSetOnStaticTxBuffersAndForcedForXcpLpdus()
         {
             project.Cluster.GetParameter("XCPMasterNodeId").Value = "ecu1";
-            project.KMatrix.Frame.Data.FrameContentType.SetValue(frame, EFrameContentType.FCT_PDU);
+            project.KMatrix.Frame.Data.FrameContentType.SetValue(frame, EFrameContentType.XCPFrame);
             var slots = project.Add("slots", EElementType.ClusterStaticSlots, project.Node);
             var inSlot5 = project.Add("b5", EElementType.Buffer, slots, "BufferDirection", EBufferDirection.TxBuffer, "SlotId", 5u);
             var inSlot61 = project.Add("b61", EElementType.Buffer, slots, "BufferDirection", EBufferDirection.TxBuffer, "SlotId", 61u);
             var xcp = project.Add("b6", EElementType.Buffer, slots, "BufferDirection", EBufferDirection.TxBuffer, "SlotId", 6u);
-            project.Add("bufferLpdu", EElementType.LPDU, xcp, "ECULPDURef", project.KMatrix.LPDU.GetEntity("lpdu1"));
+            project.Add("bufferLpdu", EElementType.HILLPDU, xcp, "ECULPDURef", project.KMatrix.LPDU.GetEntity("lpdu1"));
 
             project.Migration().SetStaticTXBuffersTransmissionMode("node", EBufferTransmissionMode.EBTMCombined);
 

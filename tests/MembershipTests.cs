@@ -30,18 +30,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             InPort("port4", "ecu2");
             InPort("port5", "ecu1");
 
-            settings = project.Add("settings", EElementType.PRJSettings, project.Root);
+            settings = project.Add("settings", EElementType.ProjectSettings, project.Root);
             membership = project.Add("m1", EElementType.HILMembership, settings, "EcuID", "ecu1",
                 "TxCCMembership", 2, "RxCCMembership", 1, "MonitoringCCMembership", 3);
-            project.Add("mOld", EElementType.FlexRayCCMembership, settings, "EcuID", "ecu3");
+            project.Add("mOld", EElementType.HILMembership, settings, "EcuID", "ecu3");
             project.Add("pm3", EElementType.HILPortMembership, membership, "HilPort", port3, "HilPortID", "port3", "Membership", 7, "SlotID", 5);
             project.Add("pmSlot", EElementType.HILPortMembership, membership, "HilPortID", "gonePort", "Membership", 4, "SlotID", 5);
 
-            task = project.Add("task", EElementType.Task, project.Node, "ShortName", "Task", "WCETAdjustmentFactor", 1.0, "WCET", 0u,
+            task = project.Add("task", EElementType.TASKNORMAL, project.Node, "ShortName", "Task", "WCETAdjustmentFactor", 1.0, "WCET", 0u,
                 "Offset", 100u, "BaseCycle", 0, "CycleRepetition", 1, "TaskType", ECommunciationTaskType.CommunicationIn);
             // Both ports are children of the task and parents of its LPDU.
             var kLpdu = kMatrix.LPDU.GetEntity("lpdu1");
-            project.Add("lpdu", EElementType.FR_BASIC_HIL_LPDU_PORT, task, "ECULPDURef", kLpdu, "CommonTXBufferMode", false);
+            project.Add("lpdu", EElementType.HILLPDU, task, "ECULPDURef", kLpdu, "CommonTXBufferMode", false);
             kMatrix.LPDU.Data.BaseCycle.SetValue(kLpdu, 0);
             kMatrix.LPDU.Data.CycleRepetition.SetValue(kLpdu, 1);
             kMatrix.LPDU.Data.PayloadLength.SetValue(kLpdu, 8u);
@@ -59,7 +59,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             var port = project.Add(id, EElementType.HILInPort, project.Node, "ECUId", ecuId, "ECURef", project.KMatrix.ECU.GetEntity(ecuId),
                 "IsSimulated", false, "CCMembership", 0);
-            project.Add("pdu" + id, EElementType.HILInternalECUFrameRef, port, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frame1"));
+            project.Add("pdu" + id, EElementType.HILPDU, port, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frame1"));
             return port;
         }
 
@@ -73,7 +73,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             project.Migration().SynchronizeEcuMemberhships();
 
-            var memberships = settings.GetChildren(EElementType.FlexRayCCMembership);
+            var memberships = settings.GetChildren(EElementType.HILMembership);
             Assert.Equal(new[] { "ecu1", "ecu2" }, memberships.Select(m => m.GetParameter("EcuID").Value));
             Assert.Same(membership, memberships[0]);
             Assert.Equal(true, membership.GetParameter("IsInConfiguration").Value);

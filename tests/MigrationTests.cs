@@ -19,7 +19,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             var network = new DataStructure(EDataStructureType.torneTecFlexRayData, null);
             network.GetRootElement().GetParameter("ECUNetworkFileName").Value = "network.xml";
             OldProject.Set(network.CreateElement("tx", EElementType.ET_TX_FRAME), "ShortName", "Tx", "SlotId", 3,
-                "FrameContentType", EFrameContentType.FCT_PDU);
+                "FrameContentType", EFrameContentType.XCPFrame);
             OldProject.Set(network.CreateElement("rx", EElementType.ET_RX_FRAME), "ShortName", "Rx", "SlotId", slotId,
                 "PayloadLength", 16u);
             return network;
@@ -35,8 +35,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             var cfg = new OldProject();
             var cfgDictionary = new OldProject();
-            cfgDictionary.Add("crc", EElementType.EtRootCRCDataStructure,
-                cfgDictionary.Add("settings", EElementType.EtGeneralSettings, cfgDictionary.Root));
+            cfgDictionary.Add("crc", EElementType.CRCDataStructure,
+                cfgDictionary.Add("settings", EElementType.ProjectSettings, cfgDictionary.Root));
             var network = new BusDataAccess();
             var migrator = new FlexRayProjectMigrator(null);
 
@@ -83,11 +83,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             project.KMatrix.Frame.Data.SlotId.SetValue(frame, 5);
             project.KMatrix.Frame.Relations.IsChildOfKMatrixOutPort.Add(outPort, frame);
 
-            var settings = project.Add("settings", EElementType.EtGeneralSettings, project.Root);
-            project.Add("membership", EElementType.EtECU, settings, "EcuID", "ecu1");
+            var settings = project.Add("settings", EElementType.ProjectSettings, project.Root);
+            project.Add("membership", EElementType.HILMembership, settings, "EcuID", "ecu1");
             var port = project.Add("port1", EElementType.HILInPort, project.Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
                 "IsSimulated", false, "IsMonitored", true, "CCMembership", 0);
-            project.Add("pdu1", EElementType.ECUFrame, port, "ECUFrameId", "frame1", "ShortName", "Frame1", "RXCRCAlgorithmId", 1);
+            project.Add("pdu1", EElementType.HILPDU, port, "ECUFrameId", "frame1", "ShortName", "Frame1", "RXCRCAlgorithmId", 1);
 
             var gui = new Dictionary<string, object>
             {
@@ -127,7 +127,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             Assert.Equal(true, membership.GetParameter("IsInMonitoring").Value);
             Assert.Equal(2, migrated.GetElement("port1").GetParameter("CCMembership").Value);
 
-            var algorithm = migrated.GetElements(EElementType.FlexRay_CRCAlgorithmDefinition).Single();
+            var algorithm = migrated.GetElements(EElementType.CRCAlgorithm).Single();
             Assert.Equal("CRC8", algorithm.GetParameter("Name").Value);
             Assert.Equal(true, algorithm.GetParameter("IsUsed").Value);
         }
@@ -152,12 +152,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             // The LPDU is rebuilt from the KMatrix between the port and its PDU.
             var lpdu = migrated.GetElement("lpdu1");
             Assert.Equal("Lpdu1", lpdu.ShortName);
-            Assert.Contains(migrated.GetElement("pdu1"), lpdu.GetChildren(EElementType.EElementType_PDU));
-            Assert.Contains(lpdu, migrated.GetElement("port1").GetChildren(EElementType.EElementType_LPDU));
+            Assert.Contains(migrated.GetElement("pdu1"), lpdu.GetChildren(EElementType.HILPDU));
+            Assert.Contains(lpdu, migrated.GetElement("port1").GetChildren(EElementType.HILLPDU));
             // The channel hint now carries the KMatrix channel id, and the ECU got its CC membership.
             Assert.False(migrated.ContainsElement("hint"));
-            Assert.Contains(migrated.GetElement("port1"), migrated.GetElement("channelA").GetChildren(EElementType.HILL2TxPortInstance));
-            var membership = migrated.GetElements(EElementType.FlexRayCCMembership).Single();
+            Assert.Contains(migrated.GetElement("port1"), migrated.GetElement("channelA").GetChildren(EElementType.HILOutPort));
+            var membership = migrated.GetElements(EElementType.HILMembership).Single();
             Assert.Equal("ecu1", membership.GetParameter("EcuID").Value);
             Assert.Equal(true, membership.GetParameter("IsInConfiguration").Value);
             Assert.Single(migrated.GetElements(EElementType.CRCDataStructure));
@@ -173,10 +173,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             var project = new OldProject();
             project.Root.GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value = new Version(1, 8, 0, 1);
-            var settings = project.Add("settings", EElementType.EtGeneralSettings, project.Root);
-            var crc = project.Add("crc", EElementType.EtRootCRCDataStructure, settings);
-            project.Add("algorithm", EElementType.EtCRCDataStructure, crc, "Name", "CRC8", "Index", 1L, "IsUsed", true);
-            project.Add("stray", EElementType.EtCRCDataStructure, null, "Name", "Old", "Index", 2, "IsUsed", false);
+            var settings = project.Add("settings", EElementType.ProjectSettings, project.Root);
+            var crc = project.Add("crc", EElementType.CRCDataStructure, settings);
+            project.Add("algorithm", EElementType.CRCAlgorithm, crc, "Name", "CRC8", "Index", 1L, "IsUsed", true);
+            project.Add("stray", EElementType.CRCAlgorithm, null, "Name", "Old", "Index", 2, "IsUsed", false);
 
             var migrated = project.Migration().Migrate(project.Bdas.FlexRayDataModel.KMatrixData(null), project.NodeData, null);
 
@@ -184,7 +184,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             Assert.False(migrated.ContainsElement("stray"));
             // The algorithm is created anew under the CRC root, with its index as int.
             var algorithm = migrated.GetElement("algorithm");
-            Assert.Equal(new[] { algorithm }, migrated.GetElement("crc").GetChildren(EElementType.FlexRay_CRCAlgorithmDefinition));
+            Assert.Equal(new[] { algorithm }, migrated.GetElement("crc").GetChildren(EElementType.CRCAlgorithm));
             Assert.Equal(1, algorithm.GetParameter("Index").Value);
             Assert.Equal(true, algorithm.GetParameter("IsUsed").Value);
         }
@@ -193,7 +193,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         public void ProjectThatFailsToLoadAnswersFalse()
         {
             var project = new OldProject();
-            project.Add("pdu1", EElementType.ECUFrame, null, "ECUFrameId", "missingFrame", "ShortName", "Frame1");
+            project.Add("pdu1", EElementType.HILPDU, null, "ECUFrameId", "missingFrame", "ShortName", "Frame1");
             Assert.False(Success(new FlexRayProjectMigrator(project.SendMessage).Migrate(project.NodeData, project.Bdas)));
             Assert.Contains(project.Messages, m => m.Item1 == MessageIDList.FLEXRAYOLDPROJECT_FRAMEREFERENCENOTFOUND);
         }
@@ -209,7 +209,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             var rx = frames.GetEntity("rx");
             Assert.Equal("Tx", frames.Data.ShortName.GetValue(tx));
             Assert.Equal(3, frames.Data.SlotId.GetValue(tx));
-            Assert.Equal(EFrameContentType.FCT_PDU, frames.Data.FrameContentType.GetValue(tx));
+            Assert.Equal(EFrameContentType.XCPFrame, frames.Data.FrameContentType.GetValue(tx));
             // "7" is converted to the accessor's int?.
             Assert.Equal(7, frames.Data.SlotId.GetValue(rx));
             Assert.Equal(16u, frames.Data.PayloadLength.GetValue(rx));

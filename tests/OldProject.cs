@@ -37,9 +37,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             Set(Root, "FlexRayConfigurationManagerAssemblyVersion", new Version(1, 9, 0, 1),
                 "DataManagerAssemblyVersion", new Version(1, 10, 0, 1),
                 "TXSlotSafetyMarginFactor", 1.5, "RXSlotSafetyMarginFactor", 0.5);
-            Cluster = Add("cluster", EElementType.FlexRayClusterTopology, Root, "gdMacrotick", 1.0, "gdStaticSlot", 40u,
+            Cluster = Add("cluster", EElementType.HILCluster, Root, "gdMacrotick", 1.0, "gdStaticSlot", 40u,
                 "gNumberOfStaticSlots", 60u, "gdMinislot", 5u, "gNumberOfMinislots", 100u, "gdCycle", 5000.0);
-            Node = Add("node", EElementType.HILCN, Cluster, "BoardType", ESupportedBoardType.DS1005,
+            Node = Add("node", EElementType.HILNode, Cluster, "BoardType", ESupportedBoardType.DS1005,
                 "IOBoardType", ESupportedIOBoardType.DS2671, "CCType", ESupportedCCType.MFR4300);
         }
 
@@ -70,12 +70,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             KMatrix.LPDU.Data.IsDynamicFlexRayFrame.SetValue(lpdu, false);
             KMatrix.LPDU.Relations.IsParentOfKMatrixFrame.Add(frame, lpdu);
 
-            var hint = Add(channelElementId, EElementType.HILHintType, Cluster, "FlexRayChannelName", "A");
+            var hint = Add(channelElementId, EElementType.HILChannel, Cluster, "FlexRayChannelName", "A");
             var port = Add("port1", EElementType.HILOutPort, Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
                 "IsSimulated", true, "IsMonitored", false, "CCMembership", 0, "IsUsedAsAliveCounter", false);
             NodeData.ConnectElements(hint.Id, port.Id);
-            Add("pdu1", EElementType.ECUFrame, port, "ECUFrameId", "frame1", "ShortName", "Frame1",
-                "RXRawDataSLGeneration", false, "TXRawDataSLGeneration", false, "FlexRayKeyFrameType", EFlexRayKeySlotType.NONE);
+            Add("pdu1", EElementType.HILPDU, port, "ECUFrameId", "frame1", "ShortName", "Frame1",
+                "RXRawDataSLGeneration", false, "TXRawDataSLGeneration", false, "FlexRayKeyFrameType", EFlexRayKeySlotType.NoKeySlot);
             return port;
         }
 

@@ -21,7 +21,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             project.AddTransmittingPort("channelA");
             signal = project.AddSignal();
             pdu = project.NodeData.GetElement("pdu1");
-            var monitor = project.Add("port2", EElementType.ECUConfig, project.Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
+            var monitor = project.Add("port2", EElementType.HILInPort, project.Node, "ECUPortId", "outPort1", "ECUId", "ecu1",
                 "IsMonitored", true, "IsSimulated", false);
             project.NodeData.ConnectElements(monitor.Id, pdu.Id);
         }

@@ -24,11 +24,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             var signal = kMatrix.Signal.Generate("signal1");
             kMatrix.Signal.Data.ShortName.SetValue(signal, "Signal1");
             kMatrix.SignalInstance.Generate("si1");
-            receiver = project.Add("port2", EElementType.HILPortReceiver, project.NodeData.GetElement("hint"),
+            receiver = project.Add("port2", EElementType.HILInPort, project.NodeData.GetElement("hint"),
                 "ECUPortId", "outPort1", "ECUId", "ecu1", "IsMonitored", true);
-            var ecuSignal = project.Add("signal", EElementType.ECUSignal, receiver, "ECUSignalId", "signal1", "ShortName", "Signal1");
-            project.Add("instance", EElementType.ECUSignalInstance, ecuSignal, "ECUSignalInstanceId", "si1");
-            project.Add("lpdu", EElementType.ECULPDU, null, "ECULPDUId", "lpdu1", "ShortName", "Lpdu1");
+            var ecuSignal = project.Add("signal", EElementType.HILSignal, receiver, "ECUSignalId", "signal1", "ShortName", "Signal1");
+            project.Add("instance", EElementType.HILSignalInstance, ecuSignal, "ECUSignalInstanceId", "si1");
+            project.Add("lpdu", EElementType.HILLPDU, null, "ECULPDUId", "lpdu1", "ShortName", "Lpdu1");
         }
 
         private object Value(string elementId, string parameter)
@@ -103,7 +103,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
 
             project.NodeData.GetElement("hint").GetParameter("FlexRayChannelName").Value = "A";
             receiver.GetParameter("ECUPortId").Value = "mergedPort";
-            project.Add("pdu2", EElementType.ECUFrame, receiver, "ECUFrameId", "frame1", "ShortName", "Frame1");
+            project.Add("pdu2", EElementType.HILPDU, receiver, "ECUFrameId", "frame1", "ShortName", "Frame1");
             project.NodeData.ConnectElements(receiver.Id, "lpdu");
 
             project.Migration().RestoreReferencesBetweenDataStructures(false, false);
@@ -117,7 +117,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             project.Root.GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value = null;
             pdu.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.SyncFrame;
-            project.NodeData.ConnectElements(project.NodeData.CreateElement("oldLpdu", EElementType.EElementType_LPDU).Id, pdu.Id);
+            project.NodeData.ConnectElements(project.NodeData.CreateElement("oldLpdu", EElementType.HILLPDU).Id, pdu.Id);
             project.NodeData.DeleteElement("lpdu");
 
             project.Migration().RestoreReferencesBetweenDataStructures(false, false);
@@ -127,8 +127,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             Assert.Equal("Lpdu1", lpdu.ShortName);
             Assert.Same(project.KMatrix.LPDU.GetEntity("lpdu1"), lpdu.GetParameter("ECULPDURef").Value);
             Assert.Equal(EFlexRayKeySlotType.SyncFrame, lpdu.GetParameter("FlexRayKeyFrameType").Value);
-            Assert.Equal(new[] { pdu }, lpdu.GetChildren(EElementType.EElementType_PDU));
-            Assert.Contains(lpdu, project.NodeData.GetElement("port1").GetChildren(EElementType.EElementType_LPDU));
+            Assert.Equal(new[] { pdu }, lpdu.GetChildren(EElementType.HILPDU));
+            Assert.Contains(lpdu, project.NodeData.GetElement("port1").GetChildren(EElementType.HILLPDU));
         }
     }
 }

@@ -16,9 +16,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
 
         public TaskTimingTests()
         {
-            gst = Task("gst", EElementType.ePeriodicTask, "Gst", 4500u, 100u);
-            com = Task("com", EElementType.eSymbolicPDU, "ComIn", 100u, 200u);
-            app = Task("app", EElementType.eTransmissionTask, "App", 1000u, 300u);
+            gst = Task("gst", EElementType.TASKGST, "Gst", 4500u, 100u);
+            com = Task("com", EElementType.TASKNORMAL, "ComIn", 100u, 200u);
+            app = Task("app", EElementType.TASKDYNAMICPART, "App", 1000u, 300u);
             app.GetParameter("OffsetsVector").Value = new List<uint> { 3000u };
         }
 
@@ -104,7 +104,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             // 12 tasks in the dynamic part share its slot: 3 slots leave no margin at the static part's start.
             for (int i = 0; i < 12; i++)
             {
-                project.NodeData.ConnectElements(app.Id, Task("inApp" + i, EElementType.eSymbolicPDU, "InApp" + i, 100u, 1u).Id);
+                project.NodeData.ConnectElements(app.Id, Task("inApp" + i, EElementType.TASKNORMAL, "InApp" + i, 100u, 1u).Id);
             }
             OldProject.Set(com, "Offset", 10u, "TaskType", ECommunciationTaskType.CommunicationOut);
             Assert.True(Migration().IsTaskTimingValid("com"));
@@ -115,7 +115,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             for (int i = 0; i < 124; i++)
             {
-                Task("extra" + i, EElementType.eSymbolicPDU, "Extra" + i, 100u, 1u);
+                Task("extra" + i, EElementType.TASKNORMAL, "Extra" + i, 100u, 1u);
             }
             Assert.False(Migration().CheckConfigurationConsistency(true));
             Assert.Equal(MessageIDList.eMTimingCommunicationSchedulingCycleHasTooManyTasks, MessageIds.Last());

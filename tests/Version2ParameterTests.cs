@@ -26,7 +26,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             kMatrix.AbsolutelyScheduledTiming.Data.PDUUpdateBitPosition.SetValue(timing, (short)0);
             kMatrix.Frame.Relations.IsParentOfKMatrixAbsolutelyScheduledTiming.Add(timing, frame1);
             var frame2 = kMatrix.Frame.Generate("frame2");
-            kMatrix.Frame.Data.FrameTriggeringType.SetValue(frame2, EFrameTriggeringType.FIBEX_ST_AndDY_BothChannels);
+            kMatrix.Frame.Data.FrameTriggeringType.SetValue(frame2, EFrameTriggeringType.CHANNEL_SPECIFIC);
             kMatrix.Frame.Data.FrameTriggeringTypeCh2.SetValue(frame2, EFrameTriggeringType.ShotCyclic);
             kMatrix.Frame.Data.FrameContentType.SetValue(frame2, EFrameContentType.EFrameContentType_Null);
             kMatrix.Frame.Data.PayloadLength.SetValue(frame2, 16u);
@@ -38,7 +38,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             codingData.CodedToPhysConversionType.SetValue(coding, ECodedToPhysConversionType.Linear);
             codingData.N0.SetValue(coding, 5.0);
             codingData.N1.SetValue(coding, 2.0);
-            codingData.PhysicalDataType.SetValue(coding, EDataTypes.uint8_type);
+            codingData.PhysicalDataType.SetValue(coding, EDataTypes.UInt8);
             kMatrix.Signal.Relations.IsParentOfKMatrixCoding.Add(coding, signal);
 
             OldProject.Set(outPort, "GenerateTRCSignalVariable", true, "GenerateTRCFrameVariable", true, "IsUsedAsAliveCounter", true);
@@ -46,8 +46,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
             OldProject.Set(outPdu, "ECUFrameRef", frame1, "TXRawDataSLGeneration", true);
             inPort = project.Add("in", EElementType.HILInPort, project.Node, "GenerateTRCSignalVariable", true,
                 "GenerateTRCFrameVariable", false, "ReadStatusPort", true);
-            inPdu = project.Add("inPdu", EElementType.FlexRay_HILPDUConnection, inPort, "ECUFrameRef", frame2, "RXRawDataSLGeneration", true,
-                "TXRawDataSLGeneration", false, "RXCRCAlgorithmId", 1, "FlexRayKeyFrameType", EFlexRayKeySlotType.NONE);
+            inPdu = project.Add("inPdu", EElementType.HILPDU, inPort, "ECUFrameRef", frame2, "RXRawDataSLGeneration", true,
+                "TXRawDataSLGeneration", false, "RXCRCAlgorithmId", 1, "FlexRayKeyFrameType", EFlexRayKeySlotType.NoKeySlot);
             var secondInPort = project.Add("in2", EElementType.HILInPort, project.Node, "GenerateTRCSignalVariable", false,
                 "GenerateTRCFrameVariable", false, "ReadStatusPort", false, "RXPayloadLengthPort", true);
             project.NodeData.ConnectElements(secondInPort.Id, inPdu.Id);
@@ -58,9 +58,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
 
         private IElementSuperUser Signal(string name, IElement port, TorneTec.Hbc.Data.IObjectBase signal, bool validityPort)
         {
-            var hilSignal = project.Add(name + "Signal", EElementType.FlexRay_HILSignal, null, "ECUSignalRef", signal,
+            var hilSignal = project.Add(name + "Signal", EElementType.HILSignal, null, "ECUSignalRef", signal,
                 "ValidityPort", validityPort, "CodedInitialValue", 10, "CodedDefaultValue", 200);
-            project.NodeData.ConnectElements(hilSignal.Id, project.Add(name + "Pipeline", EElementType.FlexRay_HILPipeline, port).Id);
+            project.NodeData.ConnectElements(hilSignal.Id, project.Add(name + "Pipeline", EElementType.HILSignalInstance, port).Id);
             return hilSignal;
         }
 

@@ -22,20 +22,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         {
             project.Cluster.GetParameter("XCPMasterNodeId").Value = "ecu1";
             var tx = Lpdu("Tx", 0, 1, 16u, 3, EFrameTriggeringType.eStatic, EFrameContentType.EFrameContentType_Null);
-            var rx = Lpdu("Rx", 1, 2, 300u, 2, EFrameTriggeringType.CHANNEL_SPECIFIC, EFrameContentType.DEBUG);
+            var rx = Lpdu("Rx", 1, 2, 300u, 2, EFrameTriggeringType.CHANNEL_SPECIFIC, EFrameContentType.XCPOnDynamicPart);
             project.KMatrix.Frame.Data.FrameTriggeringTypeCh2.SetValue(project.KMatrix.Frame.GetEntity("frameRx"), EFrameTriggeringType.ShotEvent);
 
-            com = project.Add("com", EElementType.FR_COM_TASK, project.Node, "WCETAdjustmentFactor", 2.0, "CycleRepetition", 1, "BaseCycle", 0);
-            var lpduTx = project.Add("lpTx", EElementType.FR_BASIC_HIL_LPDU_PORT, com, "ECULPDURef", tx, "CommonTXBufferMode", false);
-            project.Add("ecuTx", EElementType.IECU_LPDU_PORT, lpduTx, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frameTx"));
+            com = project.Add("com", EElementType.TASKNORMAL, project.Node, "WCETAdjustmentFactor", 2.0, "CycleRepetition", 1, "BaseCycle", 0);
+            var lpduTx = project.Add("lpTx", EElementType.HILLPDU, com, "ECULPDURef", tx, "CommonTXBufferMode", false);
+            project.Add("ecuTx", EElementType.HILPDU, lpduTx, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frameTx"));
             project.NodeData.ConnectElements(project.Add("outPort", EElementType.HILOutPort, com, "CCMembership", 0).Id, lpduTx.Id);
-            var lpduRx = project.Add("lpRx", EElementType.FR_BASIC_HIL_LPDU_PORT, com, "ECULPDURef", rx);
-            project.Add("ecuRx", EElementType.IECU_LPDU_PORT, lpduRx, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frameRx"));
+            var lpduRx = project.Add("lpRx", EElementType.HILLPDU, com, "ECULPDURef", rx);
+            project.Add("ecuRx", EElementType.HILPDU, lpduRx, "ECUFrameRef", project.KMatrix.Frame.GetEntity("frameRx"));
             project.NodeData.ConnectElements(project.Add("inPort", EElementType.HILInPort, com, "CCMembership", 0).Id, lpduRx.Id);
 
-            app = project.Add("app", EElementType.FR_APP_TASK, project.Node, "FunctionWCET", 100u, "WCETAdjustmentFactor", 1.0);
+            app = project.Add("app", EElementType.TASKDYNAMICPART, project.Node, "FunctionWCET", 100u, "WCETAdjustmentFactor", 1.0);
             project.NodeData.ConnectElements(app.Id, com.Id);
-            gst = project.Add("gst", EElementType.FR_GFI_TASK, project.Node, "WCETAdjustmentFactor", 1.0);
+            gst = project.Add("gst", EElementType.TASKGST, project.Node, "WCETAdjustmentFactor", 1.0);
         }
 
         private IObjectBase Lpdu(string name, int baseCycle, int cycleRepetition, uint payload, int signalInstances,
@@ -97,9 +97,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Tests
         [Fact]
         public void RecalculateWritesWcetAndMovesFesAndIsrTaskOffsets()
         {
-            project.Add("platform", EElementType.ApplicationPlatform, null, "ConfigurationId", 0u).GetParameter("ConfigurationId").Configurable = false;
+            project.Add("platform", EElementType.CN, null, "ConfigurationId", 0u).GetParameter("ConfigurationId").Configurable = false;
             OldProject.Set(gst, "WCET", 0u, "Offset", 0u);
-            var fes = project.Add("fes", EElementType.HILPortTask, project.Node, "WCETAdjustmentFactor", 1.0, "WCET", 10u, "Offset", 500u,
+            var fes = project.Add("fes", EElementType.TASKNORMAL, project.Node, "WCETAdjustmentFactor", 1.0, "WCET", 10u, "Offset", 500u,
                 "TaskType", ECommunciationTaskType.FES_StartA, "CycleRepetition", 1);
             OldProject.Set(app, "WCET", 0u, "Offset", 700u);
             var migration = project.Migration();

@@ -22,7 +22,7 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
         {
             { EElementType.EtRoot, "ECUNetworkFileName FlexRayConfigurationManagerAssemblyVersion DataManagerAssemblyVersion " +
                 "TXSlotSafetyMarginFactor RXSlotSafetyMarginFactor" },
-            { EElementType.CLUSTER, "XCPMasterNodeId BitCountingPolicy DynamicPartLength gColdStartAttempts gListenNoise " +
+            { EElementType.HILCluster, "XCPMasterNodeId BitCountingPolicy DynamicPartLength gColdStartAttempts gListenNoise " +
                 "gMacroInitialOffset gMacroPerCycle gMaxWithoutClockCorrectionFatal gMaxWithoutClockCorrectionPassive " +
                 "gNetworkManagementVectorLength gNumberOfMinislots gNumberOfStaticSlots gOffsetCorrectionStart " +
                 "gPayloadLengthStatic gSyncNodeMax gdActionPointOffset gdBit gdCASRxLowMax gdCycle gdDynamicSlotIdlePhase " +
@@ -30,23 +30,23 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
                 "gdTSSTransmitter gdWakeupSymbolRxIdle gdWakeupSymbolRxLow gdWakeupSymbolRxWindow gdWakeupSymbolTxIdle " +
                 "gdWakeupSymbolTxLow NumberOfCycles Physical PhysicalLayer PhysicalVersion SingleChannelCRCSelection Speed " +
                 "StaticPartLength" },
-            { EElementType.CYCLE, "BoardType IOBoardType CCType" },
+            { EElementType.HILNode, "BoardType IOBoardType CCType" },
             { EElementType.TASKNORMAL, Task },
             { EElementType.TASKDYNAMICPART, Task },
             { EElementType.TASKGST, Task },
             { EElementType.CN, "ConfigurationId" },
-            { EElementType.EtGeneralSettings, "UseFillBits BufferTransmissionMode ArePhysicalDataTypesDeduced" },
-            { EElementType.EtECU, "EcuID TxCCMembership RxCCMembership MonitoringCCMembership IsInConfiguration IsInMonitoring" },
-            { EElementType.EtPDU, "HilPort HilPortID Membership SlotID" },
-            { EElementType.EtRootCRCDataStructure, "IsCrcHeaderFilePathRelativeIfPossible IsIncludePathRelativeIfPossible " +
+            { EElementType.ProjectSettings, "UseFillBits BufferTransmissionMode ArePhysicalDataTypesDeduced" },
+            { EElementType.HILMembership, "EcuID TxCCMembership RxCCMembership MonitoringCCMembership IsInConfiguration IsInMonitoring" },
+            { EElementType.HILPortMembership, "HilPort HilPortID Membership SlotID" },
+            { EElementType.CRCDataStructure, "IsCrcHeaderFilePathRelativeIfPossible IsIncludePathRelativeIfPossible " +
                 "IsFrameIdFilePathRelativeIfPossible CrcHeaderFilePath IncludePath FrameIdFilePath" },
-            { EElementType.EtCRCDataStructure, "Name Index IsUsed" },
-            { EElementType.FlexRayChannel, "FlexRayChannelName" },
-            { EElementType.EElementType_Port, Port + " RelatedHILInPortOnTheSecondChannel" },
-            { EElementType.EElementType_BusBlock, Port + " RelatedHILOutPortOnTheSecondChannel" },
-            { EElementType.EElementType_LPDU, "ECULPDUId ECULPDURef FlexRayKeyFrameType IsRXPayloadLengthManipulable " +
+            { EElementType.CRCAlgorithm, "Name Index IsUsed" },
+            { EElementType.HILChannel, "FlexRayChannelName" },
+            { EElementType.HILInPort, Port + " RelatedHILInPortOnTheSecondChannel" },
+            { EElementType.HILOutPort, Port + " RelatedHILOutPortOnTheSecondChannel" },
+            { EElementType.HILLPDU, "ECULPDUId ECULPDURef FlexRayKeyFrameType IsRXPayloadLengthManipulable " +
                 "IsTXPayloadLengthManipulable CommonTXBufferMode RelatedHILLPDUOnTheSecondChannel" },
-            { EElementType.EElementType_PDU, "ECUFrameId ECUFrameRef FlexRayKeyFrameType KeySlotWasUsed RXRawDataSLGeneration " +
+            { EElementType.HILPDU, "ECUFrameId ECUFrameRef FlexRayKeyFrameType KeySlotWasUsed RXRawDataSLGeneration " +
                 "TXRawDataSLGeneration IsRXPayloadLengthManipulable IsTXPayloadLengthManipulable IgnoreUpdateBit " +
                 "CommitAPIFunctionGeneration DefaultCyclicSwitchCode DefaultCyclicSwitchCode_IsUserModified " +
                 "DefaultEventSwitchCode DefaultEventSwitchCode_IsUserModified RXCRCAlgorithmId TXCRCAlgorithmId " +
@@ -54,7 +54,7 @@ namespace torneTec.FlexRayMM.FlexRayDataModel
             { EElementType.HILSignal, "ECUSignalId ECUSignalRef CodedDefaultValue CodedInitialValue ValidityPort " +
                 "PhysicalInitialValue PhysicalDefaultValue" },
             { EElementType.HILSignalInstance, "ECUSignalInstanceId ECUSignalInstanceRef" },
-            { EElementType.EElementType_ECU, "ECUDisableMode" },
+            { EElementType.ECU, "ECUDisableMode" },
             { EElementType.EElementType_BusPort, "HilPortID" },
             { EElementType.EtPLDURoot, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
             { EElementType.EtPLDUInstance, "IsTXPayloadLengthManipulable IsRXPayloadLengthManipulable" },
