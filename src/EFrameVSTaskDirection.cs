@@ -19,5 +19,5 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         TX_RX_INTERNAL,
         TX_RX_EXTERNAL,
         TX_RX_INTERNAL_EXTERNAL
-    } ;
+    }
 }

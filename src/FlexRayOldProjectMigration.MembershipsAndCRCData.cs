@@ -31,21 +31,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // Maps slot ID to the membership stored for that slot in the ECU's existing port
             // memberships. A later entry with the same slot ID overwrites an earlier one, so the
             // last one wins.
-            var slotIdUntersprungList = new Dictionary<int, int>();
+            var slotIdToMembership = new Dictionary<int, int>();
             // Also returns the ECU's HILMembership element through the out parameter. If no
             // HILMembership matches ecuID, the GetChildren call inside throws, because
             // SingleOrDefault yields null. It also throws if more than one matches.
-            IList<IElement> hilMemberships = GetHilMemberships(ecuID, out hilMembership);
-            foreach (IElement currentHIlECUMembership in hilMemberships)
+            IList<IElement> hilPortMemberships = GetHilPortMemberships(ecuID, out hilMembership);
+            foreach (IElement hilPortMembership in hilPortMemberships)
             {
-                var memberShipInGroupXML = GetParameter<int>(currentHIlECUMembership, "Membership");
-                var slotID = GetParameter<int>(currentHIlECUMembership, "SlotID");
+                var membership = GetParameter<int>(hilPortMembership, "Membership");
+                var slotID = GetParameter<int>(hilPortMembership, "SlotID");
                 // The indexer assignment is used rather than Add so that duplicate slot IDs do not
                 // throw.
-                slotIdUntersprungList[slotID] = memberShipInGroupXML;
+                slotIdToMembership[slotID] = membership;
             }
             var changed = false;
-            var kMatrixData = this.kMatrixData;
             // Collects every port membership that is still in use. Any membership of this ECU left
             // out of this list is disconnected after the loop.
             var allConnectedHilPorts = new List<IElement>();
@@ -72,7 +71,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     var frame = eCUFrameRef.GetParameter("ECUFrameRef").Value as IObjectBase;
                     var slotId = Convert.ToInt32(kMatrixData.Entities.Frame.Data.SlotId.GetValue(frame));
                     //calculate membership
-                    if (slotIdUntersprungList.TryGetValue(slotId, out ccMembership) && hilPort.Type == EElementType.HILInPort)
+                    if (slotIdToMembership.TryGetValue(slotId, out ccMembership) && hilPort.Type == EElementType.HILInPort)
                     {
                         // Written directly here, so the change is noted before the comparison
                         // below, which then sees no difference.
@@ -137,14 +136,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private void RecalculateWCETForAllTasks()
         {
-            foreach (var dElementSuperUser in m_torneTecNodeData.GetElements(EElementType.TASKNORMAL))
+            foreach (var task in m_torneTecNodeData.GetElements(EElementType.TASKNORMAL))
             {
-                var task = (IElement) dElementSuperUser;
                 RecalculateWCET(task.Id);
             }
         }
 
-        private IList<IElement> GetHilMemberships(string ecuID , out IElement hilEcuMembership)
+        private IList<IElement> GetHilPortMemberships(string ecuID , out IElement hilEcuMembership)
         {
             // Assumes exactly one HIL test cell exists and uses the first. Indexing throws if
             // there is none.
@@ -163,17 +161,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private IElement GetHilPortMembershipFromSeparationList(IElement hilPort, string ecuID)
         {
             IElement hilMembership;
-            IList<IElement> hilMemberships = GetHilMemberships(ecuID, out hilMembership);
+            IList<IElement> hilPortMemberships = GetHilPortMemberships(ecuID, out hilMembership);
             // Matches by the stored port ID. SingleOrDefault throws if two port memberships
             // reference the same port.
-            IElement hilMembershipINGroup = hilMemberships.SingleOrDefault(x => x.GetParameter("HilPortID").Value.ToString() == hilPort.Id);
-            if (hilMembershipINGroup != null)
+            IElement hilPortMembership = hilPortMemberships.SingleOrDefault(x => x.GetParameter("HilPortID").Value.ToString() == hilPort.Id);
+            if (hilPortMembership != null)
             {
                 // The stored HilPort object must be the very same instance as the port. A
                 // membership whose ID matches but whose object reference differs is ignored as if
                 // undefined.
-                if (!ReferenceEquals(hilPort, GetParameter<IElement>(hilMembershipINGroup, "HilPort"))) return null;
-                return hilMembershipINGroup;
+                if (!ReferenceEquals(hilPort, GetParameter<IElement>(hilPortMembership, "HilPort"))) return null;
+                return hilPortMembership;
             }
             return null;
         }
@@ -190,14 +188,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             separateHilPortMembership.GetParameter("Membership").Value = membership;
             separateHilPortMembership.GetParameter("SlotID").Value = GetSlotId(hilPort, kMatrixData);
             torneTecNodeData.ConnectElements(parent.Id, separateHilPortMembership.Id);
-            return separateHilPortMembership as IElement;
+            return separateHilPortMembership;
         }
         private static int GetSlotId(IElement hilPort, IKMatrixData kMatrixData)
         {
             var eCUFrameRef = hilPort.GetChildren(EElementType.HILPDU)[0];
             var frame = eCUFrameRef.GetParameter("ECUFrameRef").Value as IObjectBase;
-            var slotId = Convert.ToInt32(kMatrixData.Entities.Frame.Data.SlotId.GetValue(frame));
-            return slotId;
+            return Convert.ToInt32(kMatrixData.Entities.Frame.Data.SlotId.GetValue(frame));
         }
 
         /// <summary>
@@ -292,34 +289,34 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             var hilPorts = dataObjectDictionary["SeparateDefinedHilPorts"] as IDictionary<string, int>;
-            foreach (var hilPortDefinitons in hilPorts)
+            foreach (var hilPortDefinition in hilPorts)
             {
-                var hilPortId = hilPortDefinitons.Key;
-                var hilMembership = hilPortDefinitons.Value;
+                var hilPortId = hilPortDefinition.Key;
+                var ccMembership = hilPortDefinition.Value;
                 IElement hilPort;
                 // Port IDs that no longer exist in the node data are skipped silently.
                 if (GetdSPACENodeData().Elements.TryGetValue(hilPortId, out hilPort))
                 {
-                    CreateHILPortMembership(m_torneTecNodeData, Guid.NewGuid().ToString(), hilEcuMembership, hilPort, hilMembership, m_SendMessage);
-                    hilPort.GetParameter("CCMembership").Value = hilMembership;
+                    CreateHILPortMembership(m_torneTecNodeData, Guid.NewGuid().ToString(), hilEcuMembership, hilPort, ccMembership, m_SendMessage);
+                    hilPort.GetParameter("CCMembership").Value = ccMembership;
                 }
             }
         }
         internal void LoadCrcData(IDictionary<string, object> businessProjectNode)
         {
-            var dataStructures = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
+            var hilTestCell = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             IElement crcDataStructure;
-            if (dataStructures.GetChildren(EElementType.CRCDataStructure).Count > 0)
+            if (hilTestCell.GetChildren(EElementType.CRCDataStructure).Count > 0)
             {
-                crcDataStructure = dataStructures.GetChildren(EElementType.CRCDataStructure)[0];
+                crcDataStructure = hilTestCell.GetChildren(EElementType.CRCDataStructure)[0];
             }
             else
             {
                 var nodeData = m_torneTecNodeData;
                 // Created with the fixed ID "CRCDataStructure" when the test cell has no CRC child
                 // yet, so at most one is expected.
-                crcDataStructure = (IElement)nodeData.CreateElement("CRCDataStructure", EElementType.CRCDataStructure);
-                nodeData.ConnectElements(dataStructures.Id, crcDataStructure.Id);
+                crcDataStructure = nodeData.CreateElement("CRCDataStructure", EElementType.CRCDataStructure);
+                nodeData.ConnectElements(hilTestCell.Id, crcDataStructure.Id);
             }
             // Missing keys fall back to these defaults: relative paths true, paths empty, and an
             // empty algorithm list.
@@ -378,9 +375,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 // When the element is known to the node data it is deleted outright. Otherwise
                 // only the parent and child links held in memory are undone.
-                if ((m_torneTecNodeData).ContainsElement(separateHilPortMembership.Id))
+                if (m_torneTecNodeData.ContainsElement(separateHilPortMembership.Id))
                 {
-                    (m_torneTecNodeData).DeleteElement(separateHilPortMembership.Id);
+                    m_torneTecNodeData.DeleteElement(separateHilPortMembership.Id);
                 }
                 else
                 {
@@ -420,12 +417,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             RecalculateWCETForAllTasks();
         }
 
-        private int GetHilPortRelevantMembership(IElement hilPort, IElement element)
+        private int GetHilPortRelevantMembership(IElement hilPort, IElement hilEcuMembership)
         {
-            var txCCMembership = GetParameter<int>(element, "TxCCMembership");
-            var rxCCMembership = GetParameter<int>(element, "RxCCMembership");
-            var monitoringCCMemberships = GetParameter<int>(element, "MonitoringCCMembership");
-            return GetHilPortRelevantMembership(hilPort, txCCMembership, rxCCMembership, monitoringCCMemberships);
+            var txCCMembership = GetParameter<int>(hilEcuMembership, "TxCCMembership");
+            var rxCCMembership = GetParameter<int>(hilEcuMembership, "RxCCMembership");
+            var monitoringCCMembership = GetParameter<int>(hilEcuMembership, "MonitoringCCMembership");
+            return GetHilPortRelevantMembership(hilPort, txCCMembership, rxCCMembership, monitoringCCMembership);
         }
         /// <summary>
         /// Applies the transmission mode only to TX buffers in static slots, meaning slot IDs from
@@ -439,10 +436,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 throw new ElementDoesNotExistException(nodeId);
             }
-            var node = (IElement)m_torneTecNodeData.GetElement(nodeId);
-            // Assumes the node has a Protocol parent. Indexing [0] throws if it has none.
-            var protocol = node.GetParents(EElementType.HILCluster)[0];
-            var gNumberOfStaticSlots = Convert.ToUInt32(protocol.GetParameter("gNumberOfStaticSlots").Value, formatProvider);
+            var node = m_torneTecNodeData.GetElement(nodeId);
+            // Assumes the node has a HILCluster parent. Indexing [0] throws if it has none.
+            var cluster = node.GetParents(EElementType.HILCluster)[0];
+            var gNumberOfStaticSlots = Convert.ToUInt32(cluster.GetParameter("gNumberOfStaticSlots").Value, formatProvider);
             var clusterStaticSlotList = node.GetChildren(EElementType.ClusterStaticSlots);
             foreach (var clusterStatic in clusterStaticSlotList)
             {

@@ -1,10 +1,8 @@
-#region
 using System;
 using System.Collections;
 using System.Linq;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
-#endregion
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
 	public partial class FlexRayOldProjectMigration
@@ -20,8 +18,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			double dTXSlotSafetyMarginFactor = ((double) rootNode.GetParameter("TXSlotSafetyMarginFactor").Value);
 			double dRXSlotSafetyMarginFactor = ((double) rootNode.GetParameter("RXSlotSafetyMarginFactor").Value);
 
-			int iFreeRXSpaceAfterSlot = FreeSpaceAfterSlot(gdStaticSlot, this.gdMacrotick, dRXSlotSafetyMarginFactor);
-			int iFreeTXSpaceBeforeStaticSlot = FreeSpaceBeforeSlot(gdStaticSlot, this.gdMacrotick, dTXSlotSafetyMarginFactor);
+			int iFreeRXSpaceAfterSlot = FreeSpaceAfterSlot(gdStaticSlot, gdMacrotick, dRXSlotSafetyMarginFactor);
+			int iFreeTXSpaceBeforeStaticSlot = FreeSpaceBeforeSlot(gdStaticSlot, gdMacrotick, dTXSlotSafetyMarginFactor);
 
 			bool bIsTaskPlacementCompatible = true;
 
@@ -89,11 +87,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 				uiFreeRXStart = (uint)freeRXPartStart[freeRXPartStart.Count - 1]; // largest free offset
 			}
 			
-			foreach (TorneTec.Hbc.Data.IObjectBase frame in kmfrRelations.IsChildOfKMatrixLPDU.Children(ECUFrame))
+			foreach (TorneTec.Hbc.Data.IObjectBase lpdu in kmfrRelations.IsChildOfKMatrixLPDU.Children(ECUFrame))
 			{
-				uiTXStart = Convert.ToUInt32(lpduData.Offset.GetValue(frame), formatProvider);
-				iTXFrameBaseCycle = lpduData.BaseCycle.GetValue(frame).Value;
-				iTXFrameCycleRepetition = lpduData.CycleRepetition.GetValue(frame).Value;
+				uiTXStart = Convert.ToUInt32(lpduData.Offset.GetValue(lpdu), formatProvider);
+				iTXFrameBaseCycle = lpduData.BaseCycle.GetValue(lpdu).Value;
+				iTXFrameCycleRepetition = lpduData.CycleRepetition.GetValue(lpdu).Value;
 
 				// Can be negative when the frame's base cycle is below the task's, since C# %
 				// keeps the dividend's sign; only a result of exactly 0 is read as the frame
@@ -256,16 +254,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			bool bIsTaskOK = true;
 			// Collect all Free TX positions
 			System.Collections.Generic.IList<uint> freeTXPositions = new System.Collections.Generic.List<uint>();
-			IElement rootElement = task.GetParents(EElementType.HILNode)[0];
+			IElement hilNode = task.GetParents(EElementType.HILNode)[0];
 			uint uiWCET = Convert.ToUInt32(task.GetParameter("WCET").Value, formatProvider);
 			uint uiStaticSlotCount;
 
-			ESupportedBoardType boardType = (ESupportedBoardType)rootElement.GetParameter("BoardType").Value;
+			ESupportedBoardType boardType = (ESupportedBoardType)hilNode.GetParameter("BoardType").Value;
 			// The slot count is one more than the number of dynamic parts, plus each normal task
 			// that has no dynamic-part parent; tasks inside a dynamic part share their parent's
 			// slot.
-			uiStaticSlotCount = Convert.ToUInt32(rootElement.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
-			foreach (IElement HILTask in rootElement.GetChildren(EElementType.TASKNORMAL))
+			uiStaticSlotCount = Convert.ToUInt32(hilNode.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
+			foreach (IElement HILTask in hilNode.GetChildren(EElementType.TASKNORMAL))
 			{
 				if (HILTask.GetParents(EElementType.TASKDYNAMICPART).Count == 0) // Independence by queued nature
 				{
@@ -303,10 +301,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			}
 
 			// Final Out Signal's end time > cycle end contradiction
-			foreach (uint uiEnd in freeTXPositions)
+			foreach (uint uiStart in freeTXPositions)
 			{
 				// Every start position plus WCET must fit inside the cycle length.
-				if ((uiEnd + uiWCET) > Convert.ToInt32(gdCycle, formatProvider))
+				if ((uiStart + uiWCET) > Convert.ToInt32(gdCycle, formatProvider))
 				{
 					bIsTaskOK = false;
 					if(!silentMode)
@@ -323,11 +321,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 				if (taskType == ECommunciationTaskType.CommunicationIn)
 				{
-					foreach (uint uiEnd in freeTXPositions)
+					foreach (uint uiStart in freeTXPositions)
 					{
 						// Only input tasks are checked against the end of the static part here;
 						// output tasks are checked by IsWizardTaskValid below.
-						if ((uiEnd + uiWCET) >
+						if ((uiStart + uiWCET) >
 						    (gdStaticPart - FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)))
 						{
 							if (!silentMode)
@@ -364,17 +362,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			{
 				// A non-slave configuration needs at least one GST task; without one, indexing [0]
 				// throws.
-				IElement gstElement = rootElement.GetChildren(EElementType.TASKGST)[0];
+				IElement gstElement = hilNode.GetChildren(EElementType.TASKGST)[0];
 				uint uiGSTOffset = (uint)gstElement.GetParameter("Offset").Value;
 				System.Collections.Generic.IList<IElement> allRXElements = new System.Collections.Generic.List<IElement>();
-				foreach (IElement rxTask in rootElement.GetChildren(EElementType.TASKNORMAL))
+				foreach (IElement rxTask in hilNode.GetChildren(EElementType.TASKNORMAL))
 				{
 					if (rxTask.GetParents(EElementType.TASKDYNAMICPART).Count == 0)
 					{
 						allRXElements.Add(rxTask);
 					}
 				}
-				foreach (IElement rxTask in rootElement.GetChildren(EElementType.TASKDYNAMICPART))
+				foreach (IElement rxTask in hilNode.GetChildren(EElementType.TASKDYNAMICPART))
 				{
 					allRXElements.Add(rxTask);
 				}
@@ -391,13 +389,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 					}
 					uint uiRXWCET = (uint)rxTask.GetParameter("WCET").Value;
 
-					foreach (uint uiEnd in freeTXPositions)
+					foreach (uint uiStart in freeTXPositions)
 					{
 						// Every independent normal task and every dynamic part, at each of its
 						// offsets, must finish before the GST offset minus its reserved margin.
 						// These are unsigned values, so a margin larger than the offset wraps
 						// around and no conflict is reported.
-						if ((uiEnd + uiRXWCET) > (uiGSTOffset - FreeSpaceBeforeGST))
+						if ((uiStart + uiRXWCET) > (uiGSTOffset - FreeSpaceBeforeGST))
 						{
 							if (!silentMode)
 								m_SendMessage(MessageIDList.FlexRayHILBusConfigurationCheckOutWCETMayOverlapDynamicPartMessage, MessagePriority.Medium, this,
@@ -417,17 +415,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 			// Collect all Free TX positions
 			System.Collections.Generic.IList<uint> freeTXPositions = new System.Collections.Generic.List<uint>();
-			IElement rootElement = task.GetParents(EElementType.HILNode)[0];
+			IElement hilNode = task.GetParents(EElementType.HILNode)[0];
 			uint uiWCET = Convert.ToUInt32(task.GetParameter("WCET").Value, formatProvider);
-			ESupportedBoardType boardType = (ESupportedBoardType)rootElement.GetParameter("BoardType").Value;
+			ESupportedBoardType boardType = (ESupportedBoardType)hilNode.GetParameter("BoardType").Value;
 
 			freeTXPositions.Add(Convert.ToUInt32(task.GetParameter("Offset").Value, formatProvider));  // Freie milticast Offset
 
-			foreach (uint uiEnd in freeTXPositions)
+			foreach (uint uiStart in freeTXPositions)
 			{
 				// The GST task must finish before the reserved space at the cycle end, which
 				// depends on the board type.
-				if ((uiEnd + uiWCET) > (gdCycle - FreeSpaceBeforeCycleEnd(boardType)))
+				if ((uiStart + uiWCET) > (gdCycle - FreeSpaceBeforeCycleEnd(boardType)))
 				{
 					if (!silentMode)
 						m_SendMessage(MessageIDList.FlexRayHILBusConfigurationCheckOutWCETMayOverlapDynamicPartMessage,
@@ -441,31 +439,29 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 		internal bool IsWizardTaskValid(IElement task, bool checkPreemption, bool IsPreparedForMultipleBussesOnCNAndIsSlave)
 		{
-			// Despite its name, the variable holds true when the task is valid; the method returns
-			// it unchanged.
-			bool bIsTaskInvalid = true;
+			bool bIsTaskValid = true;
 			uint uiWCET = (uint)task.GetParameter("WCET").Value;
 			uint uiStart = (uint)task.GetParameter("Offset").Value;
-			IElement rootElement = task.GetParents(EElementType.HILNode)[0];
+			IElement hilNode = task.GetParents(EElementType.HILNode)[0];
 
-			IElement gstElement = rootElement.GetChildren(EElementType.TASKGST)[0];
+			IElement gstElement = hilNode.GetChildren(EElementType.TASKGST)[0];
 			uint uiGSTOffset = (uint)gstElement.GetParameter("Offset").Value;
 			// As in IsTaskPlacementCorrect, normal tasks inside a dynamic part share its slot.
 			uint uiStaticSlotCount = Convert.ToUInt32(
-				rootElement.GetChildren(EElementType.TASKNORMAL).Count(t => t.GetParents(EElementType.TASKDYNAMICPART).Count == 0) +
-				rootElement.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
-			ESupportedBoardType boardType = (ESupportedBoardType)rootElement.GetParameter("BoardType").Value;
+				hilNode.GetChildren(EElementType.TASKNORMAL).Count(t => t.GetParents(EElementType.TASKDYNAMICPART).Count == 0) +
+				hilNode.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
+			ESupportedBoardType boardType = (ESupportedBoardType)hilNode.GetParameter("BoardType").Value;
 
 			if (checkPreemption && this.IsPreemptionPresent(task))
 			{
-				bIsTaskInvalid = false;
+				bIsTaskValid = false;
 			}
 
 			// The TX static and Event TX Task must be after the free space from Static Part Start
 			// and before Global sync task start
 			// TX Dynamic tasks must be inside the dynamic part
 
-			if (bIsTaskInvalid)
+			if (bIsTaskValid)
 			{
 				// Input task types match no case and stay valid.
 				switch ((ECommunciationTaskType)task.GetParameter("TaskType").Value)
@@ -476,34 +472,34 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 						// reserved space at the static start, or, on a non-slave configuration,
 						// reaches into the GST margin.
 						if (!(uiStart + uiWCET > (gdStaticPart - FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)) || uiStart < FreeSpaceAfterStaticPartStart(uiStaticSlotCount, boardType) ||
-							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false))))
+							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (!IsPreparedForMultipleBussesOnCNAndIsSlave))))
 						{							
 						}
 						else
 						{
-							bIsTaskInvalid = false;
+							bIsTaskValid = false;
 						}
 						break;
 					case ECommunciationTaskType.CommunicationOutEvent:
 						if (!(uiStart + uiWCET > (gdStaticPart - FreeSpaceBeforeStaticPartEnd(gdStaticSlot, gdMacrotick)) || uiStart < FreeSpaceAfterStaticPartStart(uiStaticSlotCount, boardType) ||
-							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false))))
+							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (!IsPreparedForMultipleBussesOnCNAndIsSlave))))
 						{							
 						}
 						else
 						{
-							bIsTaskInvalid = false;
+							bIsTaskValid = false;
 						}
 						break;
 					case ECommunciationTaskType.CommunicationOutDynamic:
 						// Dynamic output tasks must lie within the dynamic segment: after its
 						// start margin and before its end margin.
 						if (!(uiStart + uiWCET > (gdStaticPart + gdDynamicPart - FreeSpaceBeforeDynamicPartEnd) || uiStart < (gdStaticPart + FreeSpaceAfterDynamicPartStart(gdStaticSlot, gdMacrotick)) ||
-							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false))))
+							 ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (!IsPreparedForMultipleBussesOnCNAndIsSlave))))
 						{							
 						}
 						else
 						{
-							bIsTaskInvalid = false;
+							bIsTaskValid = false;
 						}
 						break;
 					case ECommunciationTaskType.CommunicationOutEventDynamic:
@@ -511,14 +507,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 						// negation.
 						if (uiStart + uiWCET > (gdStaticPart + gdDynamicPart - FreeSpaceBeforeDynamicPartEnd) ||
 						    uiStart < (gdStaticPart + FreeSpaceAfterDynamicPartStart(gdStaticSlot, gdMacrotick)) ||
-						    ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (IsPreparedForMultipleBussesOnCNAndIsSlave == false)))
+						    ((uiStart + uiWCET) > uiGSTOffset - FreeSpaceBeforeGST && (!IsPreparedForMultipleBussesOnCNAndIsSlave)))
 						{
-							bIsTaskInvalid = false;
+							bIsTaskValid = false;
 						}
 						break;
 				}
 			}
-			return bIsTaskInvalid;
+			return bIsTaskValid;
 		}
 		
 		/// <summary>
@@ -589,8 +585,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 		{
 			bool exceptionMessagesEnabled = false;
 			// This overload always runs with exception messages turned off.
-			bool retVal = this.CheckProjectDataConsistency(exceptionMessagesEnabled);
-			return retVal;
+			return this.CheckProjectDataConsistency(exceptionMessagesEnabled);
 		}
 	}
 }

@@ -127,20 +127,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 
                 //Remove the RelatedPort property that don't have target.
-                IEnumerable<IElement> cluster_eleList = newdSPACENodeData.GetElements(EElementType.HILInPort);
+                IEnumerable<IElement> hilInPorts = newdSPACENodeData.GetElements(EElementType.HILInPort);
 
                 // A copied port may still reference a second-channel port that was not copied.
                 // Such a reference is set to null so later steps see only targets present in the
                 // new tree; a null reference is left alone.
-                foreach (IElement ele in cluster_eleList)
+                foreach (IElement ele in hilInPorts)
                 {
-                    IElement noHIL_element = (IElement)ele.GetParameter("RelatedHILInPortOnTheSecondChannel").Value;
+                    IElement relatedPort = (IElement)ele.GetParameter("RelatedHILInPortOnTheSecondChannel").Value;
 
-                    if (noHIL_element != null)
+                    if (relatedPort != null)
                     {
-                        string noHIL_eleId = noHIL_element.Id;
+                        string relatedPortId = relatedPort.Id;
 
-                        if (!newdSPACENodeData.ContainsElement(noHIL_eleId))
+                        if (!newdSPACENodeData.ContainsElement(relatedPortId))
                         {
                             ele.GetParameter("RelatedHILInPortOnTheSecondChannel").Value = null;
                         }
@@ -148,17 +148,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
 
                 // Same cleanup for output ports and their second-channel links.
-                IEnumerable<IElement> signal_eleList = newdSPACENodeData.GetElements(EElementType.HILOutPort);
+                IEnumerable<IElement> hilOutPorts = newdSPACENodeData.GetElements(EElementType.HILOutPort);
 
-                foreach (IElement ele in signal_eleList)
+                foreach (IElement ele in hilOutPorts)
                 {
-                    IElement noHIL_element = (IElement)ele.GetParameter("RelatedHILOutPortOnTheSecondChannel").Value;
+                    IElement relatedPort = (IElement)ele.GetParameter("RelatedHILOutPortOnTheSecondChannel").Value;
 
-                    if (noHIL_element != null)
+                    if (relatedPort != null)
                     {
-                        string noHIL_eleId = noHIL_element.Id;
+                        string relatedPortId = relatedPort.Id;
 
-                        if (!newdSPACENodeData.ContainsElement(noHIL_eleId))
+                        if (!newdSPACENodeData.ContainsElement(relatedPortId))
                         {
                             ele.GetParameter("RelatedHILOutPortOnTheSecondChannel").Value = null;
                         }
@@ -181,9 +181,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
                 catch (Exception)
                 {
-                    IResult noResult;
-                    noResult = new Result(false);
-                    return noResult;
+                    return new Result(false);
                 }
 
                 //Migrate old data to the new torneTec Node Data Structure
@@ -191,10 +189,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 EntityMigratorFactory entityMigratorFactory = new EntityMigratorFactory(paraObject);
 
-                // The query is deferred, so each of the two loops below re-runs
-                // CreateEntityMigrators and sorting, giving new migrator instances for the
-                // relation pass. Ordering by FrEntityType makes instances of earlier entity types
-                // exist before later ones are handled.
+                // The query is deferred, so each of the two loops below sorts again, but both walk
+                // the one list that CreateEntityMigrators returned. Ordering by FrEntityType makes
+                // instances of earlier entity types exist before later ones are handled.
                 var allEntityMigrators = from el in entityMigratorFactory.CreateEntityMigrators()
                                          orderby el.FrEntityType
                                          select el;            
@@ -215,8 +212,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 #endregion
 
-                IResult succeResult = new Result(true);
-                return succeResult;
+                return new Result(true);
                 
             }
             catch (ProjectMigrationException ex)
@@ -259,8 +255,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 EntityMigratorFactory entityMigratorFactory = new EntityMigratorFactory(paraObject);
 
-                // Deferred query as in MigrateCfgData: each loop enumerates a freshly created and
-                // sorted set of migrators.
+                // Deferred query as in MigrateCfgData: each loop sorts the same migrators again.
                 var allEntityMigrators = from el in entityMigratorFactory.CreateEntityMigrators()
                                          orderby el.FrEntityType
                                          select el;
@@ -278,8 +273,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     elementMigrator.CreateRelations();
                 }
 
-                IResult succeResult = new Result(true);
-                return succeResult;
+                return new Result(true);
             }
             catch (ProjectMigrationException ex)
             {

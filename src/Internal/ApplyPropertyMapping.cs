@@ -5,9 +5,8 @@ using TorneTec.Hbc.Data;
 namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal
 {
     /// <summary>
-    /// Signature shared by MigratePropertyStandard and MigratePropertyWithConversion; the type
-    /// parameter is named dynamic but is unused in the parameters.
+    /// Signature shared by MigratePropertyStandard and MigratePropertyWithConversion.
     /// </summary>
-    internal delegate void ApplyPropertyMapping<dynamic>(dynamic dataAccessor, IObjectBase paEntity, IElement frEntity,
+    internal delegate void ApplyPropertyMapping<T>(T dataAccessor, IObjectBase paEntity, IElement frEntity,
         String frParameterName);
 }

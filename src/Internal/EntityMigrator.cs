@@ -37,9 +37,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal
             get { return frEntityType.Item1.ToString(); }
         }
 
-        public EntityMigrator(IParameterObject parameterObject, IBusEntity bdasEntityInterface, Tuple<EElementType, EFlexRayDataLayer> frEntityType, string categegory)
+        public EntityMigrator(IParameterObject parameterObject, IBusEntity bdasEntityInterface, Tuple<EElementType, EFlexRayDataLayer> frEntityType, string category)
         {
-            Category = categegory;
+            Category = category;
             this.frEntityType = frEntityType;
             this.parameterObject = parameterObject;
             this.bdasEntityInterface = bdasEntityInterface;
@@ -110,9 +110,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal
             {
                 var relation = propertyBinding.Item1;
                 var childrenType = propertyBinding.Item2;
-                var childrenEIds = element.GetChildren(childrenType).Select(el => el.Id);
+                var childIds = element.GetChildren(childrenType).Select(el => el.Id);
 
-                foreach (var id in childrenEIds)
+                foreach (var id in childIds)
                 {
                     // The child must already have been generated under the same Id by its own
                     // migrator.

@@ -52,8 +52,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal.PropertyMapping
                 {
                     // Convert.ChangeType throws if the value cannot be converted to the underlying
                     // type.
-                    T tmp = (T) Convert.ChangeType(value, underlyingType, fp);
-                    dataAccessor.SetValue(paEntity, tmp);
+                    T convertedValue = (T) Convert.ChangeType(value, underlyingType, fp);
+                    dataAccessor.SetValue(paEntity, convertedValue);
                     // The dynamic call binds to the SetSettable extension only if the runtime
                     // binder finds it; it casts the accessor to ISettableSettable.
                     dataAccessor.SetSettable(paEntity, isConfigurable);
@@ -63,8 +63,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal.PropertyMapping
             // Any value becomes its invariant-style text, so a String target never needs a cast.
             if (type.IsEquivalentTo(typeof (String)))
             {
-                String tmp = Convert.ToString(value, fp);
-                dataAccessor.SetValue(paEntity, tmp);
+                String convertedValue = Convert.ToString(value, fp);
+                dataAccessor.SetValue(paEntity, convertedValue);
                 dataAccessor.SetSettable(paEntity, isConfigurable);
                 return;
             }
@@ -86,7 +86,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal.PropertyMapping
         internal static void MigratePropertyWithConversion<T>(dynamic dataAccessor, IObjectBase paEntity,
             IElement frEntity, string frParameterName)
         {
-            T tmp;
+            T convertedValue;
             // Unlike the standard migration, a null value throws here, and the configurable state
             // is never written.
             Object value = frEntity.GetParameter(frParameterName).Value;
@@ -95,13 +95,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator.Internal.PropertyMapping
             // example "1.2.3".
             if (value.GetType() == typeof (Version) && typeof (T) == typeof (String))
             {
-                tmp = (T) Convert.ChangeType(value.ToString(), typeof (T), fp);
+                convertedValue = (T) Convert.ChangeType(value.ToString(), typeof (T), fp);
             }
             else
             {
-                tmp = (T) Convert.ChangeType(value, typeof (T), fp);
+                convertedValue = (T) Convert.ChangeType(value, typeof (T), fp);
             }
-            dataAccessor.SetValue(paEntity, tmp);
+            dataAccessor.SetValue(paEntity, convertedValue);
         }
     }
 }
