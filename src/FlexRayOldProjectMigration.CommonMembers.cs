@@ -57,8 +57,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     foreach (IObjectBase topNode in allTopNodes)
                     {
-                        torneTec.Bus.Common.BusDataAccessSupporter.Interfaces.FlexRayDataModel.IKMatrixClusterRelations isParentOfKMatrixECURelation = kMatrixData.Entities.Cluster.Relations;
-                        IList<IObjectBase> allECUObjectBase = isParentOfKMatrixECURelation.IsParentOfKMatrixECU.Children(topNode).ToList();
+                        IKMatrixClusterRelations clusterRelations = kMatrixData.Entities.Cluster.Relations;
+                        IList<IObjectBase> allECUObjectBase = clusterRelations.IsParentOfKMatrixECU.Children(topNode).ToList();
 
                         if (allECUObjectBase != null)
                         {

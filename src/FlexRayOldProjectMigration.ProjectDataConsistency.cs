@@ -89,9 +89,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     var frameSettings = (IElement)frameConfigElement;
                 }
 
-                foreach (IElement ecu in m_torneTecNodeData.GetElements(EElementType.HILInPort))
+                foreach (IElement ecuConfig in m_torneTecNodeData.GetElements(EElementType.HILInPort))
                 {
-                    var ecuConfig = (IElement)ecu;
                     // These conversions throw on a missing or non-boolean value, so every
                     // HILInPort element must carry both parameters even though the results are not
                     // used.
@@ -107,8 +106,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                 // Indexing with [0] requires exactly this topology element to exist; if it is
                 // missing, an exception is thrown rather than a message being reported.
-                var device = (IElement)m_torneTecNodeData.GetElements(EElementType.HILCluster)[0];
-                var xCPMasterNodeId = device.GetParameter("XCPMasterNodeId");
+                IElement cluster = m_torneTecNodeData.GetElements(EElementType.HILCluster)[0];
+                var xCPMasterNodeId = cluster.GetParameter("XCPMasterNodeId");
                 var masterNodeMismatch = false;
                 // A null master node id means no master node is configured, so there is nothing to
                 // look up.
@@ -150,14 +149,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // This overwrites ret rather than combining it, but ret can only be true at
                     // this point, so the result of the cluster comparison is kept and the frame
                     // checks below can only turn it to false.
-                    ret = CompareClusterParameters(device, kMatrixCluster, silentMode);
+                    ret = CompareClusterParameters(cluster, kMatrixCluster, silentMode);
 
-                    foreach (IElement element in m_torneTecNodeData.GetElements(EElementType.HILPDU))
+                    foreach (IElement frameConfig in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
-                        var frameConfig = (IElement)element;
                         var found = false;
                         string deviceId = null;
-                        string aSCBSourceId = null;
+                        string channelId = null;
                         // Only the first simulated out-port parent is used. Its ECU id and first
                         // HILChannel parent define which signal instances count as belonging to
                         // this frame configuration.
@@ -169,16 +167,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             {
                                 deviceId = busSimDevice.GetParameter("ECUId").Value as string;
 
-                                IElement aSCBSource = null;
+                                IElement channel = null;
                                 var parents = busSimDevice.GetParents(EElementType.HILChannel);
                                 if (parents != null && parents.Count > 0)
                                 {
-                                    aSCBSource = parents[0];
+                                    channel = parents[0];
                                 }
 
-                                if (aSCBSource != null)
+                                if (channel != null)
                                 {
-                                    aSCBSourceId = aSCBSource.Id;
+                                    channelId = channel.Id;
                                 }
 
                                 found = true;
@@ -202,7 +200,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                     IsSignalInstanceOfConfiguredFrame(
                                         sgInst,
                                         deviceId,
-                                        aSCBSourceId))
+                                        channelId))
                                 {
                                     // Signal instances that sit inside a multiplexed subframe are
                                     // skipped here because the multiplexer loop below checks them.
@@ -267,19 +265,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                         // configured after the first one was not.
                                         var firstSignalInstanceFound = true;
 
-                                        foreach (var multiplexedSubFrameItem in subFrameRelations.IsParentOfKMatrixSignalInstance.Children(multiplexedSubFrame))
+                                        foreach (var multiplexedSignalInstance in subFrameRelations.IsParentOfKMatrixSignalInstance.Children(multiplexedSubFrame))
                                         {
                                             var isSignalInstanceToConfiguredFrame = IsSignalInstanceOfConfiguredFrame(
-                                                multiplexedSubFrameItem,
+                                                multiplexedSignalInstance,
                                                 deviceId,
-                                                aSCBSourceId);
+                                                channelId);
 
                                             if (isSignalInstanceToConfiguredFrame)
                                             {
                                                 anySignalInstanceConfigured = true;
                                                 foreach (IElement signalConfig in frameConfig.GetChildren(EElementType.HILSignalInstance))
                                                 {
-                                                    if ((TorneTec.Hbc.Data.IObjectBase)signalConfig.GetParameter("ECUSignalInstanceRef").Value == multiplexedSubFrameItem)
+                                                    if ((TorneTec.Hbc.Data.IObjectBase)signalConfig.GetParameter("ECUSignalInstanceRef").Value == multiplexedSignalInstance)
                                                     {
                                                         signalInstanceNotFound = false;
                                                         foundOneSignalInstance = true;
@@ -344,9 +342,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement xsiConfig in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
+                    foreach (IElement signalInstanceConfig in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
-                        var signalInstanceConfig = (IElement)xsiConfig;
                         var signalInstance =
                             (TorneTec.Hbc.Data.IObjectBase)signalInstanceConfig.GetParameter("ECUSignalInstanceRef").Value;
                         // [0] and First() throw if a signal instance config has no signal config
@@ -371,14 +368,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement xsiConfig in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
+                    foreach (IElement signalInstanceConfig in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
-                        var signalConfig = (IElement)xsiConfig;
                         var signalInstance =
-                            (TorneTec.Hbc.Data.IObjectBase)signalConfig.GetParameter("ECUSignalInstanceRef").Value;
+                            (TorneTec.Hbc.Data.IObjectBase)signalInstanceConfig.GetParameter("ECUSignalInstanceRef").Value;
                         // Same reference check as above, but between the parent frame config and
                         // the frame that owns the instance in the matrix.
-                        var frameConfig = signalConfig.GetParents(EElementType.HILPDU)[0];
+                        var frameConfig = signalInstanceConfig.GetParents(EElementType.HILPDU)[0];
                         var frame = signInstRelations.IsChildOfKMatrixFrame.Children(signalInstance).First();
 
                         if (
@@ -387,21 +383,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             ret = false;
                             if (!silentMode)
                             {
-                                var aSCB = signalConfig.GetParents(EElementType.HILSignal)[0];
+                                var signalConfig = signalInstanceConfig.GetParents(EElementType.HILSignal)[0];
 
                                 m_SendMessage(
                                     MessageIDList.FIBEXData_PerformMigration_DataPool_DataPoolSignal_WrongFrameRefId_FIBEX,
                                     MessagePriority.important,
                                     this,
-                                    aSCB.ShortName,
+                                    signalConfig.ShortName,
                                     frameConfig.ShortName);
                             }
                         }
                     }
 
-                    foreach (IElement esc in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
-                        var settings = (IElement)esc;
                         var signalInst = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalInstanceRef").Value;
 
                         // Monitored takes precedence over simulated when both are set. A config
@@ -454,9 +449,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement esc in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                     {
-                        var settings = (IElement)esc;
                         var signalInst = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalInstanceRef").Value;
 
                         // Out-port configs are checked only against out ports, whatever their
@@ -491,9 +485,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement frameSettings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
-                        var settings = (IElement)frameSettings;
                         var frame = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUFrameRef").Value;
 
                         // Same monitored-over-simulated rule as for signal instances, applied to
@@ -539,9 +532,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement frameSettings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
-                        var settings = (IElement)frameSettings;
                         var frame = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUFrameRef").Value;
 
                         foreach (var deviceConfig in settings.GetParents(EElementType.HILOutPort))
@@ -573,22 +565,21 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement deviceConfig in m_torneTecNodeData.GetElements(EElementType.HILInPort))
+                    foreach (IElement deviceSettings in m_torneTecNodeData.GetElements(EElementType.HILInPort))
                     {
-                        var deviceSettings = (IElement)deviceConfig;
                         var port = (TorneTec.Hbc.Data.IObjectBase)deviceSettings.GetParameter("ECUPortRef").Value;
                         var ecu = (TorneTec.Hbc.Data.IObjectBase)deviceSettings.GetParameter("ECURef").Value;
 
                         // A port must be of the kind the flags require and belong to the
                         // configured ECU. A config with both flags set must satisfy both port
                         // kinds.
-                        var portIsEC = true;
+                        var portIsCorrect = true;
                         if ((bool)deviceSettings.GetParameter("IsSimulated").Value)
                         {
                             // is simulated, so the port has to be an inPort
                             if (!kMatrixData.Entities.InPort.CanHandleEntity(port))
                             {
-                                portIsEC = false;
+                                portIsCorrect = false;
                             }
                         }
 
@@ -597,7 +588,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             // is monitored, so the port has to be an outPort
                             if (!kMatrixData.Entities.OutPort.CanHandleEntity(port))
                             {
-                                portIsEC = false;
+                                portIsCorrect = false;
                             }
                         }
 
@@ -605,13 +596,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // First() throws if the port has no owning ECU in the matrix. The
                         // comparison is by reference against the configured ECU object.
                         if (
-                            (TorneTec.Hbc.Data.IObjectBase)
                             abstractPortRelations.IsChildOfKMatrixECU.Children(port).First() != ecu)
                         {
-                            portIsEC = false;
+                            portIsCorrect = false;
                         }
 
-                        if (!portIsEC)
+                        if (!portIsCorrect)
                         {
                             ret = false;
                             if (!silentMode)
@@ -627,26 +617,24 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement xpConfig in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
+                    foreach (IElement xpSettings in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
                     {
-                        var xpSettings = (IElement)xpConfig;
-                        var xPort = (TorneTec.Hbc.Data.IObjectBase)xpSettings.GetParameter("ECUPortRef").Value;
+                        var port = (TorneTec.Hbc.Data.IObjectBase)xpSettings.GetParameter("ECUPortRef").Value;
                         var ecu = (TorneTec.Hbc.Data.IObjectBase)xpSettings.GetParameter("ECURef").Value;
 
-                        var portIsEC = true;
-                        if (!kMatrixData.Entities.OutPort.CanHandleEntity(xPort))
+                        var portIsCorrect = true;
+                        if (!kMatrixData.Entities.OutPort.CanHandleEntity(port))
                         {
-                            portIsEC = false;
+                            portIsCorrect = false;
                         }
 
                         if (
-                            (TorneTec.Hbc.Data.IObjectBase)
-                            outPortRelations.IsChildOfKMatrixECU.Children(xPort).First() != ecu)
+                            outPortRelations.IsChildOfKMatrixECU.Children(port).First() != ecu)
                         {
-                            portIsEC = false;
+                            portIsCorrect = false;
                         }
 
-                        if (!portIsEC)
+                        if (!portIsCorrect)
                         {
                             ret = false;
                             if (!silentMode)
@@ -662,9 +650,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement frameConfig in m_torneTecNodeData.GetElements(EElementType.HILPDU))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILPDU))
                     {
-                        var settings = (IElement)frameConfig;
                         var frame = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUFrameRef").Value;
 
                         // A null KeySlotWasUsed means the old project held no key-slot data for
@@ -724,9 +711,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                                 // When key-slot data is stored but not configurable, a sync or
                                 // startup frame gets an info message, and the key frame type is
                                 // always reset.
-                                if ((
+                                if (
                                     kMatrixFrameData.IsSyncFrame.GetValue(frame).Value
-                                        || kMatrixFrameData.IsStartUpFrame.GetValue(frame).Value))
+                                        || kMatrixFrameData.IsStartUpFrame.GetValue(frame).Value)
                                 {
                                     if (!silentMode)
                                     {
@@ -770,9 +757,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement signal in m_torneTecNodeData.GetElements(EElementType.HILSignal))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                     {
-                        var settings = (IElement)signal;
                         var sig = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalRef").Value;
                         // Only the first coding of each signal is used to validate its values.
                         var coding = signalRelations.IsParentOfKMatrixCoding.Children(sig).First();
@@ -819,13 +805,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
 
-                    foreach (IElement elementmm in m_torneTecNodeData.GetElements(EElementType.HILSignal))
+                    foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                     {
-                        var settings = (IElement)elementmm;
                         var sig = (TorneTec.Hbc.Data.IObjectBase)settings.GetParameter("ECUSignalRef").Value;
                         var coding = signalRelations.IsParentOfKMatrixCoding.Children(sig).First();
                         var correctness =
-                            (bool)kMatrixCodingData.InvalidValueCorrectness.GetValue(coding).Value;
+                            kMatrixCodingData.InvalidValueCorrectness.GetValue(coding).Value;
 
                         // Ties the validity port to the coding's invalid-value flag. Without it,
                         // the port is forced off and locked. With it, a locked port is unlocked,
@@ -866,9 +851,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // a matrix cluster. They produce reports only and never change the return value.
             if (ret)
             {
-                foreach (IElement frameConfigGroup in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfigGroup))
+                foreach (IElement settings in m_torneTecNodeData.GetElements(EElementType.ECUFrameConfigGroup))
                 {
-                    var settings = (IElement)frameConfigGroup;
 
                     foreach (IElement frameConfig in settings.GetChildren(EElementType.HILPDU))
                     {

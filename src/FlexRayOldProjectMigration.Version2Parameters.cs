@@ -497,14 +497,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IKMatrixLPDUData lPDUData = kMatrixData.Entities.LPDU.Data;
             // Assumes at least one HILNode element; indexing [0] throws if there is none.
             // Only the first node's CC type is used.
-            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
-            ESupportedCCType activeCCType = (ESupportedCCType)_Node.GetParameter("CCType").Value;
+            IElement hilNode = m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+            ESupportedCCType activeCCType = (ESupportedCCType)hilNode.GetParameter("CCType").Value;
             bool ok = true;
             // Every LPDU parent of the HIL frame is checked against the payload limit of the
             // active CC type.
-            foreach (IElement ECUFrame in HILFrame.GetParents(EElementType.HILLPDU))
+            foreach (IElement HILLPDU in HILFrame.GetParents(EElementType.HILLPDU))
             {
-                TorneTec.Hbc.Data.IObjectBase ECULPDURef = (TorneTec.Hbc.Data.IObjectBase)ECUFrame.GetParameter("ECULPDURef").Value;
+                TorneTec.Hbc.Data.IObjectBase ECULPDURef = (TorneTec.Hbc.Data.IObjectBase)HILLPDU.GetParameter("ECULPDURef").Value;
                 // The payload length is compared against the limits in the unit in which the LPDU
                 // data stores it, with no conversion.
                 int PayloadLength = Convert.ToInt32(lPDUData.PayloadLength.GetValue(ECULPDURef));
@@ -559,7 +559,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
                 // The first LPDU over the limit decides the result; the remaining parents are not
                 // checked.
-                if (false == ok)
+                if (!ok)
                 {
                     // Exit loop in error case!
                     break;
@@ -574,16 +574,16 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="HILFrame">Element of type HILFrame</param>
         internal void ReportSignalsOfTooBigPayloadFrame(IElement HILFrame)
         {
-            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
-            ESupportedCCType activeCCType = (ESupportedCCType)_Node.GetParameter("CCType").Value;
+            IElement hilNode = m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+            ESupportedCCType activeCCType = (ESupportedCCType)hilNode.GetParameter("CCType").Value;
             // Only signal instances reachable through a port that is attached to a HILNode get
             // reported; any other instance is skipped.
-            foreach (IElement ECUFrame in HILFrame.GetChildren(EElementType.HILSignalInstance))
+            foreach (IElement HILSignalInstance in HILFrame.GetChildren(EElementType.HILSignalInstance))
             {
                 bool found = false;
                 // In-ports are searched first; out-ports are only searched when no in-port is
                 // attached to a node.
-                foreach (IElement HILPort in ECUFrame.GetParents(EElementType.HILInPort))
+                foreach (IElement HILPort in HILSignalInstance.GetParents(EElementType.HILInPort))
                 {
                     if (HILPort.GetParents(EElementType.HILNode).Count > 0)
                     {
@@ -591,9 +591,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         break;
                     }
                 }
-                if (false == found)
+                if (!found)
                 {
-                    foreach (IElement HILPort in ECUFrame.GetParents(EElementType.HILOutPort))
+                    foreach (IElement HILPort in HILSignalInstance.GetParents(EElementType.HILOutPort))
                     {
                         if (HILPort.GetParents(EElementType.HILNode).Count > 0)
                         {
@@ -602,10 +602,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                     }
                 }
-                if (true == found)
+                if (found)
                 {
                     // Signal instance is a FlexRay HIL signal instance that is referenced by a HILInPort or HILOutPort causing payload checks to be done
-                    ReportSignalInstanceOfTooBigPayloadFrame(ECUFrame);
+                    ReportSignalInstanceOfTooBigPayloadFrame(HILSignalInstance);
                 }
             }
         }
@@ -617,7 +617,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="HILSignalInstance">Element of type HILSignalInstance</param>
         internal void ReportSignalInstanceOfTooBigPayloadFrame(IElement HILSignalInstance)
         {
-            IKMatrixSignalInstanceRelations relationData = kMatrixData.Entities.SignalInstance.Relations;
+            IKMatrixSignalInstanceRelations signalInstanceRelationData = kMatrixData.Entities.SignalInstance.Relations;
             IKMatrixSignalInstanceData signalInstanceData = kMatrixData.Entities.SignalInstance.Data;
             IKMatrixSignalData signalData = kMatrixData.Entities.Signal.Data;
             IKMatrixSignalRelations signalRelationData = kMatrixData.Entities.Signal.Relations;
@@ -625,19 +625,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IKMatrixCodingData codingData = kMatrixData.Entities.Coding.Data;
             IKMatrixAbsolutelyScheduledTimingData aSTData = kMatrixData.Entities.AbsolutelyScheduledTiming.Data;
 
-            IElement _Node = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+            IElement hilNode = m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
             // Assumes the signal instance has at least one HILPDU parent; only the first one names
             // the frame used for the check and the message.
-            IElement ECUFrame = HILSignalInstance.GetParents(EElementType.HILPDU)[0];
+            IElement HILFrame = HILSignalInstance.GetParents(EElementType.HILPDU)[0];
 
-            ESupportedCCType activeCCType = (ESupportedCCType)_Node.GetParameter("CCType").Value;
+            ESupportedCCType activeCCType = (ESupportedCCType)hilNode.GetParameter("CCType").Value;
 
             TorneTec.Hbc.Data.IObjectBase ECUSignalInstanceRef = (TorneTec.Hbc.Data.IObjectBase)HILSignalInstance.GetParameter("ECUSignalInstanceRef").Value;
             // Assumes the signal instance has a K-Matrix signal and that signal has a coding;
             // First() throws on an empty relation.
-            TorneTec.Hbc.Data.IObjectBase ECUSignalRef = relationData.IsChildOfKMatrixSignal.Children(ECUSignalInstanceRef).First();
-            TorneTec.Hbc.Data.IObjectBase ECUCOCodingRef = signalRelationData.IsParentOfKMatrixCoding.Children(ECUSignalRef).First();
-            TorneTec.Hbc.Data.IObjectBase ECUFrameRef = (TorneTec.Hbc.Data.IObjectBase)ECUFrame.GetParameter("ECUFrameRef").Value;
+            TorneTec.Hbc.Data.IObjectBase ECUSignalRef = signalInstanceRelationData.IsChildOfKMatrixSignal.Children(ECUSignalInstanceRef).First();
+            TorneTec.Hbc.Data.IObjectBase ECUCodingRef = signalRelationData.IsParentOfKMatrixCoding.Children(ECUSignalRef).First();
+            TorneTec.Hbc.Data.IObjectBase ECUFrameRef = (TorneTec.Hbc.Data.IObjectBase)HILFrame.GetParameter("ECUFrameRef").Value;
             bool raiseInFrameWarning = false;
             bool raiseInPduWarning = false;
             // A frame can have several absolutely scheduled timings; each gives its own PDU
@@ -649,8 +649,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 int pDUUpdateBitPosition = 0;
                 int pDUPosition = 0;
 
-                int bitPositionRange = Convert.ToInt32(signalInstanceData.BitPosition.GetValue(ECUSignalInstanceRef));
-                int codedBitLength = Convert.ToInt32(codingData.CodedBitLength.GetValue(ECUCOCodingRef));
+                int bitPosition = Convert.ToInt32(signalInstanceData.BitPosition.GetValue(ECUSignalInstanceRef));
+                int codedBitLength = Convert.ToInt32(codingData.CodedBitLength.GetValue(ECUCodingRef));
                 short? pduUpdateBitPositionNullable = aSTData.PDUUpdateBitPosition.GetValue(timingRef);
                 if (pduUpdateBitPositionNullable != null)
                 {
@@ -663,7 +663,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
                 // End bit of the signal inside the frame: PDU offset plus the signal's bit
                 // position plus its coded length. Example: 16 + 40 + 8 = 64.
-                int InFramePosition = pDUPosition + bitPositionRange + codedBitLength;
+                int InFramePosition = pDUPosition + bitPosition + codedBitLength;
 
                 switch (activeCCType)
                 {
@@ -737,7 +737,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
                 // Only a PDU warning stops the scan early; a frame warning keeps looping, but the
                 // flag stays set.
-                if (true == raiseInPduWarning)
+                if (raiseInPduWarning)
                 {
                     // Exit loop in error case
                     break;
@@ -746,9 +746,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             // At most one message is sent per signal instance, however many timings exceeded the
             // limit.
-            if ((true == raiseInFrameWarning) || (true == raiseInPduWarning))
+            if (raiseInFrameWarning || raiseInPduWarning)
             {
-                m_SendMessage.Invoke(MessageIDList.MSG_FRAME_SIGNAL_PAYLOAD_LENGTH_WARNING, MessagePriority.Medium, this, ECUFrame.ShortName, signalData.ShortName.GetValue(ECUSignalRef));
+                m_SendMessage(MessageIDList.MSG_FRAME_SIGNAL_PAYLOAD_LENGTH_WARNING, MessagePriority.Medium, this, HILFrame.ShortName, signalData.ShortName.GetValue(ECUSignalRef));
             }
         }
 
@@ -762,10 +762,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // first element is looked at.
             if (m_torneTecNodeData.GetElements(EElementType.CN).Count > 0)
             {
-                IElementSuperUser _NodeVA = m_torneTecNodeData.GetElements(EElementType.CN)[0];
+                IElementSuperUser computationNode = m_torneTecNodeData.GetElements(EElementType.CN)[0];
                 // ConfigurationId must be configurable and exactly 0; the cast to uint throws if
                 // the value is stored with another type.
-                if (_NodeVA.GetParameter("ConfigurationId").Configurable && (uint)_NodeVA.GetParameter("ConfigurationId").Value == 0)
+                if (computationNode.GetParameter("ConfigurationId").Configurable && (uint)computationNode.GetParameter("ConfigurationId").Value == 0)
                 {
                     multipleBussesOnEveryCNAndNode = true;
                 }
@@ -901,8 +901,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal static void SetParameter(IElement element, string parameterName, object value)
         {
             // The parameter must exist; its Configurable flag is left unchanged.
-            IParameter newParam = element.GetParameter(parameterName);
-            newParam.Value = value;
+            element.GetParameter(parameterName).Value = value;
         }
 
         /// <summary>
@@ -915,11 +914,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <deprecated>Parameter Configurability should not be changed with PlatformSpecificFinalize()!</deprecated>
         internal static void SetParameter(IElementSuperUser element, string parameterName, object value, bool configurable)
         {
-            IParameter newParam = element.GetParameter(parameterName);
-            newParam.Value = value;
+            IParameter parameter = element.GetParameter(parameterName);
+            parameter.Value = value;
             // Configurability is overwritten together with the value, so a parameter that was
             // locked can become editable again.
-            newParam.Configurable = configurable;
+            parameter.Configurable = configurable;
         }
 
         /// <summary>
