@@ -391,12 +391,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IObjectBase ECULPDURef = (IObjectBase)HILLPDU.GetParameter("ECULPDURef").Value;
             // This takes the first HILNode parent of the task, and then that node's first
             // HILCluster parent. Indexing [0] throws if either list is empty.
-            IElement CommCont = task.GetParents(EElementType.HILNode)[0].GetParents(EElementType.HILCluster)[0];
+            IElement hilCluster = task.GetParents(EElementType.HILNode)[0].GetParents(EElementType.HILCluster)[0];
             var LPDUFrameContentTypeByIdMap = kMatrixData.Entities.LPDU.Data.FrameContentType;
             var relation = kMatrixData.Entities.LPDU.Relations;
             // A frame only counts as XCP when the cluster has an XCP master node. Without one, the
             // LPDU's frame is never looked up and the method returns false.
-            if (CommCont.GetParameter("XCPMasterNodeId").Value != null)
+            if (hilCluster.GetParameter("XCPMasterNodeId").Value != null)
             {
                 // Only the first frame child of the ECU LPDU is checked; First() throws if the
                 // LPDU has no frame.
@@ -456,7 +456,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // end of the cycle. For example, a 5000 cycle with a 1.0 macrotick and a free
                     // space of 200 gives an offset of 4800. Convert.ToUInt32 rounds a fractional
                     // result to the nearest integer, with ties going to the even value.
-                    initialTaskOffset = Convert.ToUInt32((object)(gdCycle - (FreeSpaceBeforeCycleEnd(boardType) * gdMacrotick)), formatProvider);
+                    initialTaskOffset = Convert.ToUInt32(gdCycle - (FreeSpaceBeforeCycleEnd(boardType) * gdMacrotick), formatProvider);
                 }
                 else
                 {
@@ -590,7 +590,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             // SingleOrDefault throws if two old records carry the same EcuID. It also throws a
             // NullReferenceException if a record's EcuID value is null.
-            IElement ccMembership = oldCCMemberships.SingleOrDefault(x => ((object)x.GetParameter("EcuID").Value).ToString() == ecuId);
+            IElement ccMembership = oldCCMemberships.SingleOrDefault(x => x.GetParameter("EcuID").Value.ToString() == ecuId);
             // This assumes a ProjectSettings element exists; the caller has already checked that
             // through GetdSPACENodeData.
             IElement projectSettings = m_torneTecNodeData.GetElements(EElementType.ProjectSettings)[0];
@@ -619,7 +619,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="id">The identifier.</param>
         private void CreateAndConnectHilEcuMembershipElement(string ecuID, IElement projectSettings, string id)
         {
-            IElement newHILECUMembership = m_torneTecNodeData.CreateElement(id, EElementType.HILMembership) as IElement;
+            IElement newHILECUMembership = m_torneTecNodeData.CreateElement(id, EElementType.HILMembership);
             newHILECUMembership.GetParameter("EcuID").Value = ecuID;
             m_torneTecNodeData.ConnectElements(projectSettings.Id, newHILECUMembership.Id);
         }
@@ -660,7 +660,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 // Both flags are set on every record that is passed in, so an ECU with no matching
                 // port gets false for both.
-                var ecuID = ((object)ccMembership.GetParameter("EcuID").Value).ToString();
+                var ecuID = ccMembership.GetParameter("EcuID").Value.ToString();
                 SetParameter(ccMembership, "IsInConfiguration", isInConfigurationEculist.ContainsKey(ecuID));
                 SetParameter(ccMembership, "IsInMonitoring", isInMonitoringEculist.ContainsKey(ecuID));
             }

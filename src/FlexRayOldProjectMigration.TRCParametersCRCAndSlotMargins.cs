@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
-using System.Reflection.Emit;
 
 
 // torneTec Assemblies
@@ -62,11 +61,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             // The value read here is not used later in this method.
             var hilSignalId = kMatrixData.Entities.Element.Data.Id;
-            var x = kMatrixData.Entities.Signal.Relations;
+            var signalRelations = kMatrixData.Entities.Signal.Relations;
 
             var ecuSignal = (IObjectBase)hilSignal.GetParameter("ECUSignalRef").Value;
             // Each ECU signal must have at least one coding. First() throws when there is none.
-            var coding = x.IsParentOfKMatrixCoding.Children(ecuSignal).First();
+            var coding = signalRelations.IsParentOfKMatrixCoding.Children(ecuSignal).First();
 
             if (IsPhysicalDataTypeUsable(hilSignal, kMatrixData))
             {
@@ -131,9 +130,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private static bool IsAtLeastOneParameterOfHilInPortsTrue(IEnumerable<IElement> hilInPorts, string parameterName)
         {
-            foreach (IElement hilSignal in hilInPorts)
+            foreach (IElement hilInPort in hilInPorts)
             {
-                bool? status = hilSignal.GetParameter(parameterName).Value as bool?;
+                bool? status = hilInPort.GetParameter(parameterName).Value as bool?;
                 if (status ?? false) return true;
             }
 
@@ -199,15 +198,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private bool InvalidValueCorrectness(IElementSuperUser hilPort)
         {
-            var x = kMatrixData.Entities.Signal.Relations;
-            var y = kMatrixData.Entities.Coding.Data;
+            var signalRelations = kMatrixData.Entities.Signal.Relations;
+            var codingData = kMatrixData.Entities.Coding.Data;
             IElement hilSignal = GetHilSignal(hilPort);
 
             if (hilSignal != null)
             {
                 var signal = (IObjectBase)hilSignal.GetParameter("ECUSignalRef").Value;
-                var coding = x.IsParentOfKMatrixCoding.Children(signal).First();
-                return y.InvalidValueCorrectness.GetValue(coding).Value;
+                var coding = signalRelations.IsParentOfKMatrixCoding.Children(signal).First();
+                return codingData.InvalidValueCorrectness.GetValue(coding).Value;
             }
 
             return false;
@@ -230,8 +229,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private static bool IsHilPortUsedForXCP(IElementSuperUser hilPort, IDataStructureSuperUser torneTecNodeData, IKMatrixData kMatrixData)
         {
             IElement pduConnection = hilPort.GetChildren(EElementType.HILPDU)[0];
-            var pdu = (IObjectBase)pduConnection.GetParameter("ECUFrameRef").Value;
-            return IsFrameUsedForXCP(pdu, torneTecNodeData, kMatrixData);
+            var ecuFrame = (IObjectBase)pduConnection.GetParameter("ECUFrameRef").Value;
+            return IsFrameUsedForXCP(ecuFrame, torneTecNodeData, kMatrixData);
         }
         private static bool GetIsUsedAsAliveCounter(IElementSuperUser hilPort)
         {
@@ -240,11 +239,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         private static bool IsPhysicalDataTypeUsable(IElementSuperUser hilSignal, IKMatrixData kMatrixData)
         {
-            var x = kMatrixData.Entities.Signal.Relations;
-            var y = kMatrixData.Entities.Coding.Data;
+            var signalRelations = kMatrixData.Entities.Signal.Relations;
+            var codingData = kMatrixData.Entities.Coding.Data;
             var signal = hilSignal.GetParameter("ECUSignalRef").Value as IObjectBase;
-            var coding = x.IsParentOfKMatrixCoding.Children(signal).First();
-            return y.IsPhysicalDataTypeUsable.GetValue(coding).Value;
+            var coding = signalRelations.IsParentOfKMatrixCoding.Children(signal).First();
+            return codingData.IsPhysicalDataTypeUsable.GetValue(coding).Value;
         }
 
         /// <summary>
@@ -253,14 +252,14 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         internal object GetPhysicalValue(object codedValue, IObjectBase coding)
         {
-            var x = kMatrixData.Entities.Coding.Data;
+            var codingData = kMatrixData.Entities.Coding.Data;
             object value = null;
-            if (x.IsPhysicalDataTypeUsable.GetValue(coding).Value)
+            if (codingData.IsPhysicalDataTypeUsable.GetValue(coding).Value)
             {
-                var codedPhysIsUsed = x.CodedToPhysConversionType.GetValue(coding);
-                if (codedPhysIsUsed != null)
+                var conversionType = codingData.CodedToPhysConversionType.GetValue(coding);
+                if (conversionType != null)
                 {
-                    ECodedToPhysConversionType type = x.CodedToPhysConversionType.GetValue(coding).Value;
+                    ECodedToPhysConversionType type = codingData.CodedToPhysConversionType.GetValue(coding).Value;
                     switch (type)
                     {
                         case ECodedToPhysConversionType.Identical:
@@ -271,18 +270,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             // N0, N1 and the coded value are all parsed with the en-US culture.
                             // This makes "." the decimal separator whatever the machine's locale
                             // is.
-                            CultureInfo formattingCulture = CultureInfo.GetCultureInfo("en-US");
                             double n0 = 0;
                             double n1 = 0;
 
-                            if (x.N0.GetValue(coding) != null && x.N1.GetValue(coding) != null &&
-                                double.TryParse(x.N0.GetValue(coding).ToString(), NumberStyles.Float, formattingCulture, out n0) == true &&
-                                double.TryParse(x.N1.GetValue(coding).ToString(), NumberStyles.Float, formattingCulture, out n1) == true)
+                            if (codingData.N0.GetValue(coding) != null && codingData.N1.GetValue(coding) != null &&
+                                double.TryParse(codingData.N0.GetValue(coding).ToString(), NumberStyles.Float, formatProvider, out n0) &&
+                                double.TryParse(codingData.N1.GetValue(coding).ToString(), NumberStyles.Float, formatProvider, out n1))
                             {
                                 // linear conversion
-                                double result = (Convert.ToDouble(codedValue, formattingCulture) * n1) + n0;
+                                double result = (Convert.ToDouble(codedValue, formatProvider) * n1) + n0;
 
-                                EDataTypes physDataType = x.PhysicalDataType.GetValue(coding).Value;
+                                EDataTypes physDataType = codingData.PhysicalDataType.GetValue(coding).Value;
 
                                 // The result is adjusted in place to the coding's physical data
                                 // type before it is stored. It is still boxed as a double.
@@ -318,13 +316,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private static bool IsStatic(IElementSuperUser hilFrame, IKMatrixData kMatrixData)
         {
-            var x = kMatrixData.Entities.Frame.Data;
+            var frameData = kMatrixData.Entities.Frame.Data;
             var frame = (IObjectBase)hilFrame.GetParameter("ECUFrameRef").Value;
-            EFrameTriggeringType type = x.FrameTriggeringType.GetValue(frame).Value;
+            EFrameTriggeringType type = frameData.FrameTriggeringType.GetValue(frame).Value;
 
             if (type == EFrameTriggeringType.CHANNEL_SPECIFIC)
             {
-                type = x.FrameTriggeringTypeCh2.GetValue(frame).Value;
+                type = frameData.FrameTriggeringTypeCh2.GetValue(frame).Value;
             }
 
             switch (type)
@@ -376,15 +374,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         }
 
         /// <summary>
-        /// Returns null when the port has no pipelines. Otherwise it returns the first HIL signal
-        /// parent of the first pipeline.
+        /// Returns null when the port has no signal instances. Otherwise it returns the first HIL
+        /// signal parent of the first signal instance.
         /// </summary>
         private static IElement GetHilSignal(IElementSuperUser hilPort)
         {
-            IList<IElement> hilPipelineList = hilPort.GetChildren(EElementType.HILSignalInstance);
-            if ((hilPipelineList != null) && (hilPipelineList.Count > 0))
+            IList<IElement> hilSignalInstances = hilPort.GetChildren(EElementType.HILSignalInstance);
+            if ((hilSignalInstances != null) && (hilSignalInstances.Count > 0))
             {
-                return hilPipelineList[0].GetParents(EElementType.HILSignal)[0];
+                return hilSignalInstances[0].GetParents(EElementType.HILSignal)[0];
             }
             return null;
         }
@@ -400,12 +398,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         }
 
         /// <summary>
-        /// Only the first FlexRay node is checked for an XCP master id.
+        /// Only the first HIL cluster is checked for an XCP master id.
         /// </summary>
         private static bool IsXCPMasterDefined(IDataStructureSuperUser torneTecNodeData)
         {
-            IElement node = torneTecNodeData.GetElements(EElementType.HILCluster)[0];
-            return node.GetParameter("XCPMasterNodeId").Value != null;
+            IElement hilCluster = torneTecNodeData.GetElements(EElementType.HILCluster)[0];
+            return hilCluster.GetParameter("XCPMasterNodeId").Value != null;
         }
 
         /// <summary>
@@ -413,8 +411,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private static bool IsXCPContentType(IObjectBase ECUFrame, IKMatrixData kMatrixData)
         {
-            var x = kMatrixData.Entities.Frame.Data;
-            var contentType = x.FrameContentType.GetValue(ECUFrame).Value;
+            var frameData = kMatrixData.Entities.Frame.Data;
+            var contentType = frameData.FrameContentType.GetValue(ECUFrame).Value;
             return contentType == EFrameContentType.XCPOnDynamicPart ||
                    contentType == EFrameContentType.XCPOnStaticPart;
         }
@@ -426,7 +424,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         private IElement CreateAlgorithmDefinition(string id, string name, int index, bool isUsed, IElement parent)
         {
             // create communication element
-            IElement ret = m_torneTecNodeData.CreateElement(id, EElementType.CRCAlgorithm) as IElement;
+            IElement ret = m_torneTecNodeData.CreateElement(id, EElementType.CRCAlgorithm);
 
             if (name == null)
             {
@@ -454,8 +452,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal static void RebuildCRCAlgorithmList(IDataStructureSuperUser torneTecNodeData)
         {
             // Get CRCAlgorithmList
-            IElement flexray = torneTecNodeData.GetElements(EElementType.ProjectSettings)[0];
-            IElement crcAlgorithmList = flexray.GetChildren(EElementType.CRCDataStructure)[0];
+            IElement projectSettings = torneTecNodeData.GetElements(EElementType.ProjectSettings)[0];
+            IElement crcAlgorithmList = projectSettings.GetChildren(EElementType.CRCDataStructure)[0];
 
             // Get CRCAlgorithmDefinitions
             IList<IElement> crcDefinitions = crcAlgorithmList.GetChildren(EElementType.CRCAlgorithm);
@@ -478,18 +476,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IList<IElementSuperUser> pduConnections = torneTecNodeData.GetElements(EElementType.HILPDU);
 
             List<int> usedIndexes = new List<int>();
-            IElement pduModel;
             foreach (var pduConnection in pduConnections)
             {
-                pduModel = pduConnection;
-
-                Nullable<int> rxId = pduModel.GetParameter("RXCRCAlgorithmId").Value as Nullable<int>;
+                Nullable<int> rxId = pduConnection.GetParameter("RXCRCAlgorithmId").Value as Nullable<int>;
                 if (rxId != null && !usedIndexes.Contains(rxId.Value))
                 {
                     usedIndexes.Add(rxId.Value);
                 }
 
-                Nullable<int> txId = pduModel.GetParameter("TXCRCAlgorithmId").Value as Nullable<int>;
+                Nullable<int> txId = pduConnection.GetParameter("TXCRCAlgorithmId").Value as Nullable<int>;
                 if (txId != null && !usedIndexes.Contains(txId.Value))
                 {
                     usedIndexes.Add(txId.Value);
@@ -506,8 +501,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         public static int FreeSpaceBeforeSlot(double gdStaticSlot, double gdMacrotick, double TXSlotSafetyMarginFactor)
         {
-            int iFreeSpaceBeforeSlot = Convert.ToInt32(Math.Ceiling(gdStaticSlot * TXSlotSafetyMarginFactor * gdMacrotick), formatProvider);
-            return iFreeSpaceBeforeSlot;
+            return Convert.ToInt32(Math.Ceiling(gdStaticSlot * TXSlotSafetyMarginFactor * gdMacrotick), formatProvider);
         }
 
         /// <summary>
@@ -517,8 +511,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         public static int FreeSpaceAfterSlot(double gdStaticSlot, double gdMacrotick, double RXSlotSafetyMarginFactor)
         {
-            int iFreeSpaceBeforeSlot = Convert.ToInt32(Math.Ceiling(gdStaticSlot * (1.0 + RXSlotSafetyMarginFactor) * gdMacrotick), formatProvider);
-            return iFreeSpaceBeforeSlot;
+            return Convert.ToInt32(Math.Ceiling(gdStaticSlot * (1.0 + RXSlotSafetyMarginFactor) * gdMacrotick), formatProvider);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 default:
                     // Only application, global-time and communication tasks have an estimate. Any
                     // other element type is rejected.
-                    throw new ArgumentException("Incorrect task".ToString(formatProvider));
+                    throw new ArgumentException("Incorrect task");
             }
 
             // The cycle-start interrupt time is added after the task-specific estimate, outside
@@ -90,22 +90,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <returns>Calculated GS task WCET</returns>
         private static uint GSTTaskWCETEstimation(IElement task, int extraTaskNumber, ESupportedBoardType boardType)
         {
-            uint maximumWCET = 0;
-            // This requires at least one data-access parent, otherwise indexing throws.
-            IElement streamingTask = task.GetParents(EElementType.HILNode)[0];
-            // Count the sibling tasks under the data-access task. Communication tasks nested under
+            // This requires at least one HIL node parent, otherwise indexing throws.
+            IElement hilNode = task.GetParents(EElementType.HILNode)[0];
+            // Count the sibling tasks under the HIL node. Communication tasks nested under
             // application tasks are also listed as direct children, so they are subtracted below
             // to avoid counting them twice.
-            uint count = (uint)(streamingTask.GetChildren(EElementType.TASKNORMAL).Count + streamingTask.GetChildren(EElementType.TASKDYNAMICPART).Count + streamingTask.GetChildren(EElementType.TASKGST).Count);
+            uint count = (uint)(hilNode.GetChildren(EElementType.TASKNORMAL).Count + hilNode.GetChildren(EElementType.TASKDYNAMICPART).Count + hilNode.GetChildren(EElementType.TASKGST).Count);
             
-            foreach (IElement appTask in streamingTask.GetChildren(EElementType.TASKDYNAMICPART))
+            foreach (IElement appTask in hilNode.GetChildren(EElementType.TASKDYNAMICPART))
             {
                 count -= (uint)appTask.GetChildren(EElementType.TASKNORMAL).Count;
             }           
          
-            maximumWCET = GSTWCETCalculation(task, count, boardType);          
-
-            return maximumWCET;
+            return GSTWCETCalculation(task, count, boardType);
         }
 
         /// <summary>
@@ -121,9 +118,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             uint maximumWCET = 0;    
             double adjustingParameter = Convert.ToDouble(task.GetParameter("WCETAdjustmentFactor").Value, formatProvider);
 
-            IObjectBase LPDUObjectBase, framObjectBase;
+            IObjectBase LPDUObjectBase, frameObjectBase;
 
-            uint cycleTime, cycleRepetition, rxWriteTime;
+            uint cycleTime, cycleRepetition, payloadLength;
             double rxAccessTime = 0, txAccessTime = 0;
 
             double[] accessTimeWhenFunctionIsExecutedTakingIntoAccountSeveralTXBufferMode = new double[64];
@@ -228,13 +225,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 #region Calculation of configured buffers
                 numberOfConfiguredTXBuffers = 0;
                 numberOfXCPSignalInstances = 0;
-                foreach (IElement ECULPDU in HILLPDU.GetChildren(EElementType.HILPDU))
+                foreach (IElement HILPDU in HILLPDU.GetChildren(EElementType.HILPDU))
                 {
-                    framObjectBase = (IObjectBase)ECULPDU.GetParameter("ECUFrameRef").Value;
+                    frameObjectBase = (IObjectBase)HILPDU.GetParameter("ECUFrameRef").Value;
 
                     numberOfSignalInstancesOfOtherFrames = 0;
                     maxNumberOfSignalsOfAMultiplexer = 0;
-                    foreach (IObjectBase frameMultiplexerObjectBase in relationsF.IsParentOfKMatrixFrameMultiplexer.Children(framObjectBase))
+                    foreach (IObjectBase frameMultiplexerObjectBase in relationsF.IsParentOfKMatrixFrameMultiplexer.Children(frameObjectBase))
                     {
                         foreach (IObjectBase subFrameObjectBase in relationsFM.IsParentOfKMatrixSubFrame.Children(frameMultiplexerObjectBase))
                         {
@@ -253,7 +250,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // subframe of a multiplexer is present at a time. Example: 10 signals, of
                     // which 3 and 5 are in two subframes, gives 2 static signals plus 5, which is
                     // 7.
-                    numberOfFrames = relationsF.IsParentOfKMatrixSignalInstance.Children(framObjectBase).Count()
+                    numberOfFrames = relationsF.IsParentOfKMatrixSignalInstance.Children(frameObjectBase).Count()
                                    - numberOfSignalInstancesOfOtherFrames;
 
                     // The value is overwritten for each ECU LPDU, not added up, so only the last
@@ -265,12 +262,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
                 #endregion
 
-                rxWriteTime = Convert.ToUInt32(payloadLengthData.GetValue(LPDUObjectBase), formatProvider);
+                payloadLength = Convert.ToUInt32(payloadLengthData.GetValue(LPDUObjectBase), formatProvider);
                 // The payload is capped at the largest frame payload of the selected controller
                 // type. The capped value is then passed to both the RX and TX cost functions.
-                if (rxWriteTime > maxPayloadLength)
+                if (payloadLength > maxPayloadLength)
                 {
-                    rxWriteTime = maxPayloadLength;
+                    payloadLength = maxPayloadLength;
                 }
 
                 IObjectBase relatedFrameObjectBase = relationsLPDU.IsParentOfKMatrixFrame.Children(LPDUObjectBase).First();
@@ -286,11 +283,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     tempFrameTriggeringType = (EFrameTriggeringType)frameTriggeringTypeCh2.GetValue(relatedFrameObjectBase);
                 }
 
-                // The literal 0 compares against whichever direction value has the underlying
-                // value 0. isRXPayloadLengthManipulable is reset for each LPDU, so a value unset
-                // on this LPDU's port counts as false.
+                // isRXPayloadLengthManipulable is reset for each LPDU, so a value unset on this
+                // LPDU's port counts as false.
                 isRXPayloadLengthManipulable = false;
-                if (frameTaskDirection != EFrameVSTaskDirection.TX && frameTaskDirection != 0)
+                if (frameTaskDirection != EFrameVSTaskDirection.TX && frameTaskDirection != EFrameVSTaskDirection.NOT_CONNECTED)
                 {
                     //if the RX payload can be manipulated by the configuration
                     if (HILLPDU.GetChildren(EElementType.HILPDU)[0].GetParameter("IsRXPayloadLengthManipulable").Value != null)
@@ -305,41 +301,41 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 switch (frameTaskDirection)
                 {
                     case EFrameVSTaskDirection.RX_EXTERNAL:
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     false, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                     case EFrameVSTaskDirection.RX_INTERNAL:
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     true, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                     case EFrameVSTaskDirection.RX_INTERNAL_EXTERNAL:
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     false, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     true, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                     case EFrameVSTaskDirection.TX:
-                        txAccessTime += GetCCTXAccessTime(rxWriteTime, numberOfFrames, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        txAccessTime += GetCCTXAccessTime(payloadLength, numberOfFrames, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     isXCPFrameUsedForXCP, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                     case EFrameVSTaskDirection.TX_RX_EXTERNAL:
-                        txAccessTime += GetCCTXAccessTime(rxWriteTime, numberOfFrames, numberOfConfiguredTXBuffers, boardType,  IOBoardType, CCType, tempFrameTriggeringType,
+                        txAccessTime += GetCCTXAccessTime(payloadLength, numberOfFrames, numberOfConfiguredTXBuffers, boardType,  IOBoardType, CCType, tempFrameTriggeringType,
                                                     isXCPFrameUsedForXCP, IsPreparedForMultipleBussesOnCNAndIsSlave);
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     false, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                     case EFrameVSTaskDirection.TX_RX_INTERNAL:
-                        txAccessTime += GetCCTXAccessTime(rxWriteTime, numberOfFrames, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        txAccessTime += GetCCTXAccessTime(payloadLength, numberOfFrames, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     isXCPFrameUsedForXCP, IsPreparedForMultipleBussesOnCNAndIsSlave);
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     true, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                     case EFrameVSTaskDirection.TX_RX_INTERNAL_EXTERNAL:
-                        txAccessTime += GetCCTXAccessTime(rxWriteTime, numberOfFrames, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType, 
+                        txAccessTime += GetCCTXAccessTime(payloadLength, numberOfFrames, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType, 
                                                     isXCPFrameUsedForXCP, IsPreparedForMultipleBussesOnCNAndIsSlave);
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers,boardType,  IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers,boardType,  IOBoardType, CCType, tempFrameTriggeringType,
                                                     false, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
-                        rxAccessTime += GetCCRXAccessTime(rxWriteTime, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
+                        rxAccessTime += GetCCRXAccessTime(payloadLength, numberOfXCPSignalInstances, numberOfConfiguredTXBuffers, boardType, IOBoardType, CCType, tempFrameTriggeringType,
                                                     true, isXCPFrameUsedForXCP, isRXPayloadLengthManipulable, IsPreparedForMultipleBussesOnCNAndIsSlave);
                         break;
                 }
@@ -471,27 +467,27 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <returns>The initial WCET</returns>
         public static int InitialWCET(ESupportedBoardType boardType)
         {
-            int ipcblIRQRuntime;
+            int initialCOMWCET;
 
             switch (boardType)
             {
                 case ESupportedBoardType.DS1005:
-                    ipcblIRQRuntime = DS1005Timing.InitialCOMWCET;
+                    initialCOMWCET = DS1005Timing.InitialCOMWCET;
                     break;
                 case ESupportedBoardType.DS1006:
-                    ipcblIRQRuntime = DS1006Timing.InitialCOMWCET;
+                    initialCOMWCET = DS1006Timing.InitialCOMWCET;
                     break;
                 case ESupportedBoardType.DS1401:
-                    ipcblIRQRuntime = DS1401Timing.InitialCOMWCET;
+                    initialCOMWCET = DS1401Timing.InitialCOMWCET;
                     break;
                 case ESupportedBoardType.SCALEXIO:
-                    ipcblIRQRuntime = SCALEXIOTiming.InitialCOMWCET;
+                    initialCOMWCET = SCALEXIOTiming.InitialCOMWCET;
                     break;
                 default:
-                    ipcblIRQRuntime = DS1005Timing.InitialCOMWCET;
+                    initialCOMWCET = DS1005Timing.InitialCOMWCET;
                     break;
             }
-            return ipcblIRQRuntime;
+            return initialCOMWCET;
         }
 
         /// <summary>
@@ -550,9 +546,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// This method gets the FrameVsTaskDirection
         /// </summary>
         /// <param name="task">Application task element</param>
-        /// <param name="HILPDU">LPDU that the communication task uses to establish connection with HIL API</param>
+        /// <param name="HILLPDU">LPDU that the communication task uses to establish connection with HIL API</param>
         /// <returns>The FrameVsTaskDirection</returns>
-        private static EFrameVSTaskDirection GetFrameVSTaskDirection(IElement task, IElement HILPDU, IKMatrixData kMatrixData)
+        private static EFrameVSTaskDirection GetFrameVSTaskDirection(IElement task, IElement HILLPDU, IKMatrixData kMatrixData)
         {
             var frameTaskDirection = EFrameVSTaskDirection.NOT_CONNECTED;
             bool TXTask = false;
@@ -564,25 +560,25 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             EECUDisableMode ECUDisableMode = EECUDisableMode.ALWAYS;
             EECUDisableMode OtherECUDisableMode = EECUDisableMode.ALWAYS;
 
-            bool isXCPRuntimeConfiguredAndIsUsedForXCP = IsLPDUXCPRuntimeConfiguredAndIsUsedForXCP(task, HILPDU, kMatrixData);
+            bool isXCPRuntimeConfiguredAndIsUsedForXCP = IsLPDUXCPRuntimeConfiguredAndIsUsedForXCP(task, HILLPDU, kMatrixData);
 
             // The first notification whose communication task has parents fixes the reference CC
             // membership and interrupt-disable mode. The task counts as a transmitter when it
             // appears among those parents.
-            foreach (IElement comTask in HILPDU.GetParents(EElementType.HILOutPort)) 
+            foreach (IElement hilOutPort in HILLPDU.GetParents(EElementType.HILOutPort)) 
             {
-                var tasksConnectedWithRX = comTask.GetParents(EElementType.TASKNORMAL);
+                var tasksConnectedWithRX = hilOutPort.GetParents(EElementType.TASKNORMAL);
                 if (tasksConnectedWithRX.Count > 0)
                 {
                     if (!firstTimeFound)
                     {
                         firstTimeFound = true;
 
-                        CCMembership = Convert.ToInt32(comTask.GetParameter("CCMembership").Value, formatProvider);
+                        CCMembership = Convert.ToInt32(hilOutPort.GetParameter("CCMembership").Value, formatProvider);
                         //Check if the mode of disabling interrupts is 'NEVER' only if an RX task uses CC different from 0
-                        if (comTask.GetParents(EElementType.ECU).Count > 0)
+                        if (hilOutPort.GetParents(EElementType.ECU).Count > 0)
                         {
-                            IElement ECUOrMCDCh = comTask.GetParents(EElementType.ECU)[0];
+                            IElement ECUOrMCDCh = hilOutPort.GetParents(EElementType.ECU)[0];
 
                             //Devices with CC = 0 cannot disable interrupts by any means, so they must decide ondividually based on their ECU disabling interrupts mode
                             if (CCMembership == 0 || ((EECUDisableMode)ECUOrMCDCh.GetParameter("ECUDisableMode").Value) == EECUDisableMode.NEVER)
@@ -601,9 +597,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
             }
 
-            foreach (IElement comTask in HILPDU.GetParents(EElementType.HILInPort))
+            foreach (IElement hilInPort in HILLPDU.GetParents(EElementType.HILInPort))
             {
-                var tasksConnectedWithRX = comTask.GetParents(EElementType.TASKNORMAL);
+                var tasksConnectedWithRX = hilInPort.GetParents(EElementType.TASKNORMAL);
                 if (tasksConnectedWithRX.Count > 0 && tasksConnectedWithRX.Contains(task))
                 {
                     if (firstTimeFound)
@@ -616,11 +612,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         }
                         else
                         {
-                            OtherCCMembership = Convert.ToInt32(comTask.GetParameter("CCMembership").Value, formatProvider);
+                            OtherCCMembership = Convert.ToInt32(hilInPort.GetParameter("CCMembership").Value, formatProvider);
                             //Check if the mode of disabling interrupts is 'NEVER' only if an RX task uses CC different from 0
-                            if(comTask.GetParents(EElementType.ECU).Count > 0)
+                            if(hilInPort.GetParents(EElementType.ECU).Count > 0)
                             {
-                                IElement ECUOrMCDCh = comTask.GetParents(EElementType.ECU)[0];
+                                IElement ECUOrMCDCh = hilInPort.GetParents(EElementType.ECU)[0];
 
                                 //Devices with CC = 0 cannot disable interrupts by any means, so they must decide onndividually based on their ECU disabling interrupts mode
                                 if (OtherCCMembership == 0 || ((EECUDisableMode)ECUOrMCDCh.GetParameter("ECUDisableMode").Value) == EECUDisableMode.NEVER)
@@ -735,11 +731,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IDataAccessor<EFrameContentType?> frameContentTypeData = kMatrixData.Entities.LPDU.Data.FrameContentType;
             IObjectBase ECULPDUObjectBase = (IObjectBase)HILLPDU.GetParameter("ECULPDURef").Value;
             // This requires a data-access parent with a CC parent, otherwise indexing throws.
-            IElement platform = task.GetParents(EElementType.HILNode)[0].GetParents(EElementType.HILCluster)[0];
+            IElement hilCluster = task.GetParents(EElementType.HILNode)[0].GetParents(EElementType.HILCluster)[0];
             IObjectBase relatedFrameObjectBase = relationsLPDU.IsParentOfKMatrixFrame.Children(ECULPDUObjectBase).First();
 
             //check if the XCP master is defined (an XCP master means that the ECU is used for XCP)
-            if (platform.GetParameter("XCPMasterNodeId").Value != null)
+            if (hilCluster.GetParameter("XCPMasterNodeId").Value != null)
             {
                 //check if the frame is a debug or a calibration frame
                 EFrameContentType? frameContentType = frameContentTypeData.GetValue(relatedFrameObjectBase);
