@@ -30,30 +30,30 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             bool checkPhysicalRangeValidity = false;
             bool configurable = false;
-            IList<IObjectBase> HILSignalList = new List<IObjectBase>();
+            IList<IObjectBase> ecuSignalInstances = new List<IObjectBase>();
             if (!m_torneTecNodeData.ContainsElement(portId))
             {
                 throw new ElementDoesNotExistException(portId);
             }
 
-            IElement HILSignal = (IElement)m_torneTecNodeData.GetElement(portId);
+            IElement HILPort = m_torneTecNodeData.GetElement(portId);
             // Assumes the element has at least one HILChannel parent with a FlexRayChannelName
             // parameter; an empty parent list throws here before the type check below.
-            string HILSignalChannelName = HILSignal.GetParents(EElementType.HILChannel)[0].GetParameter("FlexRayChannelName").Value.ToString();
+            string HILPortChannelName = HILPort.GetParents(EElementType.HILChannel)[0].GetParameter("FlexRayChannelName").Value.ToString();
 
-            if (HILSignal.Type == EElementType.HILOutPort && HILSignal.GetChildren(EElementType.HILSignalInstance).Count > 0)
+            if (HILPort.Type == EElementType.HILOutPort && HILPort.GetChildren(EElementType.HILSignalInstance).Count > 0)
             {
                 // Only the first signal instance is used to find the HIL signal and its ECU signal
                 // reference; any other instances under the controller are ignored here.
-                IElement HILSignalElement = HILSignal.GetChildren(EElementType.HILSignalInstance)[0].GetParents(EElementType.HILSignal)[0];
+                IElement HILSignalElement = HILPort.GetChildren(EElementType.HILSignalInstance)[0].GetParents(EElementType.HILSignal)[0];
                 IObjectBase ecuSignalRef = (IObjectBase)HILSignalElement.GetParameter("ECUSignalRef").Value;
-                IObjectBase ecuRef = (IObjectBase)HILSignal.GetParameter("ECURef").Value;
+                IObjectBase ecuRef = (IObjectBase)HILPort.GetParameter("ECURef").Value;
                 foreach (IObjectBase outPort in uECURelations.IsParentOfKMatrixOutPort.Children(ecuRef))
                 {
                     // Only the first channel of each out-port is compared, and First throws if the
                     // port has no channel.
                     string flexRayChannelName = uChannelData.FlexRayChannelName.GetValue(uAbstractPortRel.IsChildOfKMatrixChannel.Children(outPort).First()).ToString();
-                    if (HILSignalChannelName.Equals(flexRayChannelName))
+                    if (HILPortChannelName.Equals(flexRayChannelName))
                     {
                         foreach (IObjectBase signalInstance in uAbstractPortRel.IsParentOfKMatrixSignalInstance.Children(outPort))
                         {
@@ -61,7 +61,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             // ECU on the same FlexRay channel as the HIL element.
                             if (uSignalRelations.IsParentOfKMatrixSignalInstance.Children(ecuSignalRef).Contains(signalInstance))
                             {
-                                HILSignalList.Add(signalInstance);
+                                ecuSignalInstances.Add(signalInstance);
                             }
                         }
                     }
@@ -70,13 +70,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 // Several matching instances mean the signal is sent more than once on this
                 // channel; the alive counter stays editable only if every one of them is marked
                 // InCycleRepeated, and a single non-repeated instance switches both flags off.
-                if (HILSignalList.Count > 1)
+                if (ecuSignalInstances.Count > 1)
                 {
                     checkPhysicalRangeValidity = true;
                     configurable = true;
-                    foreach (IObjectBase HILSignalListEntries in HILSignalList)
+                    foreach (IObjectBase ecuSignalInstance in ecuSignalInstances)
                     {
-                        if (uSignalInstanceData.InCycleRepeated.GetValue(HILSignalListEntries) == false)
+                        if (uSignalInstanceData.InCycleRepeated.GetValue(ecuSignalInstance) == false)
                         {
                             checkPhysicalRangeValidity = false;
                             configurable = false;
@@ -108,8 +108,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         && ECUSignalDataType != EDataTypes.SingleFloat && ECUSignalDataType != EDataTypes.String
                         && ECUSignalDataType != EDataTypes.Boolean)
                     {
-                        var ECUSignal = uSignalRelations.IsParentOfKMatrixSignalInstance.Children(ecuSignalRef).First();
-                        var ECUFrame = uSignalInstanceRel.IsChildOfKMatrixFrame.Children(ECUSignal).First();
+                        var ECUSignalInstance = uSignalRelations.IsParentOfKMatrixSignalInstance.Children(ecuSignalRef).First();
+                        var ECUFrame = uSignalInstanceRel.IsChildOfKMatrixFrame.Children(ECUSignalInstance).First();
                         if (!IsFrameUsedForXCP(ECUFrame))
                         {
                             checkPhysicalRangeValidity = true;
@@ -120,15 +120,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 // values; they differ only in whether the user may switch it on later.
                 if (checkPhysicalRangeValidity)
                 {
-                    HILSignal.GetParameter("IsUsedAsAliveCounter").Configurable = true;
-                    HILSignal.GetParameter("IsUsedAsAliveCounter").Value = false;
-                    AliveCounterInitialValue(HILSignal, false);
+                    HILPort.GetParameter("IsUsedAsAliveCounter").Configurable = true;
+                    HILPort.GetParameter("IsUsedAsAliveCounter").Value = false;
+                    AliveCounterInitialValue(HILPort, false);
                 }
                 else
                 {
-                    HILSignal.GetParameter("IsUsedAsAliveCounter").Configurable = false;
-                    HILSignal.GetParameter("IsUsedAsAliveCounter").Value = false;
-                    AliveCounterInitialValue(HILSignal, false);
+                    HILPort.GetParameter("IsUsedAsAliveCounter").Configurable = false;
+                    HILPort.GetParameter("IsUsedAsAliveCounter").Value = false;
+                    AliveCounterInitialValue(HILPort, false);
                 }
             }
             // Runs only after the reset above, so a controller whose signal is repeated in the
@@ -138,30 +138,30 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             {
                 if (checkPhysicalRangeValidity)
                 {
-                    IElement HILPhysicalEcu = HILSignal.GetParents(EElementType.HILConfiguration)[0];
-                    foreach (IElement HILController in HILPhysicalEcu.GetChildren(EElementType.HILOutPort))
+                    IElement HILConfiguration = HILPort.GetParents(EElementType.HILConfiguration)[0];
+                    foreach (IElement HILController in HILConfiguration.GetChildren(EElementType.HILOutPort))
                     {
-                        foreach (IElement tempHILSignal in HILController.GetChildren(EElementType.HILSignalInstance))
+                        foreach (IElement HILSignalInstance in HILController.GetChildren(EElementType.HILSignalInstance))
                         {
-                            if (HILSignalList.Contains((IObjectBase)tempHILSignal.GetParameter("ECUSignalInstanceRef").Value))
+                            if (ecuSignalInstances.Contains((IObjectBase)HILSignalInstance.GetParameter("ECUSignalInstanceRef").Value))
                             {
                                 // Skips the instance that belongs to this element, so it never
                                 // copies from itself.
-                                if (!tempHILSignal.Equals(HILSignal.GetChildren(EElementType.HILSignalInstance)[0]))
+                                if (!HILSignalInstance.Equals(HILPort.GetChildren(EElementType.HILSignalInstance)[0]))
                                 {
-                                    HILSignal.GetParameter("IsUsedAsAliveCounter").Configurable = HILController.GetParameter("IsUsedAsAliveCounter").Configurable;
-                                    HILSignal.GetParameter("IsUsedAsAliveCounter").Value = HILController.GetParameter("IsUsedAsAliveCounter").Value;
+                                    HILPort.GetParameter("IsUsedAsAliveCounter").Configurable = HILController.GetParameter("IsUsedAsAliveCounter").Configurable;
+                                    HILPort.GetParameter("IsUsedAsAliveCounter").Value = HILController.GetParameter("IsUsedAsAliveCounter").Value;
                                     // Silent mode; with IsUsedAsAliveCounter just copied, this
                                     // resets start, stop and increment to their defaults before
                                     // the copied values below overwrite them.
-                                    this.SetAliveCounterProperty(HILSignal.Id, true);
+                                    this.SetAliveCounterProperty(HILPort.Id, true);
 
-                                    HILSignal.GetParameter("AliveCounterStart").Configurable = HILController.GetParameter("AliveCounterStart").Configurable;
-                                    HILSignal.GetParameter("AliveCounterStop").Configurable = HILController.GetParameter("AliveCounterStop").Configurable;
-                                    HILSignal.GetParameter("AliveCounterIncrement").Configurable = HILController.GetParameter("AliveCounterIncrement").Configurable;
-                                    HILSignal.GetParameter("AliveCounterStart").Value = HILController.GetParameter("AliveCounterStart").Value;
-                                    HILSignal.GetParameter("AliveCounterStop").Value = HILController.GetParameter("AliveCounterStop").Value;
-                                    HILSignal.GetParameter("AliveCounterIncrement").Value = HILController.GetParameter("AliveCounterIncrement").Value;
+                                    HILPort.GetParameter("AliveCounterStart").Configurable = HILController.GetParameter("AliveCounterStart").Configurable;
+                                    HILPort.GetParameter("AliveCounterStop").Configurable = HILController.GetParameter("AliveCounterStop").Configurable;
+                                    HILPort.GetParameter("AliveCounterIncrement").Configurable = HILController.GetParameter("AliveCounterIncrement").Configurable;
+                                    HILPort.GetParameter("AliveCounterStart").Value = HILController.GetParameter("AliveCounterStart").Value;
+                                    HILPort.GetParameter("AliveCounterStop").Value = HILController.GetParameter("AliveCounterStop").Value;
+                                    HILPort.GetParameter("AliveCounterIncrement").Value = HILController.GetParameter("AliveCounterIncrement").Value;
                                 }
                             }
                         }
@@ -186,12 +186,12 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // An alive counter must show up as a trace signal variable, so
                     // GenerateTRCSignalVariable is forced on and locked, while block generation on
                     // the parent controllers is switched off but left editable.
-                    foreach (IElement HILSignal in HILPort.GetChildren(EElementType.HILSignalInstance))
+                    foreach (IElement HILSignalInstance in HILPort.GetChildren(EElementType.HILSignalInstance))
                     {
-                        foreach (IElement HILPhysicalEcu in HILSignal.GetParents(EElementType.HILOutPort))
+                        foreach (IElement parentHILPort in HILSignalInstance.GetParents(EElementType.HILOutPort))
                         {
-                            HILPhysicalEcu.GetParameter("SLBlockGeneration").Configurable = true;
-                            HILPhysicalEcu.GetParameter("SLBlockGeneration").Value = false;
+                            parentHILPort.GetParameter("SLBlockGeneration").Configurable = true;
+                            parentHILPort.GetParameter("SLBlockGeneration").Value = false;
                         }
                     }
                     HILPort.GetParameter("AliveCounterStart").Configurable = true;
@@ -209,13 +209,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     // Off: the counter fields become null and locked, and block generation and
                     // status port settings on every parent controller are worked out again from
                     // its frame.
-                    foreach (IElement HILSignal in HILPort.GetChildren(EElementType.HILSignalInstance))
+                    foreach (IElement HILSignalInstance in HILPort.GetChildren(EElementType.HILSignalInstance))
                     {
-                        IObjectBase ECUSignalRef = (IObjectBase)HILSignal.GetParameter("ECUSignalInstanceRef").Value;
-                        IObjectBase ECUFrame = uKMatrixSignalInstanceRel.IsChildOfKMatrixFrame.Children(ECUSignalRef).First();
-                        foreach (IElement HILPhysicalEcu in HILSignal.GetParents(EElementType.HILOutPort))
+                        IObjectBase ECUSignalInstanceRef = (IObjectBase)HILSignalInstance.GetParameter("ECUSignalInstanceRef").Value;
+                        IObjectBase ECUFrame = uKMatrixSignalInstanceRel.IsChildOfKMatrixFrame.Children(ECUSignalInstanceRef).First();
+                        foreach (IElement parentHILPort in HILSignalInstance.GetParents(EElementType.HILOutPort))
                         {
-                            SetInitialHILPortParameters(ECUFrame, HILPhysicalEcu);
+                            SetInitialHILPortParameters(ECUFrame, parentHILPort);
                         }
                     }
                     HILPort.GetParameter("AliveCounterStart").Configurable = false;
@@ -295,28 +295,28 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 throw new ElementDoesNotExistException(portId);
             }
 
-            IElement HILSignal = (IElement)m_torneTecNodeData.GetElement(portId);
-            if (HILSignal.Type != EElementType.HILOutPort)
+            IElement HILPort = m_torneTecNodeData.GetElement(portId);
+            if (HILPort.Type != EElementType.HILOutPort)
             {
                 throw new IncorrectElementTypeException(portId, EElementType.HILOutPort);
             }
 
             // A null value counts as false and leads to the same reset as an explicit false.
-            if (HILSignal.GetParameter("IsUsedAsAliveCounter").Value != null)
+            if (HILPort.GetParameter("IsUsedAsAliveCounter").Value != null)
             {
-                if (Convert.ToBoolean(HILSignal.GetParameter("IsUsedAsAliveCounter").Value, formatProvider))
+                if (Convert.ToBoolean(HILPort.GetParameter("IsUsedAsAliveCounter").Value, formatProvider))
                 {
-                    AliveCounterInitialValue(HILSignal, true);
+                    AliveCounterInitialValue(HILPort, true);
 
                 }
                 else
                 {
-                    AliveCounterInitialValue(HILSignal, false);
+                    AliveCounterInitialValue(HILPort, false);
                 }
             }
             else
             {
-                AliveCounterInitialValue(HILSignal, false);
+                AliveCounterInitialValue(HILPort, false);
             }
         }
 
@@ -328,15 +328,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         internal void UpdateTRCVariableProperty()
         {
-            foreach (IElementSuperUser element in this.m_torneTecNodeData.GetElements(EElementType.HILOutPort))
+            foreach (IElementSuperUser outPort in this.m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
-                IElement HILController = (IElement)element;
-                ConfigureTRCVariableProperty(HILController.Id, 3);
+                ConfigureTRCVariableProperty(outPort.Id, 3);
             }
-            foreach (IElementSuperUser HILSignalSuperUser in this.m_torneTecNodeData.GetElements(EElementType.HILInPort))
+            foreach (IElementSuperUser inPort in this.m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
-                IElement HILSignal = (IElement)HILSignalSuperUser;
-                ConfigureTRCVariableProperty(HILSignal.Id, 3);
+                ConfigureTRCVariableProperty(inPort.Id, 3);
             }
         }
 
@@ -400,19 +398,19 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             else
             {
                 bool valueSet = false;
-                IElement HILSignalInstance1 = HILElement.GetChildren(EElementType.HILSignalInstance)[0].GetParents(EElementType.HILSignal)[0];
-                foreach (IElement HILSignalInstance in HILSignalInstance1.GetChildren(EElementType.HILSignalInstance))
+                IElement HILSignal = HILElement.GetChildren(EElementType.HILSignalInstance)[0].GetParents(EElementType.HILSignal)[0];
+                foreach (IElement HILSignalInstance in HILSignal.GetChildren(EElementType.HILSignalInstance))
                 {
                     if (HILElement.Type == EElementType.HILOutPort)
                     {
-                        foreach (IElement sameHILSignal in HILSignalInstance.GetParents(EElementType.HILOutPort))
+                        foreach (IElement otherHILPort in HILSignalInstance.GetParents(EElementType.HILOutPort))
                         {
                             // ECURef values are compared by their string form, not by reference.
-                            if (!sameHILSignal.Equals(HILElement) &&
-                                ((sameHILSignal.GetParameter("ECURef").Value.ToString()).Equals(HILElement.GetParameter("ECURef").Value.ToString())))
+                            if (!otherHILPort.Equals(HILElement) &&
+                                ((otherHILPort.GetParameter("ECURef").Value.ToString()).Equals(HILElement.GetParameter("ECURef").Value.ToString())))
                             {
-                                HILElement.GetParameter("GenerateTRCSignalVariable").Value = sameHILSignal.GetParameter("GenerateTRCSignalVariable").Value;
-                                HILElement.GetParameter("GenerateTRCSignalVariable").Configurable = sameHILSignal.GetParameter("GenerateTRCSignalVariable").Configurable;
+                                HILElement.GetParameter("GenerateTRCSignalVariable").Value = otherHILPort.GetParameter("GenerateTRCSignalVariable").Value;
+                                HILElement.GetParameter("GenerateTRCSignalVariable").Configurable = otherHILPort.GetParameter("GenerateTRCSignalVariable").Configurable;
                                 valueSet = true;
                                 break;
                             }
@@ -420,13 +418,13 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     }
                     else
                     {
-                        foreach (IElement sameHILSignal in HILSignalInstance.GetParents(EElementType.HILInPort))
+                        foreach (IElement otherHILPort in HILSignalInstance.GetParents(EElementType.HILInPort))
                         {
-                            if (!sameHILSignal.Equals(HILElement) &&
-                                ((sameHILSignal.GetParameter("ECURef").Value.ToString()).Equals(HILElement.GetParameter("ECURef").Value.ToString())))
+                            if (!otherHILPort.Equals(HILElement) &&
+                                ((otherHILPort.GetParameter("ECURef").Value.ToString()).Equals(HILElement.GetParameter("ECURef").Value.ToString())))
                             {
-                                HILElement.GetParameter("GenerateTRCSignalVariable").Value = sameHILSignal.GetParameter("GenerateTRCSignalVariable").Value;
-                                HILElement.GetParameter("GenerateTRCSignalVariable").Configurable = sameHILSignal.GetParameter("GenerateTRCSignalVariable").Configurable;
+                                HILElement.GetParameter("GenerateTRCSignalVariable").Value = otherHILPort.GetParameter("GenerateTRCSignalVariable").Value;
+                                HILElement.GetParameter("GenerateTRCSignalVariable").Configurable = otherHILPort.GetParameter("GenerateTRCSignalVariable").Configurable;
                                 valueSet = true;
                                 break;
                             }
@@ -606,12 +604,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private uint GetPayloadLength(IElementSuperUser HILFrame)
         {
-            uint payloadLength;
-            IFormatProvider culture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
             IKMatrixFrameData uFrameData = kMatrixData.Entities.Frame.Data;
             IObjectBase ECUFrame = (IObjectBase)HILFrame.GetParameter("ECUFrameRef").Value;
-            payloadLength = Convert.ToUInt32(uFrameData.PayloadLength.GetValue(ECUFrame), culture);
-            return payloadLength;
+            return Convert.ToUInt32(uFrameData.PayloadLength.GetValue(ECUFrame), formatProvider);
         }
         #endregion Methods
     }

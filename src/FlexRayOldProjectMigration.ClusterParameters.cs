@@ -1,6 +1,6 @@
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
-    #region using declarations     //Needed to add references to compile the project
+    #region using declarations
     using System;
     using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
     using torneTec.FlexRayMM.MessageManager.Interfaces;

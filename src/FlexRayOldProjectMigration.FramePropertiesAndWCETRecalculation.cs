@@ -7,7 +7,6 @@ using System.Linq;
 
 using TorneTec.Hbc.Data;
 using torneTec.FlexRayMM.FlexRayDataModel.Interfaces;
-#pragma warning disable 0414
 
 namespace torneTec.Bus.Common.FlexRayProjectMigrator
 {
@@ -25,33 +24,33 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             // Assumes exactly one HILChannel element exists. [0] throws if there is none, and any
             // further ones are not migrated.
-            IElement elementOfHILHintType = (IElement)m_torneTecNodeData.GetElements(EElementType.HILChannel)[0];
+            IElement hilChannelElement = m_torneTecNodeData.GetElements(EElementType.HILChannel)[0];
 
             //topnode pro cluster
-            IObjectBase topNodeOfHILHintType = kMatrixData.Entities.Channel.TopNodes.First();
+            IObjectBase topNodeOfHILChannel = kMatrixData.Entities.Channel.TopNodes.First();
 
             // Erstelle neues Objekt
-            IElement neueLPDUelement = (IElement)m_torneTecNodeData.CreateElement(DAid.GetValue(topNodeOfHILHintType), EElementType.HILChannel);
+            IElement newHILChannelElement = m_torneTecNodeData.CreateElement(DAid.GetValue(topNodeOfHILChannel), EElementType.HILChannel);
 
             // Copies every parameter value by Id. This relies on the new element having a
             // parameter for each Id the old one has.
-            foreach (IParameter QuelleLPDUParameter in elementOfHILHintType.GetParameters().Values)
+            foreach (IParameter sourceParameter in hilChannelElement.GetParameters().Values)
             {
-                neueLPDUelement.GetParameter(QuelleLPDUParameter.Id).Value = QuelleLPDUParameter.Value;
+                newHILChannelElement.GetParameter(sourceParameter.Id).Value = sourceParameter.Value;
             }
 
             // Model Elements des alten HILHintObjekts mit dem neuen in Kontakt bringen
-            foreach (IElement parentElement in elementOfHILHintType.GetParents(EElementType.HILCluster))
+            foreach (IElement parentElement in hilChannelElement.GetParents(EElementType.HILCluster))
             {
                 // The new element takes over every HILCluster parent of the old one. It is
                 // connected before the old element is deleted, so no parent is left without a hint
                 // element.
-                m_torneTecNodeData.ConnectElements(parentElement.Id, neueLPDUelement.Id);
+                m_torneTecNodeData.ConnectElements(parentElement.Id, newHILChannelElement.Id);
             }
 
             // The delete comes last, because the loops above still read the old element's
             // parameters and parents.
-            m_torneTecNodeData.DeleteElement(elementOfHILHintType.Id);
+            m_torneTecNodeData.DeleteElement(hilChannelElement.Id);
 
             #endregion
         }
@@ -63,24 +62,22 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         internal void ConnectChannelsWithPortsAfterSingleChannelOldProjectLoad()
         {
-            IElement elementOfHILHintType = (IElement)m_torneTecNodeData.GetElements(EElementType.HILChannel)[0];
+            IElement hilChannelElement = m_torneTecNodeData.GetElements(EElementType.HILChannel)[0];
 
-            foreach (IElementSuperUser ecuL2RxPortInstanceSU in m_torneTecNodeData.GetElements(EElementType.HILInPort))
+            foreach (IElement ecuL2RxPortInstanceElement in m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
-                IElement ecuL2RxPortInstanceElement = (IElement)ecuL2RxPortInstanceSU;
-                if (!elementOfHILHintType.GetChildren(EElementType.HILInPort).Contains(ecuL2RxPortInstanceElement))
+                if (!hilChannelElement.GetChildren(EElementType.HILInPort).Contains(ecuL2RxPortInstanceElement))
                 {
-                    m_torneTecNodeData.ConnectElements(elementOfHILHintType.Id, ecuL2RxPortInstanceElement.Id);
+                    m_torneTecNodeData.ConnectElements(hilChannelElement.Id, ecuL2RxPortInstanceElement.Id);
                     
                 }
             }
 
-            foreach (IElementSuperUser ecuL2TxPortInstanceSU in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
+            foreach (IElement ecuL2TxPortInstanceElement in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
-                IElement ecuL2TxPortInstanceElement = (IElement)ecuL2TxPortInstanceSU;
-                if (!elementOfHILHintType.GetChildren(EElementType.HILOutPort).Contains(ecuL2TxPortInstanceElement))
+                if (!hilChannelElement.GetChildren(EElementType.HILOutPort).Contains(ecuL2TxPortInstanceElement))
                 {
-                    m_torneTecNodeData.ConnectElements(elementOfHILHintType.Id, ecuL2TxPortInstanceElement.Id);
+                    m_torneTecNodeData.ConnectElements(hilChannelElement.Id, ecuL2TxPortInstanceElement.Id);
 
                 }
             }
@@ -88,9 +85,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         internal void ResetAllLPDUCommonBufferModeParameters()
         {
-            foreach (IElementSuperUser hILLPDUSU in m_torneTecNodeData.GetElements(EElementType.HILLPDU))
+            foreach (IElement hILLPDUElement in m_torneTecNodeData.GetElements(EElementType.HILLPDU))
             {
-                IElement hILLPDUElement = (IElement)hILLPDUSU;
                 #region reset/correct commonbuffer-bolean parameter
                 this.ResetLPDUCommonTXBufferMode(hILLPDUElement);
                 #endregion
@@ -153,9 +149,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         internal void SetGenerateCommitAPIFunctionParameter()
         {
-            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILPDU))
+            foreach (IElement hilFrameElement in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
-                IElement hilFrameElement = (IElement)hilFrameSU;
                 // Assumes each HILFrame has a HILLPDU parent and takes the first one.
                 IElement hilLPDUElement = hilFrameElement.GetParents(EElementType.HILLPDU)[0];
                 this.ConfigureGenerateCommitAPIFunctionParameter(hilFrameElement, hilLPDUElement);
@@ -184,9 +179,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         internal void SetDefaultSwitchCodes()
         {
             IKMatrixFrameRelations ecuFrameRelData = kMatrixData.Entities.Frame.Relations;
-            foreach (IElementSuperUser hilFrameSU in m_torneTecNodeData.GetElements(EElementType.HILPDU))
+            foreach (IElement hilFrameElement in m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
-                IElement hilFrameElement = (IElement)hilFrameSU;
                 IObjectBase ecuFrameRef = (IObjectBase)hilFrameElement.GetParameter("ECUFrameRef").Value;
 
                 // Only frames that have a frame multiplexer get switch codes. SetDefaultSwitchCode
@@ -238,7 +232,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     if (setDefaultCyclicSwitchCode)
                     {
                         // The list is sorted ascending, so [0] is the smallest cyclic switch code.
-                        HILFrame.GetParameter("DefaultCyclicSwitchCode").Value = System.Convert.ToUInt32(cyclicSwitchCodes[0]);
+                        HILFrame.GetParameter("DefaultCyclicSwitchCode").Value = cyclicSwitchCodes[0];
                     }
                 }
                 else
@@ -274,7 +268,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
                     if (setDefaultEventSwitchCode)
                     {
-                        HILFrame.GetParameter("DefaultEventSwitchCode").Value = System.Convert.ToUInt32(eventSwitchCodes[0]);
+                        HILFrame.GetParameter("DefaultEventSwitchCode").Value = eventSwitchCodes[0];
                     }
                 }
                 else
@@ -335,11 +329,11 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     EFrameTriggeringType frameTriggeringType;
 
-                    var tmpvalue = ecuSubFrameData.FrameTriggeringType.GetValue(ecuSubFrameValue);
+                    var subFrameTriggeringType = ecuSubFrameData.FrameTriggeringType.GetValue(ecuSubFrameValue);
                     // The subframe's own triggering type takes priority. If it is null, the type
                     // of the frame owning the multiplexer is used. That lookup assumes the
                     // subframe has a multiplexer and the multiplexer has a frame.
-                    if (tmpvalue != null)
+                    if (subFrameTriggeringType != null)
                     {
                         frameTriggeringType = (EFrameTriggeringType)ecuSubFrameData.FrameTriggeringType.GetValue(ecuSubFrameValue);
                     }
@@ -424,7 +418,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 throw new ElementDoesNotExistException(taskId);
             }
 
-            IElement taskElement = (IElement)m_torneTecNodeData.GetElement(taskId);
+            IElement taskElement = m_torneTecNodeData.GetElement(taskId);
             IElement cnElement = taskElement.GetParents(EElementType.HILNode)[0];
 
             ESupportedBoardType boardType = (ESupportedBoardType)cnElement.GetParameter("BoardType").Value;

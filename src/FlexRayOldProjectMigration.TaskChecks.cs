@@ -37,9 +37,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // network that was just read.
             this.RefreshAfterECUNetworkRead();
 
-            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.TASKGST))
+            foreach (IElement taskElement in this.m_torneTecNodeData.GetElements(EElementType.TASKGST))
             {
-                IElement taskElement = (IElement)task;
                 // fullCheck is false, so each task stops at its first timing problem; the loop
                 // still visits every task so that all messages are sent.
                 if (!(this.IsTaskTimingValid(taskElement.Id, false,
@@ -51,9 +50,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
             // Only symbolic PDUs that have no transmission-task parent count as tasks of their
             // own; PDUs inside a transmission task are checked through that task.
-            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.TASKNORMAL))
+            foreach (IElement taskElement in this.m_torneTecNodeData.GetElements(EElementType.TASKNORMAL))
             {
-                IElement taskElement = (IElement)task;
                 if (taskElement.GetParents(EElementType.TASKDYNAMICPART).Count == 0)
                 {
                     if (!(this.IsTaskTimingValid(taskElement.Id, false,
@@ -64,9 +62,8 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 }
             }
 
-            foreach (IElementSuperUser task in this.m_torneTecNodeData.GetElements(EElementType.TASKDYNAMICPART))
+            foreach (IElement taskElement in this.m_torneTecNodeData.GetElements(EElementType.TASKDYNAMICPART))
             {
-                IElement taskElement = (IElement)task;
                 if (!(this.IsTaskTimingValid(taskElement.Id, false,
                     silentMode)))
                     allTasksTimingValid = false;
@@ -82,7 +79,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 configConsistency = false;
 
             IElement rootElement =
-                (IElement)this.m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+                this.m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
 
             // The task count is all symbolic PDUs plus all transmission tasks of the cluster, plus
             // 1 + 2 extra slots. Example: 100 PDUs and 20 transmission tasks give 123, which is
@@ -132,7 +129,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             if (!(this.m_torneTecNodeData.ContainsElement(taskId)))
                 throw new ElementDoesNotExistException(taskId);
 
-            IElement task = (IElement)this.m_torneTecNodeData.GetElement(taskId);
+            IElement task = this.m_torneTecNodeData.GetElement(taskId);
 
             IElement cluster =
                 task.GetParents(
@@ -242,7 +239,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             if (!(this.m_torneTecNodeData.ContainsElement(taskId)))
                 throw new ElementDoesNotExistException(taskId);
 
-            IElement task = (IElement)this.m_torneTecNodeData.GetElement(taskId);
+            IElement task = this.m_torneTecNodeData.GetElement(taskId);
 
             IElement cluster =
                 task.GetParents(
@@ -601,18 +598,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         {
             var abstractFrameData = this.kMatrixData.Entities.Frame.Data;
             bool areSignalParametersOfTaskCompatible = true;
-            bool receivingHILPort;
+            bool sendingHILPort;
             bool sendingFrame = false;
 
-            // A receive port sets receivingHILPort to false and any other port type sets it to
+            // A receive port sets sendingHILPort to false and any other port type sets it to
             // true; the flag is passed on in this form to AreTimingCompatible.
             if (HILPort.Type == EElementType.eReceive)
             {
-                receivingHILPort = false;
+                sendingHILPort = false;
             }
             else
             {
-                receivingHILPort = true;
+                sendingHILPort = true;
             }
 
             // Signals are never compatible with a periodic task, so the frame is not looked at.
@@ -623,20 +620,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             else
             {
                 TorneTec.Hbc.Data.IObjectBase kmatrixFrame = 
-                    (TorneTec.Hbc.Data.IObjectBase)signalInstance.GetParents(torneTec.FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILPDU)[0].GetParameter("ECUFrameRef").Value;
-                EFrameTriggeringType cycleRepetitionMode = abstractFrameData.FrameTriggeringType.GetValue(kmatrixFrame)
+                    (TorneTec.Hbc.Data.IObjectBase)signalInstance.GetParents(EElementType.HILPDU)[0].GetParameter("ECUFrameRef").Value;
+                EFrameTriggeringType frameTriggeringType = abstractFrameData.FrameTriggeringType.GetValue(kmatrixFrame)
                         .Value;
 
                 // For a single-channel frame the triggering type of channel 2 is used instead of
                 // the first one.
-                if (cycleRepetitionMode == EFrameTriggeringType.CHANNEL_SPECIFIC)
+                if (frameTriggeringType == EFrameTriggeringType.CHANNEL_SPECIFIC)
                 {
-                    cycleRepetitionMode = 
+                    frameTriggeringType = 
                         abstractFrameData.FrameTriggeringTypeCh2.GetValue(kmatrixFrame).Value;
                 }
                 // Only these triggering types count as sending frames; any other type is treated
                 // as not sending.
-                switch (cycleRepetitionMode)
+                switch (frameTriggeringType)
                 {
                     case EFrameTriggeringType.eStatic:
                     case EFrameTriggeringType.eStaticTransmittedTwice:
@@ -662,7 +659,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     else
                     {
                         areSignalParametersOfTaskCompatible =
-                            this.AreTimingCompatible(task, signalInstance, kmatrixFrame, receivingHILPort, sendingFrame);
+                            this.AreTimingCompatible(task, signalInstance, kmatrixFrame, sendingHILPort, sendingFrame);
                     }
                 }
                 else
@@ -682,7 +679,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     {
                         areSignalParametersOfTaskCompatible =
                                 this.AreTimingCompatible(task, signalInstance, kmatrixFrame,
-                                receivingHILPort, sendingFrame);
+                                sendingHILPort, sendingFrame);
                     }
                 }
             }
