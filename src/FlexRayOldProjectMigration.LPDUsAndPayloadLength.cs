@@ -41,60 +41,58 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 // The LPDU ids are collected first and deleted afterwards, so the deletions never
                 // run inside the enumeration of GetElements. Every LPDU element is then rebuilt
                 // from the K-matrix below.
-                System.Collections.Generic.IList<string> hilpduIdList = new System.Collections.Generic.List<string>();
-                foreach (IElement las in this.m_torneTecNodeData.GetElements(EElementType.HILLPDU))
-                    hilpduIdList.Add(las.Id);
-                foreach (string element in hilpduIdList)
-                    m_torneTecNodeData.DeleteElement(element);
+                System.Collections.Generic.IList<string> hilLPDUIdList = new System.Collections.Generic.List<string>();
+                foreach (IElement lpdu in this.m_torneTecNodeData.GetElements(EElementType.HILLPDU))
+                    hilLPDUIdList.Add(lpdu.Id);
+                foreach (string lpduId in hilLPDUIdList)
+                    m_torneTecNodeData.DeleteElement(lpduId);
 
-                foreach (IElement element in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
+                foreach (IElement frame in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
                 {
-                    IElement frame = element;
-                    IObjectBase dataObject1 = (IObjectBase)frame.GetParameter("ECUFrameRef").Value;
+                    IObjectBase ecuFrame = (IObjectBase)frame.GetParameter("ECUFrameRef").Value;
                     System.Collections.Generic.IList<IElement> hiLPDUList = new System.Collections.Generic.List<IElement>();
                     // Each PDU's ECU frame can have several K-matrix LPDUs, and each one gets its
                     // own LPDU element.
-                    foreach (IObjectBase object1 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
+                    foreach (IObjectBase ecuLPDU in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(ecuFrame))
                     {
                         // The id check stops an LPDU shared by several frames from being created
                         // twice. A later frame reuses the existing element and is only connected
                         // to it.
-                        if (!m_torneTecNodeData.ContainsElement(id.GetValue(object1)))
+                        if (!m_torneTecNodeData.ContainsElement(id.GetValue(ecuLPDU)))
                         {
-                            IElement element1 = m_torneTecNodeData.CreateElement(id.GetValue(object1), EElementType.HILLPDU);
-                            element1.GetParameter("ShortName").Value = kMatrixLpduData.ShortName.GetValue(object1);
-                            element1.GetParameter("ECULPDUId").Value = id.GetValue(object1);
-                            element1.GetParameter("ECULPDURef").Value = object1;
-                            hiLPDUList.Add(m_torneTecNodeData.GetElement(element1.Id));
+                            IElement newLPDU = m_torneTecNodeData.CreateElement(id.GetValue(ecuLPDU), EElementType.HILLPDU);
+                            newLPDU.GetParameter("ShortName").Value = kMatrixLpduData.ShortName.GetValue(ecuLPDU);
+                            newLPDU.GetParameter("ECULPDUId").Value = id.GetValue(ecuLPDU);
+                            newLPDU.GetParameter("ECULPDURef").Value = ecuLPDU;
+                            hiLPDUList.Add(m_torneTecNodeData.GetElement(newLPDU.Id));
                         }
                         else
-                            hiLPDUList.Add(m_torneTecNodeData.GetElement(id.GetValue(object1)));
+                            hiLPDUList.Add(m_torneTecNodeData.GetElement(id.GetValue(ecuLPDU)));
                     }
-                    foreach (IElement current in hiLPDUList)
+                    foreach (IElement lpdu in hiLPDUList)
                     {
-                        IElement element2 = current;
-                        m_torneTecNodeData.ConnectElements(element2.Id, frame.Id);
+                        m_torneTecNodeData.ConnectElements(lpdu.Id, frame.Id);
                         // The key frame type and its Configurable flag are copied from the PDU,
                         // because the LPDU now holds the setting that ElementProperties used to
                         // hold.
-                        element2.GetParameter("FlexRayKeyFrameType").Value = frame.GetParameter("FlexRayKeyFrameType").Value;
-                        element2.GetParameter("FlexRayKeyFrameType").Configurable = frame.GetParameter("FlexRayKeyFrameType").Configurable;
+                        lpdu.GetParameter("FlexRayKeyFrameType").Value = frame.GetParameter("FlexRayKeyFrameType").Value;
+                        lpdu.GetParameter("FlexRayKeyFrameType").Configurable = frame.GetParameter("FlexRayKeyFrameType").Configurable;
                         foreach (IElement parent in frame.GetParents(EElementType.HILInPort))
                         {
                             // The Contains checks stop a parent from being connected twice when
                             // several PDUs share this LPDU and therefore have the same parents.
-                            if (!element2.GetParents(EElementType.HILInPort).Contains(parent))
-                                m_torneTecNodeData.ConnectElements(parent.Id, element2.Id);
+                            if (!lpdu.GetParents(EElementType.HILInPort).Contains(parent))
+                                m_torneTecNodeData.ConnectElements(parent.Id, lpdu.Id);
                         }
                         foreach (IElement parent in frame.GetParents(EElementType.HILOutPort))
                         {
-                            if (!element2.GetParents(EElementType.HILOutPort).Contains(parent))
-                                m_torneTecNodeData.ConnectElements(parent.Id, element2.Id);
+                            if (!lpdu.GetParents(EElementType.HILOutPort).Contains(parent))
+                                m_torneTecNodeData.ConnectElements(parent.Id, lpdu.Id);
                         }
                         foreach (IElement parent in frame.GetParents(EElementType.EElementType_LogCom))
                         {
-                            if (!element2.GetParents(EElementType.EElementType_LogCom).Contains(parent))
-                                m_torneTecNodeData.ConnectElements(parent.Id, element2.Id);
+                            if (!lpdu.GetParents(EElementType.EElementType_LogCom).Contains(parent))
+                                m_torneTecNodeData.ConnectElements(parent.Id, lpdu.Id);
                         }
                     }
                 }
@@ -108,105 +106,103 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="silentMode"></param>
         internal void CreateLPDUsAfterOldProjecLoad(bool silentMode)
         {
-            System.Collections.Generic.IList<IElementSuperUser> hilPDUList = new System.Collections.Generic.List<FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser>();
+            System.Collections.Generic.IList<IElementSuperUser> hilLPDUList = new System.Collections.Generic.List<FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser>();
             IKMatrixFrameRelations kMatrixFrameRelations = this.kMatrixData.Entities.Frame.Relations;
             IDataAccessor<string> id = this.kMatrixData.Entities.Element.Data.Id;
             IKMatrixFrameData kMatrixFrameData = this.kMatrixData.Entities.Frame.Data;
             IKMatrixLPDUData kMatrixLpduData = this.kMatrixData.Entities.LPDU.Data;
             
-            foreach (IElement hiLPDUList in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
+            foreach (IElement frame in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
-                IElement frame = hiLPDUList;
-                IObjectBase dataObject1 = (IObjectBase)frame.GetParameter("ECUFrameRef").Value;
-                foreach (IObjectBase object1 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
+                IObjectBase ecuFrame = (IObjectBase)frame.GetParameter("ECUFrameRef").Value;
+                foreach (IObjectBase ecuLPDU in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(ecuFrame))
                 {
-                    FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType eKeySlotType1 = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.NoKeySlot;
+                    FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType keySlotType = FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType.NoKeySlot;
                     bool isKnownKeyFrameType = false;
-                    // Indexing [0] requires at least one Frame element. Only the bus blocks under
+                    // Indexing [0] requires at least one Frame element. Only the out ports under
                     // the first one are searched.
-                    foreach (IElement element1 in this.m_torneTecNodeData.GetElements(EElementType.EElementType_Frame)[0].GetChildren(EElementType.HILOutPort))
+                    foreach (IElement outPort in this.m_torneTecNodeData.GetElements(EElementType.EElementType_Frame)[0].GetChildren(EElementType.HILOutPort))
                     {
-                        foreach (IElement element in element1.GetChildren(EElementType.HILPDU))
+                        foreach (IElement pdu in outPort.GetChildren(EElementType.HILPDU))
                         {
-                            IObjectBase FrameIdMasterElement = (IObjectBase)element.GetParameter("ECUFrameRef").Value;
-                            // Slot ids are compared as strings. A PDU in another bus block with
+                            IObjectBase otherEcuFrame = (IObjectBase)pdu.GetParameter("ECUFrameRef").Value;
+                            // Slot ids are compared as strings. A PDU under another out port with
                             // the same slot supplies the key slot type, so LPDUs in the same slot
                             // get the same type.
-                            if (kMatrixFrameData.SlotId.GetValue(dataObject1).ToString().CompareTo(kMatrixFrameData.SlotId.GetValue(FrameIdMasterElement).ToString()) == 0)
+                            if (kMatrixFrameData.SlotId.GetValue(ecuFrame).ToString().CompareTo(kMatrixFrameData.SlotId.GetValue(otherEcuFrame).ToString()) == 0)
                             {
                                 isKnownKeyFrameType = true;
-                                eKeySlotType1 = (FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType)element.GetParameter("FlexRayKeyFrameType").Value;
-                                // The break leaves only the inner loop. A match under a later bus
-                                // block overwrites one found under an earlier bus block.
+                                keySlotType = (FlexRayMM.FlexRayDataModel.Interfaces.EFlexRayKeySlotType)pdu.GetParameter("FlexRayKeyFrameType").Value;
+                                // The break leaves only the inner loop. A match under a later out
+                                // port overwrites one found under an earlier out port.
                                 break;
                             }
                         }
                     }
 
-                    if (!m_torneTecNodeData.ContainsElement(id.GetValue(object1)))
+                    if (!m_torneTecNodeData.ContainsElement(id.GetValue(ecuLPDU)))
                     {
-                        FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser element = m_torneTecNodeData.CreateElement(id.GetValue(object1), EElementType.HILLPDU);
-                        element.GetParameter("ShortName").Value = kMatrixLpduData.ShortName.GetValue(object1);
-                        element.GetParameter("ECULPDUId").Value = id.GetValue(object1);
-                        element.GetParameter("ECULPDURef").Value = object1;
+                        FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser lpdu = m_torneTecNodeData.CreateElement(id.GetValue(ecuLPDU), EElementType.HILLPDU);
+                        lpdu.GetParameter("ShortName").Value = kMatrixLpduData.ShortName.GetValue(ecuLPDU);
+                        lpdu.GetParameter("ECULPDUId").Value = id.GetValue(ecuLPDU);
+                        lpdu.GetParameter("ECULPDURef").Value = ecuLPDU;
                         // A type taken from a PDU in the same slot wins. Only when no such PDU
                         // exists is the type derived from the ECU frame's sync and startup flags,
-                        // once the LPDU sits under the PDU's bus blocks, whose ECU decides
+                        // once the LPDU sits under the PDU's out ports, whose ECU decides
                         // whether key slots are allowed.
                         if (isKnownKeyFrameType)
-                            element.GetParameter("FlexRayKeyFrameType").Value = eKeySlotType1;
+                            lpdu.GetParameter("FlexRayKeyFrameType").Value = keySlotType;
                         else
                         {
                             foreach (IElement parent in frame.GetParents(EElementType.HILOutPort))
-                                m_torneTecNodeData.ConnectElements(parent.Id, element.Id);
-                            ConfigureFlexRayPDUType(dataObject1, element);
+                                m_torneTecNodeData.ConnectElements(parent.Id, lpdu.Id);
+                            ConfigureFlexRayPDUType(ecuFrame, lpdu);
                         }
-                        hilPDUList.Add(m_torneTecNodeData.GetElement(element.Id));
+                        hilLPDUList.Add(m_torneTecNodeData.GetElement(lpdu.Id));
                     }
                     else
-                        hilPDUList.Add(m_torneTecNodeData.GetElement(id.GetValue(object1)));
+                        hilLPDUList.Add(m_torneTecNodeData.GetElement(id.GetValue(ecuLPDU)));
                 }
-                foreach (IElement current in hilPDUList)
+                foreach (IElement lpdu in hilLPDUList)
                 {
-                    IElement element = current;
-                    if (!element.GetChildren(EElementType.HILPDU).Contains(frame))
-                        m_torneTecNodeData.ConnectElements(element.Id, frame.Id);
+                    if (!lpdu.GetChildren(EElementType.HILPDU).Contains(frame))
+                        m_torneTecNodeData.ConnectElements(lpdu.Id, frame.Id);
                 }
 
-                // Every Port, BusBlock and LogCom parent of the PDU is connected to all of the
+                // Every in-port, out-port and LogCom parent of the PDU is connected to all of the
                 // frame's LPDUs. Each LPDU was created or found above, so GetElement returns an
                 // element here.
-                foreach (IElement current in frame.GetParents(EElementType.HILInPort))
+                foreach (IElement inPort in frame.GetParents(EElementType.HILInPort))
                 {
-                    foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
+                    foreach (IObjectBase ecuLPDU in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(ecuFrame))
                     {
-                        IElementSuperUser element = m_torneTecNodeData.GetElement(id.GetValue(current2));
-                        if (!element.GetParents(EElementType.HILInPort).Contains(current))
-                            m_torneTecNodeData.ConnectElements(current.Id, element.Id);
+                        IElementSuperUser lpdu = m_torneTecNodeData.GetElement(id.GetValue(ecuLPDU));
+                        if (!lpdu.GetParents(EElementType.HILInPort).Contains(inPort))
+                            m_torneTecNodeData.ConnectElements(inPort.Id, lpdu.Id);
                     }
                 }
 
-                foreach (IElement current in frame.GetParents(EElementType.HILOutPort))
+                foreach (IElement outPort in frame.GetParents(EElementType.HILOutPort))
                 {
-                    foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
+                    foreach (IObjectBase ecuLPDU in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(ecuFrame))
                     {
-                        IElementSuperUser element = m_torneTecNodeData.GetElement(id.GetValue(current2));
-                        if (!element.GetParents(EElementType.HILOutPort).Contains(current))
-                            m_torneTecNodeData.ConnectElements(current.Id, element.Id);
+                        IElementSuperUser lpdu = m_torneTecNodeData.GetElement(id.GetValue(ecuLPDU));
+                        if (!lpdu.GetParents(EElementType.HILOutPort).Contains(outPort))
+                            m_torneTecNodeData.ConnectElements(outPort.Id, lpdu.Id);
                     }
                 }
 
-                foreach (IElement current in frame.GetParents(EElementType.EElementType_LogCom))
+                foreach (IElement logCom in frame.GetParents(EElementType.EElementType_LogCom))
                 {
-                    foreach (IObjectBase current2 in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(dataObject1))
+                    foreach (IObjectBase ecuLPDU in kMatrixFrameRelations.IsChildOfKMatrixLPDU.Children(ecuFrame))
                     {
-                        if (!m_torneTecNodeData.GetElement(id.GetValue(current2)).GetParents(EElementType.EElementType_LogCom).Contains(current))
-                            m_torneTecNodeData.ConnectElements(current.Id, id.GetValue(current2));
+                        if (!m_torneTecNodeData.GetElement(id.GetValue(ecuLPDU)).GetParents(EElementType.EElementType_LogCom).Contains(logCom))
+                            m_torneTecNodeData.ConnectElements(logCom.Id, id.GetValue(ecuLPDU));
                     }
                 }
                 // The list is cleared for each PDU, so the next PDU only connects its own LPDUs
                 // and not those gathered for earlier frames.
-                hilPDUList.Clear();
+                hilLPDUList.Clear();
             }
         }
 
@@ -244,18 +240,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 HILPDU.GetParameter("FlexRayKeyFrameType").Configurable = false;
         }
 
-        private bool IsKeySlotUsagePossible(FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser HILPDU)
+        private bool IsKeySlotUsagePossible(FlexRayMM.FlexRayDataModel.Interfaces.IElementSuperUser HILLPDU)
         {
-            // The first BusBlock parent is taken. Without one, or without an ECU above it, key
+            // The first out-port parent is taken. Without one, or without an ECU above it, key
             // slots are allowed.
-            IElement port = HILPDU.GetParents(EElementType.HILOutPort).FirstOrDefault();
+            IElement port = HILLPDU.GetParents(EElementType.HILOutPort).FirstOrDefault();
             if (port == null) return true;
 
             IElement ecu = port.GetParents(EElementType.ECU).FirstOrDefault();
             if (ecu == null) return true;
 
             System.Collections.Generic.IList<IElement> hilPortList = ecu.GetChildren(EElementType.EElementType_BusPort);
-            // If one of the ECU's BusPort children names this bus block in HilPortID, key slots
+            // If one of the ECU's BusPort children names this out port in HilPortID, key slots
             // are allowed whatever the ECU disable mode is.
             if (hilPortList.Any(el => el.GetParameter("HilPortID").Value.Equals(port.Id)))
                 return true;
@@ -270,17 +266,15 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <param name="silentMode"></param>
         internal void UpdatePortParametersAfterOldProjecLoad(bool silentMode)
         {
-            // Every Port and BusBlock gets an editable SLBlockGeneration flag. Only Configurable
+            // Every in-port and out-port gets an editable SLBlockGeneration flag. Only Configurable
             // changes, and the value is kept.
-            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILInPort))
+            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
-                IElement element = rxAccessPort;
-                element.GetParameter("SLBlockGeneration").Configurable = true;
+                rxAccessPort.GetParameter("SLBlockGeneration").Configurable = true;
             }
-            foreach (IElement rxAccessPort in this.m_torneTecNodeData.GetElements(FlexRayMM.FlexRayDataModel.Interfaces.EElementType.HILOutPort))
+            foreach (IElement txAccessPort in this.m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
-                IElement element = rxAccessPort;
-                element.GetParameter("SLBlockGeneration").Configurable = true;
+                txAccessPort.GetParameter("SLBlockGeneration").Configurable = true;
             }
         }
 
@@ -294,27 +288,27 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             // Set the IsRXpayloadlengthManipulable 
             // !!! [Starting from : 3.0 SP2] Set only if ports are not grouped to more than one pdu or for only one group of ports(TX/ RX) to one pdu !!!
 
-            IElement element = null, element2 = null;
-            // Only the first Port parent and the first BusBlock parent of each PDU are passed on.
+            IElement inPort = null, outPort = null;
+            // Only the first in-port parent and the first out-port parent of each PDU are passed on.
             // The RX setting and the TX setting are each applied once per PDU.
             foreach (IElement pdu in this.m_torneTecNodeData.GetElements(EElementType.HILPDU))
             {
-                element = null;
-                element2 = null;
+                inPort = null;
+                outPort = null;
                 if (pdu.GetParents(EElementType.HILInPort).Count > 0)
-                    element = pdu.GetParents(EElementType.HILInPort)[0];
+                    inPort = pdu.GetParents(EElementType.HILInPort)[0];
                 if (pdu.GetParents(EElementType.HILOutPort).Count > 0)
-                    element2 = pdu.GetParents(EElementType.HILOutPort)[0];
+                    outPort = pdu.GetParents(EElementType.HILOutPort)[0];
 
-                if (element != null)
-                    SetPayloadLengthManipulationProperty(pdu.Id, element.Id, true);
-                if (element2 != null)
-                    SetPayloadLengthManipulationProperty(pdu.Id, element2.Id, true);
+                if (inPort != null)
+                    SetPayloadLengthManipulationProperty(pdu.Id, inPort.Id, true);
+                if (outPort != null)
+                    SetPayloadLengthManipulationProperty(pdu.Id, outPort.Id, true);
             }
         }
 
         /// <summary>
-        /// The frame must be an existing PDU, and the port must be an existing Port or BusBlock.
+        /// The frame must be an existing PDU, and the port must be an existing in-port or out-port.
         /// Otherwise an exception is thrown and nothing is changed.
         /// </summary>
         internal void SetPayloadLengthManipulationProperty(string frameId, string portId, bool silentMode)
@@ -352,7 +346,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         string frameContentTypeName, isPayloadLengthManipulableName;
                         bool enableRadioButton, isIsRXPayloadLengthManipulableProperty;
 
-                        // A Port selects the RX parameter names and a BusBlock selects the TX
+                        // An in-port selects the RX parameter names and an out-port selects the TX
                         // names. The XCP and PDU-mode combination decides the default value and
                         // whether it stays editable.
                         if (portElm.Type == EElementType.HILInPort)
