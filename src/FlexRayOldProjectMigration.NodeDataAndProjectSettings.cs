@@ -52,7 +52,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
       private void CreatedSPACENodeGerm(ref BusDataStructure torneTecNode, IKMatrixData kMatrixData)
       {
-         System.Version dataManagerAssemblyVersion = new System.Version(1, 9, 0, 1);
+         System.Version flexRayConfigurationManagerAssemblyVersion = new System.Version(1, 9, 0, 1);
 
          BusElementSuperUser dataModel;
          BusElementSuperUser cluster;
@@ -70,7 +70,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
          torneTecNode.ConnectElements(dataModel.Id, cluster.Id);
 
          dataModel.GetParameter("DataManagerAssemblyVersion").Value = new System.Version(1,10,0,1);
-         dataModel.GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value = dataManagerAssemblyVersion;
+         dataModel.GetParameter("FlexRayConfigurationManagerAssemblyVersion").Value = flexRayConfigurationManagerAssemblyVersion;
 
          // The slot safety factors and project settings are written to m_torneTecNodeData, not to
          // the torneTecNode parameter, so both must refer to the same structure for the defaults
@@ -91,22 +91,22 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
          CopyClusterParameters(ref cluster, ECUCluster);
 
          // Create the channels to the cluster
-         BusElementSuperUser HILChannel2;
+         BusElementSuperUser HILChannel;
          // A channel keeps the element id from the matrix, so running this again reuses an
          // existing channel instead of creating a duplicate with the same id.
          foreach (var ecuChannel in kmdClusterRelations.IsParentOfKMatrixChannel.Children(ECUCluster))
          {
             if (!torneTecNode.ContainsElement(elementIdSource.GetValue(ecuChannel)))
             {
-               HILChannel2 = torneTecNode.CreateElement(elementIdSource.GetValue(ecuChannel), BusElementType.HILChannel);
+               HILChannel = torneTecNode.CreateElement(elementIdSource.GetValue(ecuChannel), BusElementType.HILChannel);
             }
             else
             {
-               HILChannel2 = torneTecNode.GetElement(elementIdSource.GetValue(ecuChannel));
+               HILChannel = torneTecNode.GetElement(elementIdSource.GetValue(ecuChannel));
             }
             // Set the cluster Data for this Channel!!!
             CopyClusterParameters(ref cluster, ECUCluster);
-            torneTecNode.ConnectElements(cluster.Id, HILChannel2.Id);
+            torneTecNode.ConnectElements(cluster.Id, HILChannel.Id);
          }
 
          // Calculate all missing cluster parameters
@@ -325,20 +325,20 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
       internal void CreateProjectSettingsElement()
       {
-         BusElementSuperUser config;
          BusElementSuperUser projectSettings;
+         BusElementSuperUser crcDataStructure;
          BusElementSuperUser dataModel = m_torneTecNodeData.GetRootElement();
          // A new ProjectSettings element with a fresh GUID is added on every call. The CRC
          // structure uses a fixed id, so it is created only once and attached only to the first
          // settings element that finds it missing.
-         config = m_torneTecNodeData.CreateElement(Guid.NewGuid().ToString(), BusElementType.ProjectSettings);
-         config.GetParameter("ShortName").Value = "ProjectSettings";
-         m_torneTecNodeData.ConnectElements(dataModel.Id, config.Id);
+         projectSettings = m_torneTecNodeData.CreateElement(Guid.NewGuid().ToString(), BusElementType.ProjectSettings);
+         projectSettings.GetParameter("ShortName").Value = "ProjectSettings";
+         m_torneTecNodeData.ConnectElements(dataModel.Id, projectSettings.Id);
 
          if (!m_torneTecNodeData.ContainsElement("CRCDataStructure"))
          {
-            projectSettings = m_torneTecNodeData.CreateElement("CRCDataStructure", BusElementType.CRCDataStructure);
-            m_torneTecNodeData.ConnectElements(config.Id, projectSettings.Id);
+            crcDataStructure = m_torneTecNodeData.CreateElement("CRCDataStructure", BusElementType.CRCDataStructure);
+            m_torneTecNodeData.ConnectElements(projectSettings.Id, crcDataStructure.Id);
          }
       }
 
@@ -419,13 +419,10 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
       internal void UpdateAliveCounterProperty()
       {
-         BusElement HILSignalInstance;
-         foreach (BusElementSuperUser pduToSignalInstance in m_torneTecNodeData.GetElements(BusElementType.HILOutPort))
+         foreach (BusElementSuperUser hilOutPort in m_torneTecNodeData.GetElements(BusElementType.HILOutPort))
          {
-            // Each PDU-to-signal-instance element is handed on by id for alive counter
-            // configuration.
-            HILSignalInstance = pduToSignalInstance as BusElement;
-            ConfigureAliveCounterProperty(HILSignalInstance.Id);
+            // Each out port is handed on by id for alive counter configuration.
+            ConfigureAliveCounterProperty(hilOutPort.Id);
          }
       }
    }

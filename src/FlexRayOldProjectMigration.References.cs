@@ -106,18 +106,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// </summary>
         private void SetNewECUPortId(IElement HILPort, IObjectBase ECUSignalInstance, IObjectBase ECUFrame, IObjectBase ECULPDU, IObjectBase ECU, EElementType PortType)
         {
-            // channelList is only set for receiver and transmitter types; this method is only
+            // ecuPortList is only set for receiver and transmitter types; this method is only
             // reached from ports of those two types.
-            IEnumerable<IObjectBase> channelList = null;
+            IEnumerable<IObjectBase> ecuPortList = null;
             if (PortType == EElementType.HILInPort)
             {
                 //Get Ports of the ECU
-                channelList = kMatrixData.Entities.ECU.Relations.IsParentOfKMatrixInPort.Children(ECU);
+                ecuPortList = kMatrixData.Entities.ECU.Relations.IsParentOfKMatrixInPort.Children(ECU);
             }
             else if (PortType == EElementType.HILOutPort)
             {
                 //Get Ports of the ECU
-                channelList = kMatrixData.Entities.ECU.Relations.IsParentOfKMatrixOutPort.Children(ECU);
+                ecuPortList = kMatrixData.Entities.ECU.Relations.IsParentOfKMatrixOutPort.Children(ECU);
             }
 
             string strPortChannelName = "";
@@ -130,7 +130,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             }
 
             //Iterate over the Port list and check different parameter
-            foreach (IObjectBase kMatrixECUPort in channelList)
+            foreach (IObjectBase kMatrixECUPort in ecuPortList)
             {
                 //First check the Channel
                 string strChannelName = "";
@@ -275,18 +275,18 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         // The signal instance is expected to have an ECUSignal parent; its name is
                         // reported because the instance id alone would not tell the user which
                         // signal failed.
-                        IElement parentInPort = ECUSignalInstance.GetParents(EElementType.HILSignal)[0];
+                        IElement parentSignal = ECUSignalInstance.GetParents(EElementType.HILSignal)[0];
                         // The second condition always holds here, as this branch is only entered
                         // when the id is not a signal instance.
                         if ((kMatrixData.Entities.Element.ContainsEntity(strIdKMatrixSignalInstance)) &&
                             (!kMatrixData.Entities.SignalInstance.ContainsEntity(strIdKMatrixSignalInstance)))
                         {
                             //Old project migration signal instance was exist as signal, but now it is signal instance
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND_ELEMENT_SIGNAL, MessagePriority.Error, this, parentInPort.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND_ELEMENT_SIGNAL, MessagePriority.Error, this, parentSignal.ShortName);
                         }
                         else
                         {
-                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND, MessagePriority.Error, this, parentInPort.ShortName);
+                            m_SendMessage(MessageIDList.FLEXRAYOLDPROJECT_SIGNALINSTANCEREFERENCENOTFOUND, MessagePriority.Error, this, parentSignal.ShortName);
                         }
 
                     }

@@ -441,9 +441,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
         private void MigrationTo2_6()
         {
-            IElement flexrayCluster = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
+            IElement projectSettings = GetdSPACENodeData().GetElements(EElementType.ProjectSettings)[0];
             SynchronizeEcuMemberhships();
-            foreach (IElement ecu in flexrayCluster.GetChildren(EElementType.HILMembership))
+            foreach (IElement ecu in projectSettings.GetChildren(EElementType.HILMembership))
             {
                 SynchronizeMemberships(ecu);
                 // The loop runs over a copy of the PDU children, so changes to the children during
@@ -472,9 +472,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
             IDataStructureSuperUser OldDataStructure = (IDataStructureSuperUser)GetdSPACENodeData();
             if (GetdSPACENodeData().GetElements(EElementType.ProjectSettings).Count > 0)
             {
-                IElement flexrayCluster = OldDataStructure.GetElements(EElementType.ProjectSettings)[0] as IElement;
+                IElement projectSettings = OldDataStructure.GetElements(EElementType.ProjectSettings)[0] as IElement;
                 IList<IElement> oldContentCrcDataStructures = new List<IElement>();
-                foreach (IElement crcDataStructure in flexrayCluster.GetChildren(EElementType.CRCDataStructure))
+                foreach (IElement crcDataStructure in projectSettings.GetChildren(EElementType.CRCDataStructure))
                 {
                     oldContentCrcDataStructures.Add(crcDataStructure);
                 }
@@ -484,7 +484,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                 {
                     // if no old configuration exists create new CRCDefinitions
                     rootCRCDataStructure = ((IDataStructureSuperUser)GetdSPACENodeData()).CreateElement("CRCDataStructure", EElementType.CRCDataStructure);
-                    m_torneTecNodeData.ConnectElements(flexrayCluster.Id, rootCRCDataStructure.Id);
+                    m_torneTecNodeData.ConnectElements(projectSettings.Id, rootCRCDataStructure.Id);
                 }
                 else
                 {
@@ -496,7 +496,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                         {
                             try
                             {
-                                ((IElementSuperUser)flexrayCluster).UnregisterChild((IElementSuperUser)algoritm);
+                                ((IElementSuperUser)projectSettings).UnregisterChild((IElementSuperUser)algoritm);
                             }
                             catch (Exception)
                             {
@@ -511,17 +511,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                             {
                                 rootCRCDataStructure.GetChildren(EElementType.CRCAlgorithm).Add(crcDataStructure);
                             }
-                            OldDataStructure.ConnectElements(flexrayCluster.Id, rootCRCDataStructure.Id);
+                            OldDataStructure.ConnectElements(projectSettings.Id, rootCRCDataStructure.Id);
                         }
                     }
                 }
 
-                foreach (IElement socketConfiguration in flexrayCluster.GetChildren(EElementType.HILMembership))
+                foreach (IElement hilEcuMembership in projectSettings.GetChildren(EElementType.HILMembership))
                 {
-                    RegisterElement(socketConfiguration);
-                    foreach (IElement collissionConfiguration in socketConfiguration.GetChildren(EElementType.HILPortMembership))
+                    RegisterElement(hilEcuMembership);
+                    foreach (IElement hilPortMembership in hilEcuMembership.GetChildren(EElementType.HILPortMembership))
                     {
-                        RegisterElement(collissionConfiguration);
+                        RegisterElement(hilPortMembership);
                     }
                 }
             }
