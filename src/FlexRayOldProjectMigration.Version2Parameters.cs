@@ -489,7 +489,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <summary>
         /// Checks compatibility of PDU- or frame payload length to selected CC type
         /// </summary>
-        /// <param name="HILFrame">Element of type HILFrame</param>
+        /// <param name="HILFrame">Element of type HILPDU</param>
         internal bool CheckCompatibilityOfFramePayloadLength(IElement HILFrame)
         {
             // IKMatrixLPDUData.PayLoadLengthData will only be configured if the active micro is E-Ray or CEM 171 (MPC560x)
@@ -571,7 +571,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
         /// <summary>
         /// Reports Signals of too big payload frame
         /// </summary>
-        /// <param name="HILFrame">Element of type HILFrame</param>
+        /// <param name="HILFrame">Element of type HILPDU</param>
         internal void ReportSignalsOfTooBigPayloadFrame(IElement HILFrame)
         {
             IElement hilNode = m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
