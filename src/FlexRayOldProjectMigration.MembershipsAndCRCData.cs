@@ -73,10 +73,6 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
                     //calculate membership
                     if (slotIdToMembership.TryGetValue(slotId, out ccMembership) && hilPort.Type == EElementType.HILInPort)
                     {
-                        // Written directly here, so the change is noted before the comparison
-                        // below, which then sees no difference.
-                        if (ccMembership != (int)hilPort.GetParameter("CCMembership").Value) changed = true;
-                        hilPort.GetParameter("CCMembership").Value = ccMembership;
                         separateHilPortMembership = CreateHILPortMembership(m_torneTecNodeData, Guid.NewGuid().ToString(), hilMembership, hilPort, ccMembership, m_SendMessage);
                         allConnectedHilPorts.Add(separateHilPortMembership);
                     }
