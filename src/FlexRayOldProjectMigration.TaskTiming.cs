@@ -256,20 +256,9 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			System.Collections.Generic.IList<uint> freeTXPositions = new System.Collections.Generic.List<uint>();
 			IElement hilNode = task.GetParents(EElementType.HILNode)[0];
 			uint uiWCET = Convert.ToUInt32(task.GetParameter("WCET").Value, formatProvider);
-			uint uiStaticSlotCount;
+			uint uiStaticSlotCount = StaticSlotCount(hilNode);
 
 			ESupportedBoardType boardType = (ESupportedBoardType)hilNode.GetParameter("BoardType").Value;
-			// The slot count is one more than the number of dynamic parts, plus each normal task
-			// that has no dynamic-part parent; tasks inside a dynamic part share their parent's
-			// slot.
-			uiStaticSlotCount = Convert.ToUInt32(hilNode.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
-			foreach (IElement HILTask in hilNode.GetChildren(EElementType.TASKNORMAL))
-			{
-				if (HILTask.GetParents(EElementType.TASKDYNAMICPART).Count == 0) // Independence by queued nature
-				{
-					uiStaticSlotCount++;
-				}
-			}
 
 			freeTXPositions.Add(Convert.ToUInt32(task.GetParameter("Offset").Value, formatProvider));  // Freie milticast Offset
 			if (task.Type == EElementType.TASKDYNAMICPART)
@@ -437,6 +426,17 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 			return bIsTaskOK;
 		}
 
+		/// <summary>
+		/// The slot count is one more than the number of dynamic parts, plus each normal task that
+		/// has no dynamic-part parent; tasks inside a dynamic part share their parent's slot.
+		/// </summary>
+		private static uint StaticSlotCount(IElement hilNode)
+		{
+			return Convert.ToUInt32(
+				hilNode.GetChildren(EElementType.TASKNORMAL).Count(t => t.GetParents(EElementType.TASKDYNAMICPART).Count == 0) +
+				hilNode.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
+		}
+
 		internal bool IsWizardTaskValid(IElement task, bool checkPreemption, bool IsPreparedForMultipleBussesOnCNAndIsSlave)
 		{
 			bool bIsTaskValid = true;
@@ -446,10 +446,7 @@ namespace torneTec.Bus.Common.FlexRayProjectMigrator
 
 			IElement gstElement = hilNode.GetChildren(EElementType.TASKGST)[0];
 			uint uiGSTOffset = (uint)gstElement.GetParameter("Offset").Value;
-			// As in IsTaskPlacementCorrect, normal tasks inside a dynamic part share its slot.
-			uint uiStaticSlotCount = Convert.ToUInt32(
-				hilNode.GetChildren(EElementType.TASKNORMAL).Count(t => t.GetParents(EElementType.TASKDYNAMICPART).Count == 0) +
-				hilNode.GetChildren(EElementType.TASKDYNAMICPART).Count + 1, formatProvider);
+			uint uiStaticSlotCount = StaticSlotCount(hilNode);
 			ESupportedBoardType boardType = (ESupportedBoardType)hilNode.GetParameter("BoardType").Value;
 
 			if (checkPreemption && this.IsPreemptionPresent(task))
